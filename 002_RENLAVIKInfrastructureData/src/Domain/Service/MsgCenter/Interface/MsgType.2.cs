@@ -1,0 +1,21 @@
+using RENLAVIK.Utility.Plus4MEF.Service;
+using RENLAVIK.Utility.Plus4MEF;
+using RENLAVIK.Utility.Plus4MEF.Interface;
+
+namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
+{
+    /// <summary>
+    /// Kinds of data-change messages; the members are ordinal, so reordering them changes their
+    /// values.
+    /// </summary>
+    public enum MsgType
+    {
+        OgranizationInfoUpdate,
+        DistrictInfoUpdate,
+        MenuUpdate,
+        CodeInfoUpdate,
+        ApplicationConfigUpdate,
+        ResourcePurviewUpdate,
+        AllAccountInfoUpdate
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration;
+using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
+using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Extension;
+using RENLAVIK.InfrastructureData.DTO;
+using RENLAVIK.Infrastructure.Dependency;
+
+namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
+{
+    /// <summary>
+    /// 默认资源权限查询服务
+    /// </summary>
+    class DefaultRightSearchService : IRightSearchService
+    {
+        private readonly IRightResourcePrimaryKeyBuilder _keyBuilder;
+        private readonly IResourcePurviewSearch _resourcePurviewSearch;
+
+        public DefaultRightSearchService(IRightResourcePrimaryKeyBuilder keyBuilder, IResourcePurviewSearch resourcePurviewSearch)
+        {
+            _keyBuilder = keyBuilder;
+            _resourcePurviewSearch = resourcePurviewSearch;
+        }
+
+        #region IRightSearchService 成员
+
+        /// <summary>
+        /// Returns an empty list when the user has no computed rights; operations whose merged
+        /// status is 0 (no right) are dropped, so only allowed (1) and denied (-1) entries reach
+        /// the caller, with IsAuthorize false meaning denied.
+        /// </summary>
+        IList<UserRightDTO> IRightSearchService.GetUserRights(string userid, string appcode)
+        {
+            var userrights = _resourcePurviewSearch.GetUserRights(userid, true);
+            if (userrights == null)
+            {
+                return new List<UserRightDTO>();
+            }
+
+            return userrights.ComputedResourcePurviews.Select(x => new UserRightDTO()
+               {
+                   ResourceId = _keyBuilder.GetId(x.RightResourceItem.ResId),    //主键内容
+                   ResourceTypeTag = x.RightResourceItem.TypeTag,
+                   OperationConfigs = x.Purviews.Where(a=>a.Status!=0).Select(a => new OperationConfigDTO()
+                   {
+                       IsAuthorize = a.Status == 1,         //0无权限 1有权限 -1禁止
+                       OperationTag = a.OperationTag
+                   }).ToList()
+               }).ToList();
+        }
+
+        IList<RoleDTO> IRightSearchService.GetUserRoles(string userid)
+        {
+            // Unlike GetUserRights there is no null check on the search result here, so a user
+            // with no rights record fails rather than returning an empty list.
+            List<string> roleids = _resourcePurviewSearch.GetUserRights(userid, true).Inherits.OfType<Role>().Select(x => x.Id).ToList();
+
+            // The right service is resolved from the container on each call instead of being
+            // injected through the constructor.
+            IResourceRightService ser = DependencyContainerFactory.Resolve<IResourceRightService>();
+            return roleids.Select(x => ser.GetRole(x)).ToList();
+        }
+        #endregion
+    }//end DefaultRightSearchService
+}

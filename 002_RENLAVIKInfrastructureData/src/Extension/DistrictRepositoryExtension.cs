@@ -1,0 +1,33 @@
+using System.Linq;
+using System.Linq.Expressions;
+using TAP.Infrastructure.Data;
+using RENLAVIK.InfrastructureData.Entity;
+using RENLAVIK.InfrastructureData.Enums;
+
+namespace RENLAVIK.InfrastructureData.Extension
+{
+    /// <summary>
+    /// Status filters that work directly on the District repository.
+    /// </summary>
+    public static class DistrictRepositoryExtension
+    {
+        /// <summary>
+        /// 通过状态取得对象集
+        /// </summary>
+        /// <param name="set">District集</param>
+        /// <param name="status"><see cref="ModelStateEnum">ModelStateEnum</see></param>
+        /// <returns><see cref="District" /></returns>
+        public static IQueryable<District> Status(this IRepository<District, string> set, ModelStateEnum status)
+        {
+            switch (status)
+            {
+                case ModelStateEnum.Disable:
+                    return set.Where(x => x.Status == "0");
+                case ModelStateEnum.Enable:
+                    return set.Where(x => x.Status == "1");
+                default:
+                    return set.AsQueryable();
+            }
+        }
+    }
+}

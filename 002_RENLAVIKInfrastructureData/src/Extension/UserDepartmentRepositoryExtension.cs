@@ -1,0 +1,32 @@
+using System.Linq;
+using TAP.Infrastructure.Data;
+using RENLAVIK.InfrastructureData.Entity;
+using RENLAVIK.InfrastructureData.Enums;
+
+namespace RENLAVIK.InfrastructureData.Extension
+{
+    /// <summary>
+    /// Status filters that work directly on the UserDepartment repository.
+    /// </summary>
+    public static class UserDepartmentRepositoryExtension
+    {
+        /// <summary>
+        /// 通过状态取得对象集
+        /// </summary>
+        /// <param name="set">UserDepartment集</param>
+        /// <param name="status"><see cref="ModelStateEnum">ModelStateEnum</see></param>
+        /// <returns><see cref="UserDepartment" /></returns>
+        public static IQueryable<UserDepartment> Status(this IRepository<UserDepartment, string> set, ModelStateEnum status)
+        {
+            switch (status)
+            {
+                case ModelStateEnum.Disable:
+                    return set.Where(x => x.Status == "0");
+                case ModelStateEnum.Enable:
+                    return set.Where(x => x.Status == "1");
+                default:
+                    return set.AsQueryable();
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using RENLAVIK.Web.Common;
+using RENLAVIK.Web.DTO;
+
+namespace RENLAVIK.Web.SSO
+{
+    /// <summary>
+    /// 权鉴服务
+    /// </summary>
+    public class NativeAuthorityService : IAuthorityService
+    {
+        public RENLAVIK.Web.DTO.Account GetAccountByLoginId(string loginId)
+        {
+            return SessionCenter.GetLoginedAccountByLoginId(loginId);
+        }
+
+        public RENLAVIK.Web.DTO.Account GetAccount(string accountId, string userId = null)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IList<RENLAVIK.Web.DTO.MenuItem> GetUserHasRightMenus(string userId)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IList<RENLAVIK.Web.DTO.UserIdentity> GetUserIdentities(string accountId)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IDictionary<string, string> GetUserRights(string userId)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

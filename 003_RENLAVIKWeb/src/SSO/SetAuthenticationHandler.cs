@@ -1,0 +1,50 @@
+using System.Web;
+using System.Web.Security;
+using TAP.Utility.Logger;
+
+namespace RENLAVIK.Web.SSO
+{
+    /// <summary>
+    /// 取ticket验证(sso/auth.aspx)
+    /// </summary>
+    public class SetAuthenticationHandler : IHttpHandler
+    {
+        #region IHttpHandler Members
+
+        public bool IsReusable
+        {
+            get { return true; }
+        }
+
+        public void ProcessRequest( HttpContext context )
+        {
+            var request = context.Request;
+            var response = context.Response;
+
+            if ( request.HttpMethod == "GET" )
+            {
+                string sign = request.QueryString["sign"];
+                string returnUrl = request.QueryString["returnurl"];
+                string sessionId = request.QueryString["sessionId"];
+                //设置COOKIE 为跨域存储, 兼容IE
+                response.AddHeader("P3P", "CP=CAO PSA OUR");
+                string loginId = UrlEncryptHelper.DecryptData(sign);
+                string url = UrlEncryptHelper.DecryptData(returnUrl);
+                response.SetCookie(new HttpCookie(SessionIdConfig.SessionName, sessionId));
+                FormsAuthentication.SetAuthCookie(loginId, false);
+                //跳转回目标页面
+                try
+                {
+                    response.Redirect(url);
+                }
+                catch (System.Threading.ThreadAbortException)
+                {
+                    //redirect 的时候抛出该异常，正常情况
+                    LoggerManager.Debug( "单点登录成功，跳转回目标页面:{1}", url );
+                }
+            }
+        }
+
+        #endregion
+    }
+}
