@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using RENLAVIK.Persistence;
+using TAP.Persistence;
 
 namespace RENLAVIK.WorkflowDefinition.StepPosition
 {

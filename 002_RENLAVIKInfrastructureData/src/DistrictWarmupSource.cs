@@ -4,7 +4,7 @@ namespace RENLAVIK.InfrastructureData
     using TAP.Infrastructure.Util;
     using RENLAVIK.InfrastructureData.DTO;
     using RENLAVIK.InfrastructureData.PartialInterface;
-    using Utility;
+    using TAP.Utility;
 
     internal class DistrictWarmupSource : IWarmupSource
     {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TAP.Infrastructure.Dependency.Impl;
-using TAP.Infrastructure.Log;
 using RENLAVIK.InfrastructureData.DTO;
 using RENLAVIK.InfrastructureData.Enums;
 using RENLAVIK.InfrastructureData.PartialInterface;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using TAP.Infrastructure.Dependency.Impl;
-using TAP.Infrastructure.Log;
 using RENLAVIK.InfrastructureData.DTO;
 namespace RENLAVIK.InfrastructureData
 {

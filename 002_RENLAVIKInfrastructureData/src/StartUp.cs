@@ -19,7 +19,9 @@ namespace RENLAVIK.InfrastructureData
     using RENLAVIK.InfrastructureData.PartialInterface.Impl;
     using RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache;
     using RENLAVIK.InfrastructureData.DTO;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Extension;
+    using Unity.Injection;
 
     /// <summary>
     ///预留的类初始化处理类

@@ -5,11 +5,9 @@ using System.Threading.Tasks;
 using TAP.Infrastructure.Serialization;
 using StackExchange.Redis;
 using System.Runtime.Caching;
-using Microsoft.Practices.Unity;
 using TAP.Infrastructure.Redis;
 using TAP.Utility.Logger;
 using TAP.Infrastructure.Caching;
-using TAP.Infrastructure.Caching.Impl;
 
 namespace RENLAVIK.InfrastructureData.Cache
 {
@@ -67,7 +65,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                     {
                         _redis = _connFactory.GetConnectionMultiplexer();
                     }
-                    catch(RedisUnableToConnectException ex)
+                    catch(RedisConnectionException ex)
                     {
                         // Wraps the Redis-specific failure so callers only see the cache's own
                         // exception type.

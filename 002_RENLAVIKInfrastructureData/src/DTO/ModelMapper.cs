@@ -20,15 +20,19 @@ namespace RENLAVIK.InfrastructureData.DTO
             // finished.
             if (System.Threading.Interlocked.CompareExchange(ref _isInited, 1, 0) == 0)
             {
-                Mapper.CreateMap<ComponentInfo, ComponentInfoDTO>();
-                MappingOrganise();
+                Mapper.Initialize(cfg =>
+                {
+                    cfg.CreateMissingTypeMaps = true;
+                    cfg.CreateMap<ComponentInfo, ComponentInfoDTO>();
+                    MappingOrganise(cfg);
+                });
             }
         }
-        private static void MappingOrganise()
+        private static void MappingOrganise(IMapperConfigurationExpression cfg)
         {
             // MemberList.Destination makes AutoMapper's configuration check require every
             // OrganiseDTO member to be mapped.
-            Mapper.CreateMap<Organise, OrganiseDTO>(MemberList.Destination)
+            cfg.CreateMap<Organise, OrganiseDTO>(MemberList.Destination)
                 .ForMember(a => a.Status, opt => opt.MapFrom(c => c.Status.ConvertToStatusEnum()))
                 .ForMember(a => a.OrganiseName, opt => opt.MapFrom(c => c.Name))
                 .ForMember(a => a.OrganiseCode, opt => opt.MapFrom(c => c.Code))

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Web;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 namespace RENLAVIK.InfrastructureData.DbContext
 {
@@ -9,7 +9,7 @@ namespace RENLAVIK.InfrastructureData.DbContext
     /// Keeps one instance per web request in HttpContext.Items; the value goes away with the
     /// request.
     /// </summary>
-    public class HttpContextLifetimeManager : LifetimeManager
+    public class HttpContextLifetimeManager : LifetimeManager, ITypeLifetimeManager
     {
         /// <summary>
         /// A fresh object per manager gives each registration its own slot, so two registrations
@@ -17,26 +17,31 @@ namespace RENLAVIK.InfrastructureData.DbContext
         /// </summary>
         private readonly object _key = new object();
 
-        public override object GetValue()
+        public override object GetValue(ILifetimeContainer container = null)
         {
             return FindDictionary()[_key];
         }
 
-        public override void RemoveValue()
+        public override void RemoveValue(ILifetimeContainer container = null)
         {
             FindDictionary().Remove(_key);
         }
 
-        public override void SetValue(object newValue)
+        public override void SetValue(object newValue, ILifetimeContainer container = null)
         {
             FindDictionary()[_key] = newValue;
+        }
+
+        protected override LifetimeManager OnCreateLifetimeManager()
+        {
+            return new HttpContextLifetimeManager();
         }
 
         private IDictionary FindDictionary()
         {
             // Any get, set or remove outside a web request throws rather than falling back.
             if (HttpContext.Current == null)
-                throw new Exception("Use HttpContexLifetime,but HttpContext is null");
+                throw new System.Exception("Use HttpContexLifetime,but HttpContext is null");
             return HttpContext.Current.Items;
         }
     }

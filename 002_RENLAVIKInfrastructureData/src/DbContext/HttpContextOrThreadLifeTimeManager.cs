@@ -1,6 +1,5 @@
 using System.Web;
-using Microsoft.Practices.ObjectBuilder2;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 namespace RENLAVIK.InfrastructureData.DbContext
 {
@@ -8,7 +7,7 @@ namespace RENLAVIK.InfrastructureData.DbContext
     /// Chooses per call: request storage when HttpContext.Current exists, otherwise per-thread
     /// storage.
     /// </summary>
-    public class HttpContextOrThreadLifeTimeManager : LifetimeManager
+    public class HttpContextOrThreadLifeTimeManager : LifetimeManager, ITypeLifetimeManager
     {
         #region Fields
 
@@ -16,8 +15,8 @@ namespace RENLAVIK.InfrastructureData.DbContext
         /// Both stores are kept, so a value set inside a request is not visible from a non-request
         /// thread on the same thread id, and vice versa.
         /// </summary>
-        private readonly ILifetimePolicy http;
-        private readonly ILifetimePolicy noHttp;
+        private readonly LifetimeManager http;
+        private readonly LifetimeManager noHttp;
 
         #endregion
 
@@ -37,7 +36,7 @@ namespace RENLAVIK.InfrastructureData.DbContext
         /// The check runs on every call, so the same manager serves web requests and background
         /// threads alike.
         /// </summary>
-        public override object GetValue()
+        public override object GetValue(ILifetimeContainer container = null)
         {
             if (HttpContext.Current != null)
             {
@@ -46,7 +45,7 @@ namespace RENLAVIK.InfrastructureData.DbContext
             return noHttp.GetValue();
         }
 
-        public override void RemoveValue()
+        public override void RemoveValue(ILifetimeContainer container = null)
         {
             if (HttpContext.Current != null)
             {
@@ -58,7 +57,7 @@ namespace RENLAVIK.InfrastructureData.DbContext
             }
         }
 
-        public override void SetValue(object newValue)
+        public override void SetValue(object newValue, ILifetimeContainer container = null)
         {
             if (HttpContext.Current != null)
             {
@@ -68,6 +67,11 @@ namespace RENLAVIK.InfrastructureData.DbContext
             {
                 noHttp.SetValue(newValue);
             }
+        }
+
+        protected override LifetimeManager OnCreateLifetimeManager()
+        {
+            return new HttpContextOrThreadLifeTimeManager();
         }
 
         #endregion

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Remoting.Messaging;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 namespace RENLAVIK.InfrastructureData.DbContext
 {
@@ -8,26 +8,31 @@ namespace RENLAVIK.InfrastructureData.DbContext
     /// Stores the value in the logical call context under a per-manager key, so it follows the call
     /// rather than a single thread.
     /// </summary>
-    public class PerCallContextLifeTimeManager : LifetimeManager
+    public class PerCallContextLifeTimeManager : LifetimeManager, ITypeLifetimeManager
     {
         /// <summary>
         /// A new GUID per instance keeps each registration's slot distinct.
         /// </summary>
         private readonly string _key = Guid.NewGuid().ToString();
 
-        public override object GetValue()
+        public override object GetValue(ILifetimeContainer container = null)
         {
             return CallContext.GetData(_key);
         }
 
-        public override void SetValue(object newValue)
+        public override void SetValue(object newValue, ILifetimeContainer container = null)
         {
             CallContext.SetData(_key, newValue);
         }
 
-        public override void RemoveValue()
+        public override void RemoveValue(ILifetimeContainer container = null)
         {
             CallContext.FreeNamedDataSlot(_key);
+        }
+
+        protected override LifetimeManager OnCreateLifetimeManager()
+        {
+            return new PerCallContextLifeTimeManager();
         }
     }
 }

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using RENLAVIK.InfrastructureData.Constants;
+using static RENLAVIK.InfrastructureData.Constants;
 using System.Data.Entity;
 using RENLAVIK.InfrastructureData.Entity.Extensions;
 using RENLAVIK.InfrastructureData.Extension;
 using TAP.Infrastructure.Domain;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 namespace RENLAVIK.InfrastructureData.Extension
 {

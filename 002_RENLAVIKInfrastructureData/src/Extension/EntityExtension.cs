@@ -2,7 +2,7 @@ using System;
 using System.Data.Entity;
 using System.Linq;
 using System.Reflection;
-using RENLAVIK.InfrastructureData.Constants;
+using static RENLAVIK.InfrastructureData.Constants;
 using RENLAVIK.InfrastructureData.Entity;
 using TAP.Infrastructure.Domain;
 

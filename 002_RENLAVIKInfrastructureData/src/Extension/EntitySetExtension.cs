@@ -4,9 +4,9 @@ using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using RENLAVIK.Infrastructure.Domain;
+using TAP.Infrastructure.Domain;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
-using RENLAVIK.Persistence.Plugin4Ef;
+using TAP.Persistence.Plugin4Ef;
 
 namespace RENLAVIK.InfrastructureData.Extension
 {
@@ -332,9 +332,9 @@ namespace RENLAVIK.InfrastructureData.Extension
                 }
                 else
                 {
-                    // Later includes go through DbExtensions.Include(IQueryable<T>, Expression) on
+                    // Later includes go through QueryableExtensions.Include(IQueryable<T>, Expression) on
                     // the query built so far, so all navigations load in one query.
-                    iqueryAble = (from a in typeof(DbExtensions).GetMethods()
+                    iqueryAble = (from a in typeof(QueryableExtensions).GetMethods()
                                   where a.Name == "Include"
                                   let b = a.GetParameters()
                                   where b.Length == 2 && b[1].ParameterType.IsGenericType == true

@@ -8,7 +8,7 @@ namespace RENLAVIK.InfrastructureData.Extension
         /// <summary>
         /// An empty exception message is swapped for a fixed hint to read the system log.
         /// </summary>
-        public static SoltetroException CreateException(this IExceptionManager manager, Exception exception)
+        public static SoltetroException CreateException(this IExceptionManager manager, System.Exception exception)
         {
             return manager.CreateException(exception, string.IsNullOrEmpty(exception.Message) ? "请查看系统日志！" : exception.Message);
         }

@@ -70,7 +70,7 @@ namespace RENLAVIK.InfrastructureData.Extension
                 // Picks the generic Include(IQueryable<T>, Expression<Func<T, TProperty>>)
                 // overload; the string-path overload has a non-generic second parameter and is
                 // skipped.
-                var includeMethod = typeof(DbExtensions)
+                var includeMethod = typeof(QueryableExtensions)
                     .GetMethods()
                     .First(x =>
                     {

@@ -7,7 +7,6 @@ using RENLAVIK.InfrastructureData.DTO;
 using RENLAVIK.InfrastructureData.Entity;
 using RENLAVIK.InfrastructureData.Entity.Extensions;
 using TAP.Persistence;
-using TAP.Persistence.Extensions;
 using RENLAVIK.InfrastructureData.Extension;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
 using RENLAVIK.InfrastructureData.Enums;
@@ -134,7 +133,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
                 Status = ModelStateExtension.ConvertToStatusEnum(ac.Status),
                 DistrictCode = smAc != null ? smAc.DistricCode : String.Empty,
-                AccountType = (smAc != null ? AccountType.SM : AccountType.NORMAL)
+                AccountType = (smAc != null ? AccountType.SystemManager : AccountType.Normal)
             };
             return account;
         }
@@ -162,7 +161,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
                     Status = ModelStateExtension.ConvertToStatusEnum(ac.Status),
                     DistrictCode = smAc != null ? smAc.DistricCode : ac.Persons.FirstOrDefault().Organise.RegionCode,
-                    AccountType = (smAc != null ? AccountType.SM : AccountType.NORMAL)
+                    AccountType = (smAc != null ? AccountType.SystemManager : AccountType.Normal)
                 };
                 list.Add(account);
             }

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ObjectBuilder2;
-using RENLAVIK.Infrastructure.Data;
+using TAP.Infrastructure.Data;
+using TAP.Utility;
 
 
 namespace RENLAVIK.InfrastructureData.Impl
@@ -52,7 +51,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 // An unknown id gives null, not an exception.
                 return null;
             }
-            return AutoMapper.Mapper.DynamicMap<DTO.ComponentInfoDTO>(result);
+            return AutoMapper.Mapper.Map<DTO.ComponentInfoDTO>(result);
         }
 
         /// <summary>
@@ -141,7 +140,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 _appConsumeRepository.Remove(acsupportRow);
             }
             var appConsumeInfoDb = _componentInfoRepository.Get(componentInfoDto.Id);
-            var appconsumeModel = AutoMapper.Mapper.DynamicMap<Entity.ComponentInfo>(componentInfoDto);
+            var appconsumeModel = AutoMapper.Mapper.Map<Entity.ComponentInfo>(componentInfoDto);
 
             if (appConsumeInfoDb == null)
             {

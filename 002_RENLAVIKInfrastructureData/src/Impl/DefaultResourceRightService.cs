@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Microsoft.Practices.Unity;
 using TAP.Assertion;
 using TAP.Infrastructure.Collections.Generic;
 using TAP.Infrastructure.Data;
-using TAP.Infrastructure.PersistenceExtension;
-using TAP.Infrastructure.Utility;
 using RENLAVIK.InfrastructureData.DbContext;
 using RENLAVIK.InfrastructureData.Domain.Dao.Interface;
 using RENLAVIK.InfrastructureData.Domain.Exception;
@@ -21,7 +18,6 @@ using RENLAVIK.InfrastructureData.PartialInterface;
 using TAP.Persistence;
 using TAP.Utility;
 using TAP.Utility.Exceptions;
-using TAP.Utility.ExtensionOp;
 
 namespace RENLAVIK.InfrastructureData.Impl
 {
@@ -272,7 +268,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 // instead of throwing.
                 ids = roleids.Select(x => Cast.To(x, 0)).ToList();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw ExceptionManager.Instance.CreateException(e, "删除角色是遇到错误，穿入的roleid转换为int时出错。");
             }
@@ -343,6 +339,17 @@ namespace RENLAVIK.InfrastructureData.Impl
                       .ToList();
             }
         }
+        IList<UserDTO> IResourceRightService.GetResourceOwnedUsers(string resId, string resourceTypeCode, string operationCode)
+        {
+            // The users holding the right directly, and the users of the roles holding it.
+            var resid = resourceTypeCode + resId;
+            var owners = _resourceRepo.Find(x => x.ResId == resid && x.Purview == operationCode).ToList();
+            var roleLinks = owners.Where(x => x.HostType == "ROLE").Select(x => "ROLE:" + x.HostId).ToList();
+            var userIds = owners.Where(x => x.HostType == "USER").Select(x => x.HostId)
+                .Concat(_resourceRepo.Find(x => x.HostType == "USER" && roleLinks.Contains(x.ResId)).Select(x => x.HostId).ToList());
+            return _userService.GetUsers(userIds.Distinct().ToArray());
+        }
+
         IList<ResourceRightDTO> IResourceRightService.GetRoleRightsByBusinessid(string businessid)
         {
             using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
@@ -466,7 +473,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                         roleidvalue = ef.For<IRoleDao>(_roleDao).AddRoleForAllOrganiseUsers(orgid);
                         ef.SaveChanges();
                     }
-                    catch (Exception ex)
+                    catch (System.Exception ex)
                     {
                         throw ExceptionManager.Instance.CreateException(ex, string.Format("在自动为机构创建机构内一般用户角色时出错！orgid:{0}", orgid));
                     }

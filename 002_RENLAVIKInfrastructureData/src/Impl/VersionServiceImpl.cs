@@ -40,7 +40,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 if (version == null)
                     return null;
 
-                var result = Mapper.DynamicMap<VersionInfo, VersionDTO>(version);
+                var result = Mapper.Map<VersionInfo, VersionDTO>(version);
                 return result;
             }
         }

@@ -119,7 +119,7 @@ namespace RENLAVIK.InfrastructureData.Entity.Extensions
         /// "D" gives the enum's numeric value; "A" gives K, D, H or A; any other format, or an enum
         /// value not listed, gives null.
         /// </summary>
-        public static string ToFormatString(this ModelStateEnum obj, string format)
+        public static string ToFormatString(this ModelStateEnum obj, string format = "D")
         {
             switch (format)
             {

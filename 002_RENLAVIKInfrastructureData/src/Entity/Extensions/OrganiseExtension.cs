@@ -1,8 +1,5 @@
 using AutoMapper;
-using RENLAVIK.InfrastructureData.Domain.Service.OrganiseManager.Interface;
 using RENLAVIK.InfrastructureData.DTO;
-using RENLAVIK.InfrastructureData.Interface;
-using RENLAVIK.InfrastructureData.QueryCondition;
 using TAP.Persistence;
 using TAP.Utility;
 

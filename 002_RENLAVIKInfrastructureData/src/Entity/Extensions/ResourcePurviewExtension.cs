@@ -6,7 +6,6 @@ using RENLAVIK.InfrastructureData.Extension;
 using TAP.Persistence;
 using TAP.Utility;
 using RENLAVIK.InfrastructureData.Domain.Exception;
-using RENLAVIK.InfrastructureData.DTO.QueryParam;
 using RENLAVIK.InfrastructureData.Enums;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
 

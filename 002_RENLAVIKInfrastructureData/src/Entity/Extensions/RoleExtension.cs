@@ -1,10 +1,7 @@
-using TAP.AccreditManager.Domain.Model;
 using RENLAVIK.InfrastructureData.DTO;
-using RENLAVIK.InfrastructureData.Entity.Property;
 using TAP.Utility;
 using RENLAVIK.InfrastructureData.Extension;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
-using RENLAVIK.InfrastructureData.Domain.Service.OrganiseManager.Interface;
 
 namespace RENLAVIK.InfrastructureData.Entity.Extensions
 {

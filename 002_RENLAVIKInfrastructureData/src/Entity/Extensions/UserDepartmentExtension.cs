@@ -41,7 +41,7 @@ namespace RENLAVIK.InfrastructureData.Entity.Extensions {
                 // A ShiYe unit must have a parent organisation, because the DTO's organisation and
                 // region fields come from that parent.
                 if (null == organize) {
-                    throw Utility.Exceptions.ExceptionManager.Instance.CreateException(new ArgumentOutOfRangeException(),
+                    throw TAP.Utility.Exceptions.ExceptionManager.Instance.CreateException(new ArgumentOutOfRangeException(),
                         string.Format("userid为{0}的UserDeparment记录对应的organise记录没有对应的superid的organise记录。此人所在的事业单位没有关联的行政机关。",
                         data.Id));
                 }

@@ -1,8 +1,8 @@
 using System.ComponentModel.Composition;
 using System.Data.Entity.ModelConfiguration;
-using RENLAVIK.Persistence;
+using TAP.Persistence;
 using RENLAVIK.InfrastructureData.Entity;
-using RENLAVIK.Persistence.Plugin4Ef;
+using TAP.Persistence.Plugin4Ef;
 
 namespace RENLAVIK.InfrastructureData.Mapping.Parts
 {

@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Data.Entity.ModelConfiguration;
-using RENLAVIK.Persistence;
-using RENLAVIK.Persistence.Plugin4Ef;
+using TAP.Persistence;
+using TAP.Persistence.Plugin4Ef;
 using RENLAVIK.InfrastructureData.Entity;
 
 namespace RENLAVIK.InfrastructureData.Mapping.Parts

@@ -9,7 +9,6 @@ using RENLAVIK.InfrastructureData.Extension;
 using TAP.Persistence;
 using TAP.Utility;
 using TAP.Utility.Exceptions;
-using TAP.Utility.Extensions;
 
 namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 {
@@ -54,7 +53,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			dept.OrderNo = (db.List<Department>()
 				.Status(ModelStateEnum.Enable)
 				.Where(x => x.OrganiseId == dept.OrganiseId)
-				.Max(x => x.OrderNo) + 1) ?? 0;
+				.Max(x => (int?)x.OrderNo) + 1) ?? 0;
 			// Only added to the set; saving is left to whoever owns the context.
 			db.List<Department>().Add(dept);
 			return dept.Id;

@@ -54,7 +54,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			userDepartment.Status = ModelStateEnum.Enable.ToFormatString("D");
 			userDepartment.StatusTime = new DateTime?(DateTime.Now);
 			int? maxOrderNo = (from x in db.List<UserDepartment>(x => x.DepartmentId == userDepartment.DepartmentId).Status(ModelStateEnum.Enable)
-			select x.OrderNo).Max<int?>();
+			select (int?)x.OrderNo).Max<int?>();
 			userDepartment.OrderNo = (maxOrderNo + 1).GetValueOrDefault();
 			db.List<UserDepartment>().Add(userDepartment);
 			return userDepartment.Id;

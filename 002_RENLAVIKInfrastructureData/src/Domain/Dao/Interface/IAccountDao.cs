@@ -22,7 +22,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Interface
 
         void MapPersonAccount(string accountId,string personId);
 
-        void DeleteAccount(string accountId, string loginId);
+        void DeleteAccount(string accountId, string loginId = null);
 
         void DeleteSystemManager(string districtCode);
 

@@ -29,7 +29,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             this.districtRepository = districtRepository;
         }
 
-        IList<DistrictDTO> IDistrictService.GetAncestorDistricts(string id, bool includeSelf = true, int level = int.MaxValue, params string[] grades)
+        IList<DistrictDTO> IDistrictService.GetAncestorDistricts(string id, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
         {
             // Ancestors are found by walking SuperId from the region with this id; the grade
             // filter runs afterwards, so skipped grades still count towards level.
@@ -41,13 +41,13 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return result;
         }
 
-        IList<DistrictDTO> IDistrictService.GetAncestorDistrictsWithCode(string code, bool includeSelf = true, int level = int.MaxValue, params string[] grades)
+        IList<DistrictDTO> IDistrictService.GetAncestorDistrictsWithCode(string code, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
         {
             string id = GetDistrictId(code);
             return ((IDistrictService)this).GetAncestorDistricts(id, includeSelf, level, grades);
         }
 
-        IList<DistrictDTO> IDistrictService.GetChildernDistricts(string id, bool includeSelf = true, int level = int.MaxValue, params string[] grades)
+        IList<DistrictDTO> IDistrictService.GetChildernDistricts(string id, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
         {
             var result = GetAllDistricts().GetDescendants(x => x.Id == id, x => x.Id, x => x.SuperId, includeSelf, level);
             if (grades != null && grades.Any())
@@ -57,7 +57,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return result;
         }
 
-        IList<DistrictDTO> IDistrictService.GetChildernDistrictsWithCode(string code, bool includeSelf = true, int level = int.MaxValue, params string[] grades)
+        IList<DistrictDTO> IDistrictService.GetChildernDistrictsWithCode(string code, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
         {
             string id = GetDistrictId(code);
             return ((IDistrictService)this).GetChildernDistricts(id, includeSelf, level, grades);
@@ -74,12 +74,12 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return ((IDistrictService)this).GetDistrict(id);
         }
 
-        IList<DistrictDTO> IDistrictService.GetDistricts(params string[] ids)
+        IList<DistrictDTO> IDistrictService.GetDistricts(string[] ids)
         {
             return GetDistricts(ids);
         }
 
-        IList<DistrictDTO> IDistrictService.GetDistrictsWithCode(params string[] codes)
+        IList<DistrictDTO> IDistrictService.GetDistrictsWithCode(string[] codes)
         {
             // Unknown codes become null ids, which match no region, so the result can hold fewer
             // entries than codes.
@@ -87,7 +87,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return ((IDistrictService)this).GetDistricts(ids);
         }
 
-        IList<DistrictDTO> IDistrictService.GetRelatedDistricts(string id, bool includeSelf = false, params string[] grades)
+        IList<DistrictDTO> IDistrictService.GetRelatedDistricts(string id, bool includeSelf = false, string[] grades = null)
         {
             IDistrictService me = this;
             var ancestors = me.GetAncestorDistricts(id, includeSelf, int.MaxValue, grades);
@@ -98,7 +98,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return ancestors.Union(children, new GeneralEqualityComparer<DistrictDTO, string>(x => x.Id)).ToList();
         }
 
-        IList<DistrictDTO> IDistrictService.GetRelatedDistrictsWithCode(string code, bool includeSelf = false, params string[] grades)
+        IList<DistrictDTO> IDistrictService.GetRelatedDistrictsWithCode(string code, bool includeSelf = false, string[] grades = null)
         {
             string id = GetDistrictId(code);
             return ((IDistrictService)this).GetRelatedDistricts(id, includeSelf, grades);

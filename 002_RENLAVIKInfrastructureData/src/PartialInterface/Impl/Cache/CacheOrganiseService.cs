@@ -1,5 +1,4 @@
-using RENLAVIK.Extension;
-using RENLAVIK.Infrastructure.Data;
+using TAP.Infrastructure.Data;
 using RENLAVIK.InfrastructureData.Cache;
 using RENLAVIK.InfrastructureData.DTO;
 using RENLAVIK.InfrastructureData.Entity;

@@ -1,4 +1,4 @@
-using RENLAVIK.Utility.Plus4MEF;
+using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
 {

@@ -1,6 +1,4 @@
-using RENLAVIK.Utility.Plus4MEF.Service;
-using RENLAVIK.Utility.Plus4MEF;
-using RENLAVIK.Utility.Plus4MEF.Interface;
+using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
 {

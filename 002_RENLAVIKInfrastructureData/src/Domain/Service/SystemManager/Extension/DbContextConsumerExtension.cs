@@ -1,6 +1,6 @@
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
 {
-    using Persistence;
+    using TAP.Persistence;
     using TAP.Infrastructure.Dependency;
 
     internal static class DbContextConsumerExtension

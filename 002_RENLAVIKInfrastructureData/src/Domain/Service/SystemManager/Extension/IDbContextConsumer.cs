@@ -1,4 +1,4 @@
-using RENLAVIK.Persistence;
+using TAP.Persistence;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
 {

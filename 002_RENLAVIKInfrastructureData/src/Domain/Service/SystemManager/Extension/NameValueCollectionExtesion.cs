@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
 {
-    using Utility;
+    using TAP.Utility;
     internal static class NameValueCollectionExtesion
     {
         /// <summary>
@@ -26,7 +26,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
         /// The keys must exist and their values must be non-empty; either failure raises
         /// ArgumentNullException naming the key.
         /// </summary>
-        public static void ValuesNotNull(this NameValueCollection data, IEnumerable<string> keys)
+        public static void ValuesNotNull(this NameValueCollection data, params string[] keys)
         {
             data.RequireKeys(keys);
             foreach (string key in keys)

@@ -16,7 +16,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
         /// Gives each id a new order number by its position. With orderBase 1, ids [a,b,c] get 2, 3
         /// and 4, because the base and the index are both offset by one.
         /// </summary>
-        public static void OrderItem<T, TKey>(string[] orderIds, int orderBase = 1) 
+        public static void OrderItem<T, TKey>(this string[] orderIds, int orderBase = 1) 
             where T : class, IEntity<TKey>, IOrderModel
         {
             // Each id is converted to the key type, and a failed conversion gives default(TKey).

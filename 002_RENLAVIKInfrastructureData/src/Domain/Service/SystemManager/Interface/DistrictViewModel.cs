@@ -1,8 +1,8 @@
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
 {
     using Entity;
-    using Infrastructure.Domain;
-    using Utility;
+    using TAP.Infrastructure.Domain;
+    using TAP.Utility;
 
     /// <summary>
     /// 行政区划视图

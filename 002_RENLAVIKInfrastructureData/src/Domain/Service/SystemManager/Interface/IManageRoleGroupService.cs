@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using RENLAVIK.Utility.Plus4MEF;
+using TAP.Utility.Plus4MEF;
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
 {
     /// <summary>

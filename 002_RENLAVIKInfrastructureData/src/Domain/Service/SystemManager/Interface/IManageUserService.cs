@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using RENLAVIK.Utility.Plus4MEF;
+using TAP.Utility.Plus4MEF;
 using RENLAVIK.InfrastructureData.DTO;
-using RENLAVIK.Persistence.Extensions;
 using RENLAVIK.InfrastructureData.Entity;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface

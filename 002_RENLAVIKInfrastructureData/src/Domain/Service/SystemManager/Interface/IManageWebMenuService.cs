@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using RENLAVIK.InfrastructureData.DTO;
-using RENLAVIK.Utility.Plus4MEF;
+using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
 {

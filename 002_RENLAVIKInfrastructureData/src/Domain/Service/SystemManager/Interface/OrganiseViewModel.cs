@@ -6,9 +6,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
     using Entity.Extensions;
     using Enums;
     using InfrastructureData.Entity;
-    using Infrastructure.Domain;
-    using Utility;
-    using Utility.Auxiliary;
+    using TAP.Infrastructure.Domain;
+    using TAP.Utility;
 
     /// <summary>
     /// 组织机构视图

@@ -1,4 +1,3 @@
-using TAP.Infrastructure.DataTransferObject;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
 {

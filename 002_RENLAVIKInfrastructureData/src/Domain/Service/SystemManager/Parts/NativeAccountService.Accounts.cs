@@ -388,6 +388,6 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         /// <summary>
         /// 消息处理中心
         /// </summary>
-        private IMsgCenter _msgCenter = Infrastructure.Dependency.DependencyContainerFactory.Resolve<IMsgCenter>();
+        private IMsgCenter _msgCenter = TAP.Infrastructure.Dependency.DependencyContainerFactory.Resolve<IMsgCenter>();
     }
 }

@@ -2,18 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using Com.TAP.BaseComponent.Log;
-using TAP.Data.Extension;
-using TAP.Data.Query;
-using TAP.Exception;
 using RENLAVIK.InfrastructureData.Domain.Exception;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
 using RENLAVIK.InfrastructureData.Entity;
 using RENLAVIK.InfrastructureData.Extension;
-using RENLAVIK.InfrastructureData.ExtLibrary.Log;
-using RENLAVIK.InfrastructureData.Resource.Localization;
 using TAP.Persistence;
-using TAP.Persistence.Extensions;
 using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts {

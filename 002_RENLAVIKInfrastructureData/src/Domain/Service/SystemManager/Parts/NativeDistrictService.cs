@@ -18,7 +18,7 @@ using TAP.Infrastructure.Dependency;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 {
-    internal class NativeDistrictService : IManageDistrictService, ISaveItemOrderService, ITlwComponent
+    internal class NativeDistrictService : IManageDistrictService, ISaveItemOrderService, ISoltetroComponent
     {
         private readonly IMsgCenter _msgCenter = DependencyContainerFactory.Resolve<IMsgCenter>();
 
@@ -205,7 +205,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         {
             using (var context = DbFactory.Instance.GetDbContext())
             {
-                return context.Get<District>(x => x.Id == id).ConvertViewModel();
+                return context.Get<District>(x => x.Id == id).ConvertViewModel<District, DistrictViewModel>();
             }
         }
 
@@ -246,7 +246,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                     query = query.Where(x => grades.Contains(x.Grade));
                 }
                 // The query is materialised first so ConvertViewModel runs in memory.
-                return query.ToList().Select(x => x.ConvertViewModel()).ToList();
+                return query.ToList().Select(x => x.ConvertViewModel<District, DistrictViewModel>()).ToList();
             }
         }
 
@@ -254,7 +254,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         {
             using (var context = DbFactory.Instance.GetDbContext())
             {
-                return context.List<District>().Status(ModelStateEnum.Enable).ToList().Select(x => x.ConvertViewModel()).ToList();
+                return context.List<District>().Status(ModelStateEnum.Enable).ToList().Select(x => x.ConvertViewModel<District, DistrictViewModel>()).ToList();
             }
         }
     }

@@ -10,13 +10,13 @@ using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 {
-    internal class NativeHolidayService : IManageHolidayService, ITlwComponent
+    internal class NativeHolidayService : IManageHolidayService, ISoltetroComponent
     {
         IList<HolidayViewModel> IManageHolidayService.GetAdllHolidays()
         {
             using (var context = DbFactory.Instance.GetDbContext())
             {
-                return context.List<Holiday>().ToList().Select(x => x.ConvertViewModel()).ToList();
+                return context.List<Holiday>().ToList().Select(x => x.ConvertViewModel<Holiday, HolidayViewModel>()).ToList();
             }
         }
 
@@ -28,10 +28,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 {
                     // Holiday Id is the date itself, so filtering and ordering by Id works by
                     // calendar day.
-                    return context.List<Holiday>().Where(x => x.Id.Year == year && x.Id.Month == month).OrderBy(x => x.Id).ToList().Select(x => x.ConvertViewModel()).ToList();
+                    return context.List<Holiday>().Where(x => x.Id.Year == year && x.Id.Month == month).OrderBy(x => x.Id).ToList().Select(x => x.ConvertViewModel<Holiday, HolidayViewModel>()).ToList();
 
                 }
-                return context.List<Holiday>().Where(x => x.Id.Year == year).OrderBy(x => x.Id).ToList().Select(x => x.ConvertViewModel()).ToList();
+                return context.List<Holiday>().Where(x => x.Id.Year == year).OrderBy(x => x.Id).ToList().Select(x => x.ConvertViewModel<Holiday, HolidayViewModel>()).ToList();
             }
         }
 

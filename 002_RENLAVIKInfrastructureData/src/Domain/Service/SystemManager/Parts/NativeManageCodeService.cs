@@ -17,7 +17,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 	/// Every change is saved in its own context and then announced on the message hub by type name,
 	/// so cached copies of that dictionary refresh.
 	/// </summary>
-	class NativeManageCodeService:IManageCodeService, ITlwComponent
+	class NativeManageCodeService:IManageCodeService, ISoltetroComponent
 	{
 		private readonly IMsgCenter _msgCenter = DependencyContainerFactory.Resolve<IMsgCenter>();
 

@@ -15,10 +15,11 @@ using RENLAVIK.InfrastructureData.Enums;
 using RENLAVIK.InfrastructureData.Extension;
 using TAP.Persistence;
 using TAP.Utility;
+using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 {
-	internal class NativeOrganiseService : IManageOrganiseService, ISaveItemOrderService, TAP.Utility.Plus4MEF.ITlwComponent
+	internal class NativeOrganiseService : IManageOrganiseService, ISaveItemOrderService, ISoltetroComponent
 	{
 
 		OrganiseViewModel IManageOrganiseService.GetOrganise(string orgId)
@@ -61,7 +62,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 			// straight to the DAO.
 			if (string.IsNullOrEmpty(info.DistrictCode))
 			{
-				throw Utility.Exceptions.ExceptionManager.Instance.CreateException(new
+				throw TAP.Utility.Exceptions.ExceptionManager.Instance.CreateException(new
 				   ArgumentNullException("行政区划代码"), "添加机构时，行政区划代码为空。");
 			}
 			using (var db = DbFactory.Instance.GetDbContext())
@@ -137,7 +138,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 				var org = db.Get<Organise>(x => x.Id == id);
 				if (org == null)
 				{
-					throw Utility.Exceptions.ExceptionManager.Instance.CreateException(
+					throw TAP.Utility.Exceptions.ExceptionManager.Instance.CreateException(
 						new
 						 EntityNotFoundException<Organise>(id),
 						"删除机构时没有找到对应机构Id的机构");

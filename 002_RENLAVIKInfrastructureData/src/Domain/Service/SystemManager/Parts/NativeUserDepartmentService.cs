@@ -24,7 +24,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
     /// <summary>
     /// 本地用户服务
     /// </summary>
-    internal class NativeUserDepartmentService : IManageUserDepartmentService, ISaveItemOrderService, ITlwComponent
+    internal class NativeUserDepartmentService : IManageUserDepartmentService, ISaveItemOrderService, ISoltetroComponent
     {
         #region 消息中心
         private readonly IMsgCenter msgCenter = DependencyContainerFactory.Resolve<IMsgCenter>();

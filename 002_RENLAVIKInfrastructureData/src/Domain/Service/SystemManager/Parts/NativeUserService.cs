@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data.Entity;
 using System.Linq;
-using RENLAVIK.Assertion;
+using TAP.Assertion;
 using RENLAVIK.InfrastructureData.DbContext;
 using RENLAVIK.InfrastructureData.Domain.Dao.Interface;
 using RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface;
@@ -14,10 +14,10 @@ using RENLAVIK.InfrastructureData.Entity.Extensions;
 using RENLAVIK.InfrastructureData.Enums;
 using RENLAVIK.InfrastructureData.Extension;
 using RENLAVIK.InfrastructureData.PartialInterface;
-using RENLAVIK.Infrastructure.Dependency;
-using RENLAVIK.Persistence;
-using RENLAVIK.Utility;
-using RENLAVIK.Utility.Plus4MEF;
+using TAP.Infrastructure.Dependency;
+using TAP.Persistence;
+using TAP.Utility;
+using TAP.Utility.Plus4MEF;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 {
@@ -78,7 +78,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                     return x.ConvertToUserViewModel();
                 }).ToList().Concat(personList.Select(x =>
                 {
-                    return x.ConvertViewModel<UserViewModel>();
+                    return x.ConvertViewModel<Person, UserViewModel>();
                 })).ToList();
             }
         }
@@ -140,7 +140,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 {
                     _mDeptService.SetLeader(param.DepartmentId, person.Id, userDepartmentId);
                 }
-                var orgs = _organizationFullService.GetAncestorOrganizations(person.OrganiseId, true, orgType: 1).Where(x => x.OrganiseNature == OrganizationNature.Administraion);
+                var orgs = _organizationFullService.GetAncestorOrganizations(person.OrganiseId, true).Where(x => x.OrganiseNature == OrganizationNature.Administraion);
                 //业务团队只能是一级机构，所以如果只有两个行政机构，那肯定是一级了
                 var org = orgs.Count() == 2 ? orgs.First(x => x.Id == person.OrganiseId) : orgs.First();
                 // Fails loudly rather than mapping roles against a missing organisation.
@@ -309,7 +309,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         {
             using (IEfContext context = DbFactory.Instance.GetDbContext())
             {
-              return  context.List<Person>().FirstOrDefault(x => x.Idcd == idcd && x.OrganiseId == orgid).ConvertViewModel<PersonViewModel>();
+              return  context.List<Person>().FirstOrDefault(x => x.Idcd == idcd && x.OrganiseId == orgid).ConvertViewModel<Person, PersonViewModel>();
             }
         }
 

@@ -9,7 +9,6 @@ using RENLAVIK.InfrastructureData.DTO;
 using RENLAVIK.InfrastructureData.Entity;
 using TAP.Persistence;
 using TAP.Utility.Plus4MEF;
-using TAP.Utility.Plus4MEF.PluginAttribute;
 using TAP.Utility;
 using RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface;
 using TAP.Infrastructure.Dependency;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
-using RENLAVIK.Utility;
+using TAP.Utility;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
 {

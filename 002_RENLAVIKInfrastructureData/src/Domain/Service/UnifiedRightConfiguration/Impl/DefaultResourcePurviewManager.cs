@@ -6,9 +6,9 @@ using RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Extension;
 using RENLAVIK.InfrastructureData.Entity;
-using RENLAVIK.Infrastructure.Dependency;
-using RENLAVIK.Persistence;
-using RENLAVIK.Utility;
+using TAP.Infrastructure.Dependency;
+using TAP.Persistence;
+using TAP.Utility;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
 {

@@ -5,8 +5,8 @@ using System.Linq;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Extension;
 using RENLAVIK.InfrastructureData.Entity;
-using RENLAVIK.Persistence;
-using RENLAVIK.Utility;
+using TAP.Persistence;
+using TAP.Utility;
 using Role = RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO.Role;
 using User = RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO.User;
 using EntityRole = RENLAVIK.InfrastructureData.Entity.Role;
@@ -344,7 +344,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                     return data;
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 throw ex;
             }

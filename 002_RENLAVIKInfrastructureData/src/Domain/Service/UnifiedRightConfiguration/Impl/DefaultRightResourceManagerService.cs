@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENLAVIK.Data;
 using RENLAVIK.InfrastructureData.DTO;
 using RENLAVIK.InfrastructureData.Entity;
 using RENLAVIK.InfrastructureData.Extension;
-using RENLAVIK.Persistence;
-using RENLAVIK.Utility;
-using RENLAVIK.Utility.Logger;
+using TAP.Persistence;
+using TAP.Utility;
+using TAP.Utility.Logger;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
 {
@@ -140,17 +139,17 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                     result.AddRange(rights);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 LoggerManager.Error("读取子系统资源时出现错误", e);
-                throw new Exception("读取子系统资源时出现错误，请确定设置了正确的上传方式与上传参数", e);
+                throw new System.Exception("读取子系统资源时出现错误，请确定设置了正确的上传方式与上传参数", e);
             }
 
             // A single row with a blank Id or Name rejects the whole result, so nothing partial is
             // returned.
             if (result.Any(x => string.IsNullOrEmpty(x.Id) || string.IsNullOrEmpty(x.Name)))
             {
-                throw new Exception("上传的资源存在Id或Name为空的属性，请检查上传方式与上传参数。");
+                throw new System.Exception("上传的资源存在Id或Name为空的属性，请检查上传方式与上传参数。");
             }
             return result;
         }

@@ -4,7 +4,7 @@ using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Extension;
 using RENLAVIK.InfrastructureData.DTO;
-using RENLAVIK.Infrastructure.Dependency;
+using TAP.Infrastructure.Dependency;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
 {

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using RENLAVIK.Data;
 using RENLAVIK.InfrastructureData.Entity;
-using RENLAVIK.Persistence;
-using RENLAVIK.Utility;
+using TAP.Persistence;
+using TAP.Utility;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
 {

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using RENLAVIK.Data;
 using RENLAVIK.InfrastructureData.DTO;
-using RENLAVIK.Persistence;
+using TAP.Persistence;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
 {
