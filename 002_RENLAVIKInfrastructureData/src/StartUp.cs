@@ -192,6 +192,7 @@ namespace RENLAVIK.InfrastructureData
 
 
             Container.RegisterType<IOrganiseGradeService, OrganiseGradeService>();
+            Container.RegisterType<IVersionService, VersionServiceImpl>();
         }
 
       
