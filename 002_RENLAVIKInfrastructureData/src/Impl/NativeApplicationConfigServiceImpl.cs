@@ -79,6 +79,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                             OrgId = appConfig.OrgId,
                             Remark = appConfig.Remark,
                             State = ParseAppConfigState(appConfig.StateStr),
+                            Enabled = ParseAppConfigState(appConfig.StateStr) == ApplicationConfigState.Enabled,
                             WebRoot = appConfig.WebRoot
                         };
             
