@@ -175,7 +175,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts {
                             AfternoonBeginTime = x.AfternoonBeginTime,
                             AfternoonEndTime = x.AfternoonEndTime,
                             MorningBeginTime = x.MorningBeginTime,
-                            MorningEndTime = x.MorningEndTime
+                            MorningEndTime = x.MorningEndTime,
+                            WorkHours = x.WorkHours
                         } ) ;
                 db.List<DaylightConfig>( ).AddRange( lastDaylight );
                 db.SaveChanges( );

@@ -39,9 +39,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         {
             using (var context = DbFactory.Instance.GetDbContext())
             {
-                // Compares only the date part of stored Ids with the whole of date, so a date with
-                // a time of day never matches.
-                return context.List<Holiday>().Any(x => x.Id.Date == date);
+                // Stored Ids are dates at midnight, so only the date part of date is compared.
+                return context.List<Holiday>().Any(x => x.Id == date.Date);
             }
         }
 
