@@ -19,7 +19,8 @@ namespace RENLAVIK.InfrastructureData.DbContext
 
         public override object GetValue(ILifetimeContainer container = null)
         {
-            return FindDictionary()[_key];
+            // Unity 5 takes null for a stored null; NoValue makes it create the instance.
+            return FindDictionary()[_key] ?? NoValue;
         }
 
         public override void RemoveValue(ILifetimeContainer container = null)

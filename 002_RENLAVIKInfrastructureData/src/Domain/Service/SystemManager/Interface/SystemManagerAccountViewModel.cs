@@ -71,7 +71,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         }
 
         /// <summary>
-        /// The Status test here is "0" for enabled, the reverse of the base class's "1".
+        /// As in the base class, Status "1" means enabled.
         /// </summary>
         public SystemManagerAccountViewModel CreateInstance(SystemManagerAccount x, params object[] para)
         {
@@ -84,7 +84,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
                 LastLoginTime = x.AccountPrivate.LastLoginTime,
                 LoginId = x.LoginId,
                 MappedAccount = string.Format("{0}/{1}", x.Persons.Count(a => a.Status == "1"), x.Persons.Count),
-                Status = x.Status == "0" ? ModelStateEnum.Enable : ModelStateEnum.Disable,
+                Status = x.Status == "1" ? ModelStateEnum.Enable : ModelStateEnum.Disable,
                 Persons = x.Persons.AsQueryable().Include(c => c.UserDepartments).ToList()
             };
         }
