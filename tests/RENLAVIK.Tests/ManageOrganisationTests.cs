@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using RENLAVIK.InfrastructureData.Domain.Exception;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
 using RENLAVIK.InfrastructureData.Enums;
 using TAP.Utility.Exceptions;
@@ -37,7 +38,7 @@ namespace RENLAVIK.Tests
         /// <summary>A person with an account, in the department if one is given; returns the person id.</summary>
         internal static string AddPerson(string orgId, string name, string loginId, string deptId = null, string isLeader = "0")
         {
-            return InRequest(() => Get<IManageUserService>().AddPerson(Form("OrganiseId", orgId, "UserName", name, "LoginId", loginId, "Idcd", loginId,
+            return OnOwnThread(() => Get<IManageUserService>().AddPerson(Form("OrganiseId", orgId, "UserName", name, "LoginId", loginId, "Idcd", loginId,
                 "DepartmentId", deptId, "Duty", "科员", "IsLeader", isLeader)));
         }
 
@@ -45,7 +46,7 @@ namespace RENLAVIK.Tests
         /// Runs the call as a caller of its own: outside a web request the services that keep a
         /// unit of work (people, departments) keep one per thread, so a new thread gets a fresh one.
         /// </summary>
-        internal static T InRequest<T>(Func<T> call)
+        internal static T OnOwnThread<T>(Func<T> call)
         {
             var result = default(T);
             Exception error = null;
@@ -69,9 +70,9 @@ namespace RENLAVIK.Tests
             return result;
         }
 
-        internal static void InRequest(Action call)
+        internal static void OnOwnThread(Action call)
         {
-            InRequest(() => { call(); return 0; });
+            OnOwnThread(() => { call(); return 0; });
         }
 
         internal static string Office(string orgId)
@@ -88,7 +89,7 @@ namespace RENLAVIK.Tests
             var city2 = AddDistrict("J31", "980200", "市级");
             Assert.Equal(province, manage.GetDistrict(city).SuperId);
             Assert.Equal("J31区980000", manage.GetDistrict(city).SuperName);
-            Assert.Equal(new[] { city, city2 }, manage.GetChildrenDistrict(province, new[] { "市级" }).Select(x => x.Id).OrderBy(x => x));
+            Assert.Equal(new[] { city, city2 }.OrderBy(x => x), manage.GetChildrenDistrict(province, new[] { "市级" }).Select(x => x.Id).OrderBy(x => x));
             Assert.True(manage.NameIsExists("J31区980100"));
             Assert.True(manage.CodeIsExists("980200"));
 
@@ -175,7 +176,7 @@ namespace RENLAVIK.Tests
             // A second post, in the section, beside the one in the office.
             liUser.Mobile = "138";
             liUser.LoginId = "J38-li2";
-            InRequest(() => Get<IManageUserService>().ModifyPersonWitdDutys(liUser, new[]
+            OnOwnThread(() => Get<IManageUserService>().ModifyPersonWitdDutys(liUser, new[]
             {
                 new UserDepartmentView { UserId = liUser.UserId, PersonId = li, DepartmentId = office, Duty = "科员" },
                 new UserDepartmentView { UserId = "", PersonId = li, DepartmentId = section, Duty = "J38兼职", OrganiseId = org }
@@ -190,13 +191,13 @@ namespace RENLAVIK.Tests
             Assert.Equal(zhang, Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == office).LeaderId);
             Assert.Equal(new[] { "J38张" }, manage.GetUserLikeUserName("J38张", org).Select(x => x.UserName));
 
-            InRequest(() => Get<IManageUserService>().ModifyPerson(Form("PersonId", zhang, "Tel", "38", "oldLoginId", "J38-zhang", "LoginId", "J38-zhang", "AccountId", zhangUser.AccountId)));
+            OnOwnThread(() => Get<IManageUserService>().ModifyPerson(Form("PersonId", zhang, "Tel", "38", "oldLoginId", "J38-zhang", "LoginId", "J38-zhang", "AccountId", zhangUser.AccountId)));
             Assert.Equal("38", manage.GetUser(zhangUser.UserId).Tel);
 
             ((ISaveItemOrderService)manage).OrderItem(office, new[] { zhangUser.UserId, liUser.UserId });
             Assert.Equal(new[] { "J38张", "J38李" }, manage.GetUsersByDepartmentId(office).Select(x => x.UserName));
 
-            InRequest(() => Get<IManageUserService>().DeletePerson(zhang, org));
+            OnOwnThread(() => Get<IManageUserService>().DeletePerson(zhang, org));
             Assert.Equal(new[] { "J38李", "J38李" }, manage.GetUsersByOrginaseId(org).Select(x => x.UserName));
             Assert.False(Get<IManageAccountService>().LoginIdExists("J38-zhang"));
             Assert.Null(Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == office).LeaderId);
@@ -209,6 +210,199 @@ namespace RENLAVIK.Tests
             Assert.Throws<ArgumentNullException>(() => manage.AddPerson(Form("UserName", "J38无", "LoginId", "J38-none")));
             Assert.Throws<ArgumentNullException>(() => manage.AddPerson(Form("OrganiseId", "-38", "UserName", "J38无", "LoginId", "")));
             Assert.False(manage.IdcdExists("J38-none", null));
+        }
+
+        [Fact]
+        public void J30_departments_are_added_modified_ordered_led_turned_into_organisations_and_back_and_disabled()
+        {
+            var manage = Get<IManageDepartmentSerice>();
+            AddDistrict("J30", "993001");
+            var org = AddOrganise("J30", "993001", "局");
+            var office = Office(org);
+            var section = manage.AddDepartment(Form("OrganiseId", org, "DepartmentName", "J30科", "DepartmentCode", "11", "DeptKind", "业务部门", "Abbr", "科"));
+            Assert.Equal(new[] { "办公室", "J30科" }, manage.GetDepartmentsByOrganiseId(org).Select(x => x.DepartmentName));
+            Assert.Equal(section, manage.ModifyDepartment(Form("Id", section, "DepartmentName", "J30业务科", "DepartmentCode", "11", "Tel", "30")));
+            var modified = manage.GetDepartmentsByOrganiseId(org).Single(x => x.Id == section);
+            Assert.Equal(new[] { "J30业务科", "11", "30" }, new[] { modified.DepartmentName, modified.DepartmentCode, modified.Tel });
+            Assert.Equal(new[] { "12", "20", "12" }, new[] { manage.GetSuggestCode("11", org), manage.GetSuggestCode("20", org), manage.GetSuggestCode("", org) });
+
+            manage.OrderItem(org, new[] { section, office });
+            Assert.Equal(new[] { section, office }, manage.GetDepartmentsByOrganiseId(org).Select(x => x.Id));
+
+            var wang = AddPerson(org, "J30王", "J30-wang", section);
+            OnOwnThread(() => Get<IManageDepartmentSerice>().SetLeader(section, wang));
+            var led = manage.GetDepartmentsByOrganiseId(org).Single(x => x.Id == section);
+            Assert.Equal(new[] { wang, "J30王" }, new[] { led.LeaderId, led.LeaderName });
+
+            manage.ChangeDepartmentIntoOrganise(Form("OrganiseCode", "J30所", "OrganiseName", "J30所", "Abbr", "所", "SuperId", org), section, org);
+            var institute = Get<IManageOrganiseService>().GetChildrenOrganise(org).Single();
+            Assert.Equal(new[] { "J30所", "事业", "993001" }, new[] { institute.OrganiseName, institute.OrganiseNature, institute.RegionCode });
+            Assert.Equal("直属单位", manage.GetDepartmentsByOrganiseId(institute.Id).Single(x => x.Id == section).DeptKind);
+            Assert.Equal(institute.Id, Get<IManageUserService>().GetUserByIdcd("J30-wang", institute.Id).OrganiseId);
+
+            manage.ChangeOrganiseIntoDepartment(Form("OrganiseId", org, "DeptKind", "业务部门"), institute.Id, org);
+            Assert.Null(Get<IManageOrganiseService>().GetOrganise(institute.Id));
+            Assert.Equal("业务部门", manage.GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).DeptKind);
+            Assert.Equal(org, Get<IManageUserService>().GetUserByIdcd("J30-wang", org).OrganiseId);
+
+            manage.DeleteDepartment(section);
+            Assert.Equal(new[] { office }, manage.GetDepartmentsByOrganiseId(org).Select(x => x.Id));
+            Assert.Empty(Get<IManageUserService>().GetUsersByDepartmentId(section));
+        }
+
+        [Fact]
+        public void J30_departments_and_organisations_are_turned_only_of_the_right_kind()
+        {
+            var manage = Get<IManageDepartmentSerice>();
+            AddDistrict("J30", "993002");
+            var org = AddOrganise("J30", "993002", "局");
+            var institute = AddOrganise("J30", "993002", "所", "事业", org);
+            var direct = manage.GetDepartmentsByOrganiseId(institute).Single().Id;
+            var form = Form("OrganiseCode", "J30站", "OrganiseName", "J30站", "Abbr", "站");
+            Assert.Throws<InvalidOperationException>(() => manage.ChangeDepartmentIntoOrganise(form, direct, org));
+            Assert.Throws<InvalidOperationException>(() => manage.ChangeDepartmentIntoOrganise(Form("OrganiseName", "J30站"), Office(org), org));
+            Assert.Throws<ArgumentOutOfRangeException>(() => manage.ChangeOrganiseIntoDepartment(Form(), org, "0"));
+            Assert.Throws<InvalidOperationException>(() => manage.ChangeOrganiseIntoDepartment(Form(), institute, institute));
+            Assert.Equal(string.Empty, manage.ModifyDepartment(Form("Id", "-30")));
+            Assert.Throws<SoltetroException>(() => manage.DeleteDepartment("-30"));
+        }
+
+        [Fact]
+        public void J26_accounts_are_added_listed_modified_disabled_reset_and_deleted()
+        {
+            var manage = Get<IManageAccountService>();
+            AddDistrict("J26", "992601");
+            var org = AddOrganise("J26", "992601", "局");
+            AddPerson(org, "J26孙", "J26-sun", Office(org));
+            var user = Get<IManageUserService>().GetUserByIdcd("J26-sun", org).UserId;
+            var account = manage.GetUserAccounts(user).Single();
+            Assert.Equal(new object[] { "J26-sun", "J26孙", ModelStateEnum.Enable, "1/1" }, new object[] { account.LoginId, account.AccountName, account.Status, account.MappedAccount });
+            Assert.True(manage.CheckPassowrd("J26-sun", TestDatabase.InitialPassword));
+
+            manage.ModifyAccount(account.Id, Form("AccountName", "J26孙二"));
+            manage.ChangePassword("J26-sun", "J26pw");
+            Assert.True(manage.CheckPassowrd("J26-sun", "J26pw"));
+            manage.ResetPasswordByLoginId("J26-sun");
+            Assert.True(manage.CheckPassowrd("J26-sun", TestDatabase.InitialPassword));
+            manage.SetAccountStatus(account.Id, 0);
+            Assert.Equal(new object[] { "J26孙二", ModelStateEnum.Disable }, new object[] { manage.GetUserAccounts(user).Single().AccountName, manage.GetUserAccounts(user).Single().Status });
+            Assert.Throws<SoltetroException>(() => manage.CheckPassowrd("J26-sun", TestDatabase.InitialPassword));
+            manage.SetAccountStatus(account.Id, 1);
+            manage.ChangePassword("J26-sun", "J26pw");
+            manage.ResetPassword(account.Id);
+            Assert.True(manage.CheckPassowrd("J26-sun", TestDatabase.InitialPassword));
+
+            Assert.Equal("J26-sun", manage.GetSuggestLoginId(account.Id, "J26-sun"));
+            Assert.StartsWith("J26-sun", manage.GetSuggestLoginId("", "J26-sun"));
+            Assert.NotEqual("J26-sun", manage.GetSuggestLoginId("", "J26-sun"));
+            manage.DeleteAccount(account.Id);
+            Assert.False(manage.LoginIdExists("J26-sun"));
+
+            manage.AddAccount(Form("AccountName", "J26管理员", "LoginId", "J26-admin", "Password", "J26pw"));
+            manage.CreateUserAccount(Form("UserName", "J26周", "LoginId", "J26-zhou", "OrganiseId", org, "UserId", user));
+            Assert.True(manage.CheckPassowrd("J26-admin", "J26pw"));
+            Assert.True(manage.CheckPassowrd("J26-zhou", TestDatabase.InitialPassword));
+        }
+
+        [Fact]
+        public void J26_an_account_needs_a_name_and_an_unused_login()
+        {
+            var manage = Get<IManageAccountService>();
+            manage.AddAccount(Form("AccountName", "J26甲", "LoginId", "J26-jia"));
+            Assert.Throws<SoltetroException>(() => manage.AddAccount(Form("AccountName", "J26乙", "LoginId", "J26-jia")));
+            Assert.Throws<SoltetroException>(() => manage.AddAccount(Form("LoginId", "J26-yi")));
+            Assert.Throws<SoltetroException>(() => manage.AddAccount(Form("AccountName", "J26乙")));
+            Assert.Throws<SoltetroException>(() => manage.CreateUserAccount(Form("UserName", "J26乙", "LoginId", "J26-jia", "OrganiseId", "1", "UserId", "1")));
+            Assert.Throws<SoltetroException>(() => manage.CreateUserAccount(Form("UserName", "J26乙", "LoginId", "J26-yi", "UserId", "1")));
+            Assert.Throws<ArgumentNullException>(() => manage.CreateUserAccount(Form("UserName", "J26乙", "LoginId", "J26-yi", "OrganiseId", "1")));
+            Assert.Throws<SoltetroException>(() => manage.SetAccountStatus("-26", 1));
+            Assert.Throws<SoltetroException>(() => manage.ResetPasswordByLoginId("J26-none"));
+        }
+
+        [Fact]
+        public void J36_roles_and_their_members_are_added_modified_ordered_and_deleted()
+        {
+            var manage = Get<IManageRoleGroupService>();
+            AddDistrict("J36", "993601");
+            var org = AddOrganise("J36", "993601", "局");
+            manage.AddRole(Form("OrganiseId", org, "RoleName", "J36科员岗", "RoleTypeId", "-1", "Remark", "36"));
+            manage.AddRole(Form("OrganiseId", org, "RoleName", "J36主任岗", "RoleTypeId", "-1"));
+            manage.AddRole(Form("OrganiseId", "0", "RoleName", "J36全局岗"));
+            var roles = manage.GetRolesByOrganiseId(org);
+            Assert.Equal(new[] { "机构内一般用户", "J36科员岗", "J36主任岗" }, roles.Select(x => x.RoleName));
+            Assert.Equal("临时", roles[0].RoleTypeName);
+            Assert.Contains(manage.GetGlobalRoles(), x => x.RoleName == "J36全局岗");
+            Assert.Equal(new[] { "系统管理员", "单位管理员", "临时" }, manage.GetRoleTypes().Select(x => x.Name).Take(3));
+
+            manage.ModifyRole(Form("Id", roles[1].Id, "RoleName", "J36科员"));
+            manage.OrderRoles(new[] { roles[2].Id, roles[1].Id, roles[0].Id });
+            Assert.Equal(new[] { "J36主任岗", "J36科员", "机构内一般用户" }, manage.GetRolesByOrganiseId(org).Select(x => x.RoleName));
+
+            AddPerson(org, "J36吴", "J36-wu", Office(org));
+            var user = Get<IManageUserService>().GetUserByIdcd("J36-wu", org).UserId;
+            manage.SaveUserRole(new string[0], new[] { user }, roles[2].Id);
+            var member = manage.GetUserRoles(roles[2].Id, org, false).Single();
+            Assert.Equal(new[] { user, "J36吴", "科员" }, new[] { member.UserId, member.UserName, member.Duty });
+            manage.DeleteUserRoles(new[] { member.Id });
+            Assert.Empty(manage.GetUserRoles(roles[2].Id, org, false));
+            manage.SaveUserRole(new[] { org }, new[] { user }, roles[2].Id);
+            manage.SaveUserRole(new[] { org }, new string[0], roles[2].Id);
+            Assert.Empty(manage.GetUserRoles(roles[2].Id, null, false));
+
+            manage.DeleteRole(roles[1].Id);
+            Assert.Equal(new[] { "J36主任岗", "机构内一般用户" }, manage.GetRolesByOrganiseId(org).Select(x => x.RoleName));
+        }
+
+        [Fact]
+        public void J36_a_role_name_is_unique_in_its_organisation_and_a_role_must_exist()
+        {
+            var manage = Get<IManageRoleGroupService>();
+            manage.AddRole(Form("OrganiseId", "J36-org", "RoleName", "J36岗"));
+            manage.AddRole(Form("OrganiseId", "J36-org2", "RoleName", "J36岗"));
+            Assert.Throws<EntityExistsException<RENLAVIK.InfrastructureData.Entity.Role>>(() => manage.AddRole(Form("OrganiseId", "J36-org", "RoleName", "J36岗")));
+            Assert.Throws<ArgumentNullException>(() => manage.ModifyRole(Form("RoleName", "J36岗")));
+            Assert.Throws<EntityNotFoundException<RENLAVIK.InfrastructureData.Entity.Role>>(() => manage.ModifyRole(Form("Id", "-36")));
+            Assert.Throws<EntityNotFoundException<RENLAVIK.InfrastructureData.Entity.Role>>(() => manage.DeleteRole("-36"));
+        }
+
+        [Fact]
+        public void J37_posts_are_added_modified_ordered_and_retired()
+        {
+            var manage = Get<IManageUserDepartmentService>();
+            AddDistrict("J37", "993701");
+            var org = AddOrganise("J37", "993701", "局");
+            var office = Office(org);
+            var section = Get<IManageDepartmentSerice>().AddDepartment(Form("OrganiseId", org, "DepartmentName", "J37科", "DepartmentCode", "11", "DeptKind", "业务部门"));
+            var zhao = AddPerson(org, "J37赵", "J37-zhao");
+            AddPerson(org, "J37钱", "J37-qian", office);
+            var post = manage.AddUserDepartment(Form("PersonId", zhao, "OrganiseId", org, "DepartmentId", office, "Duty", "J37主任", "IsLeader", "1", "Title", "J37"));
+            var added = manage.GetEnableUserDeparmentByPersonId(zhao).Single(x => x.DepartmentId == office);
+            Assert.Equal(new object[] { post, "办公室", "J37主任", "J37", 1 }, new object[] { added.UserId, added.DepartmentName, added.Duty, added.Title, added.IsLeader });
+            Assert.Contains(Get<IManageRoleGroupService>().GetUserRoles(Get<IManageRoleGroupService>().GetRolesByOrganiseId(org)[0].Id, org, false), x => x.UserId == post);
+
+            var qian = Get<IManageUserService>().GetUserByIdcd("J37-qian", org).UserId;
+            ((ISaveItemOrderService)manage).OrderItem(office, new[] { post, qian });
+            Assert.Equal(new[] { "J37赵", "J37钱" }, Get<IManageUserService>().GetUsersByDepartmentId(office).Select(x => x.UserName));
+
+            Assert.Equal(post, manage.ModifyUserDepartment(Form("UserId", post, "DepartmentId", section, "Duty", "J37科长", "IsLeader", "1", "Mobile", "137")));
+            var moved = manage.GetEnableUserDeparmentByPersonId(zhao).Single(x => x.UserId == post);
+            Assert.Equal(new object[] { section, "J37科长", "137", 1 }, new object[] { moved.DepartmentId, moved.Duty, moved.Mobile, moved.IsLeader });
+
+            manage.DeleteUserDepartment(post);
+            Assert.DoesNotContain(manage.GetEnableUserDeparmentByPersonId(zhao), x => x.UserId == post);
+            Assert.Null(Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).LeaderId);
+        }
+
+        [Fact]
+        public void J37_a_person_holds_one_post_per_department()
+        {
+            var manage = Get<IManageUserDepartmentService>();
+            AddDistrict("J37", "993702");
+            var org = AddOrganise("J37", "993702", "局");
+            var li = AddPerson(org, "J37李", "J37-li", Office(org));
+            Assert.Throws<Exception>(() => manage.AddUserDepartment(Form("PersonId", li, "OrganiseId", org, "DepartmentId", Office(org), "Duty", "J37")));
+            Assert.Equal(string.Empty, manage.ModifyUserDepartment(Form("UserId", "-37", "DepartmentId", Office(org))));
+            Assert.Throws<SoltetroException>(() => manage.DeleteUserDepartment("-37"));
         }
     }
 }

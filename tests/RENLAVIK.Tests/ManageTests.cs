@@ -5,6 +5,7 @@ using RENLAVIK.InfrastructureData.Domain.Exception;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
 using RENLAVIK.InfrastructureData.Enums;
 using TAP.Infrastructure.Dependency;
+using TAP.Utility.Exceptions;
 using Xunit;
 
 namespace RENLAVIK.Tests
@@ -53,8 +54,8 @@ namespace RENLAVIK.Tests
             manage.DeleteApplicationConfig(b.Id);
             Assert.DoesNotContain(manage.GetAllApplicationConfigs(), x => x.AppCode == "J27-b");
 
-            // The stored procedure behind the reset is Oracle's; SQLite has none.
-            Assert.ThrowsAny<Exception>(() => manage.ResetApplicationConfig(a.Id));
+            // The stored procedure behind the reset is Oracle's; System.Data.SQLite runs no stored procedures.
+            Assert.Throws<NotSupportedException>(() => manage.ResetApplicationConfig(a.Id));
         }
 
         [Fact]
@@ -205,6 +206,51 @@ namespace RENLAVIK.Tests
             manage.DeleteMenu(first.Id.ToString());
             Assert.Null(manage.GetMenu(first.Id.ToString()));
             Assert.Contains(manage.GetAllMenus(), x => x.MenuName == "J39乙");
+        }
+
+        [Fact]
+        public void J35_resource_catalogues_are_added_modified_ordered_and_deleted_and_their_resources_uploaded()
+        {
+            var manage = Get<IManageRightResourceService>();
+            const string sql = "select 'r1' as Id, 'J35根' as Name, null as SuperId, 1 as OrderNo, '1' as Authorizable union all select 'r2', 'J35叶', 'r1', 2, '1'";
+            manage.AddAppResourceDataSource(Form("AppCode", "J35app", "CatalogName", "J35菜单", "RightNameValue", "V=查看,E=编辑", "GetMode", "SQL", "GetMethod", sql, "RightType", "M"));
+            manage.AddAppResourceDataSource(Form("AppCode", "J35app", "CatalogName", "J35表单", "RightNameValue", "V=查看", "GetMode", "SQL", "RightType", "F"));
+            var menus = manage.GetAppResourceDataSources("J35app").Single(x => x.RightType == "M");
+            var forms = manage.GetAppResourceDataSources("J35app").Single(x => x.RightType == "F");
+            Assert.Equal(new[] { "V:查看", "E:编辑" }, manage.GetPurviews("J35app", "M").Select(x => x.OperationTag + ":" + x.OperationCn));
+
+            manage.ModifyAppResourceDataSource(forms.Id, Form("CatalogName", "J35表单二", "Remark", "35"));
+            Assert.Equal(new[] { "J35表单二", "35" }, new[] { manage.GetAppResourceDataSource(forms.Id).CatalogName, manage.GetAppResourceDataSource(forms.Id).Remark });
+            manage.OrderAppResourceDataSource(new[] { forms.Id, menus.Id });
+            Assert.Equal(new[] { "F", "M" }, manage.GetAppResourceDataSources("J35app").Select(x => x.RightType));
+
+            Assert.Equal(new[] { "r1", "r2" }, manage.GetRemoteResources(menus.Id).Select(x => x.Id));
+            Assert.Equal(2, manage.UploadRightResource("J35app", "M"));
+            Assert.Equal(new[] { "J35根", "J35叶" }, manage.GetAppResources(menus.Id).Select(x => x.Name));
+            Assert.Equal("J35叶", manage.GetChildrenAppResources("Mr1").Single().Name);
+            Assert.Equal("J35根", manage.GetAppResource("Mr1").Name);
+            Assert.Equal(2, manage.GetPurviews("Mr2").Count);
+            Assert.Throws<SoltetroException>(() => manage.DeleteAppResourceDataSource(menus.Id));
+
+            Assert.Equal(2, manage.DeleteAppResources("Mr1", "Mr2"));
+            Assert.Empty(manage.GetAppResources("J35app", new[] { "M" }));
+            manage.DeleteAppResourceDataSource(menus.Id);
+            Assert.Equal(new[] { forms.Id }, manage.GetAppResourceDataSources("J35app").Select(x => x.Id));
+        }
+
+        [Fact]
+        public void J35_a_catalogue_needs_its_fields_and_one_type_per_application()
+        {
+            var manage = Get<IManageRightResourceService>();
+            Func<string, NameValueCollection> catalogue = left => { var form = Form("AppCode", "J35dup", "CatalogName", "J35目录", "RightNameValue", "V=查看", "GetMode", "SQL", "RightType", "M"); form.Remove(left); return form; };
+            manage.AddAppResourceDataSource(catalogue(""));
+            Assert.Throws<EntityExistsException<RENLAVIK.InfrastructureData.Entity.AppResourceDataSource>>(() => manage.AddAppResourceDataSource(catalogue("")));
+            foreach (var field in new[] { "CatalogName", "RightNameValue", "GetMode", "RightType", "AppCode" })
+            {
+                Assert.Throws<ArgumentNullException>(() => manage.AddAppResourceDataSource(catalogue(field)));
+            }
+            Assert.Throws<EntityNotFoundException<RENLAVIK.InfrastructureData.Entity.AppResourceDataSource>>(() => manage.GetAppResourceDataSource("-35"));
+            Assert.Empty(manage.GetPurviews("J35dup", "X"));
         }
     }
 }

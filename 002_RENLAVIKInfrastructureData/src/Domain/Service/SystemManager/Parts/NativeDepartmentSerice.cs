@@ -359,6 +359,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
             // The leader is written last, after permissions are changed, and an empty personid
             // clears it.
             _unitOfWork.Context.For<IDepartmentDao>().SetLeader(deptid, personid);
+            _unitOfWork.Context.SaveChanges();
         }
     }
 }
