@@ -56,15 +56,16 @@ namespace RENLAVIK.InfrastructureData.Cache
                 {
                     item = _cache.Get(key);
 
-                    // A factory that returns null is stored but still counts as a miss next time,
-                    // so it is rebuilt on every call.
+                    // A factory that returns null is not stored (MemoryCache refuses null), so it
+                    // counts as a miss next time and is rebuilt on every call.
                     if (item == null)
                     {
                         T defaultValue = itemFactory();
                         // Without a version factory the key itself serves as the version.
                         var version = versionFactory != null ? versionFactory(defaultValue) : key;
                         var dependencies = dependenciesFactory != null ? dependenciesFactory(defaultValue) : null;
-                        Set(key, defaultValue, version, dependencies, policy);
+                        if (defaultValue != null)
+                            Set(key, defaultValue, version, dependencies, policy);
 
                         return new Tuple<T, string>(defaultValue, version);
                     }
@@ -84,10 +85,9 @@ namespace RENLAVIK.InfrastructureData.Cache
         /// <param name="key"></param>
         public void RemoveKey(string key)
         {
-            // Removes the entry and the keys it listed as dependencies; the dependency lists of
-            // those keys are not followed further.
+            // Removes the entry and, in turn, every entry that depends on it.
             _cache.Remove(key);
-            object depenedencies = _cache.Get(GetDependencyKey(key));
+            object depenedencies = _cache.Remove(GetDependencyKey(key));
             if (depenedencies != null)
             {
                 var multiKeys = depenedencies as IEnumerable<string>;
@@ -96,7 +96,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                 {
                     foreach (string multiKey in multiKeys)
                     {
-                        _cache.Remove(multiKey);
+                        RemoveKey(multiKey);
                     }
                 }
             }
@@ -124,11 +124,15 @@ namespace RENLAVIK.InfrastructureData.Cache
 
             _cache.Set(key, item, cacheItemPolicy);
 
-            // Dependency and version entries share the item's policy so they expire together with
-            // it.
+            // Each key depended on lists this key among its dependents, as the Redis provider does;
+            // the version entry shares the item's policy so they expire together.
             if (dependencies != null && dependencies.Any())
             {
-                _cache.Set(GetDependencyKey(key), dependencies, cacheItemPolicy);
+                foreach (var dependency in dependencies)
+                {
+                    var dependents = _cache.Get(GetDependencyKey(dependency)) as IEnumerable<string> ?? new string[0];
+                    _cache.Set(GetDependencyKey(dependency), dependents.Union(new[] { key }).ToList(), new CacheItemPolicy());
+                }
             }
 
             if (version != null)
