@@ -88,13 +88,9 @@ namespace RENLAVIK.InfrastructureData
         {
             _innerService.SaveOrganiseRight(orgId, rightType, resId, purview);
         }
-        /// <summary>
-        /// Passes deptId as the first argument of the inner SaveOrganiseRight, the same call that
-        /// SaveOrganiseRight above makes with orgId.
-        /// </summary>
         public void SaveDepartmentRight(string deptId, string rightType, string resId, string purview)
         {
-            _innerService.SaveOrganiseRight(deptId, rightType, resId, purview);
+            _innerService.SaveDepartmentRight(deptId, rightType, resId, purview);
         }
 
         public void DeleteRoleRightWithResId(string roleId, string rightType, string residValue)

@@ -110,7 +110,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         void IResourceRightService.DeleteRoleRightWithType(string roleId, string rightType)
         {
-            foreach (var x in _resourceRepo.Find(x => x.HostId == roleId && x.ResId.StartsWith(rightType)).ToList())
+            foreach (var x in _resourceRepo.Find(x => x.HostId == roleId && x.HostType == "ROLE" && x.ResId.StartsWith(rightType)).ToList())
             {
                 _resourceRepo.Remove(x);
             }
@@ -120,7 +120,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         void IResourceRightService.DeleteRoleRights(string roleId)
         {
-            foreach (var x in _resourceRepo.Find(x => x.HostId == roleId).ToList())
+            foreach (var x in _resourceRepo.Find(x => x.HostId == roleId && x.HostType == "ROLE").ToList())
             {
                 _resourceRepo.Remove(x);
             }

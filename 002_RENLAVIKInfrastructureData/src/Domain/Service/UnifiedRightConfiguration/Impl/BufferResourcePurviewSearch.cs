@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TAP.Utility;
 using RENLAVIK.InfrastructureData.Cache;
 using RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
@@ -67,10 +68,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                     {
                         return _innerService.GetUserRights(userId, true);
                     });
-            // Overwrites ComputedResourcePurviews on the returned object; whether the cached copy
-            // is affected depends on the cache provider returning a copy.
+            // The lists are set on a shallow copy, so the cached object keeps the full result.
             if (includeInherit == false)
             {
+                re = re?.Copy();
                 re.ComputedResourcePurviews = re.SelfResourcePurviews;
             }
             return re;
@@ -89,7 +90,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
 
         User IResourcePurviewSearch.GetUserRights(string userId, string resourceType, string appCode, bool includeInherit)
         {
-            var re = GetUserAllRights(userId, includeInherit);
+            var re = GetUserAllRights(userId, includeInherit)?.Copy();
             // Filters by resource type and app code after loading; with an unknown pair both lists
             // come back empty.
             re.ComputedResourcePurviews = re.ComputedResourcePurviews.Where(x => x.RightResourceItem.TypeTag == resourceType && x.RightResourceItem.AppCode == appCode).ToList();
@@ -99,7 +100,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
 
         Role IResourcePurviewSearch.GetRoleRights(string roleId, string resourceType, string appCode)
         {
-            var re= GetRoleAllRights(roleId);
+            var re= GetRoleAllRights(roleId)?.Copy();
             re.ComputedResourcePurviews = re.ComputedResourcePurviews.Where(x => x.RightResourceItem.TypeTag == resourceType && x.RightResourceItem.AppCode == appCode).ToList();
             re.SelfResourcePurviews = re.SelfResourcePurviews.Where(x => x.RightResourceItem.TypeTag == resourceType && x.RightResourceItem.AppCode == appCode).ToList();
             return re;
