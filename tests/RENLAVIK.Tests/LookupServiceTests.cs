@@ -94,11 +94,12 @@ namespace RENLAVIK.Tests
         }
 
         [Fact]
-        public void J10_an_unknown_login_or_account_is_null_without_the_cache()
+        public void J10_an_unknown_login_or_account_is_null_with_or_without_the_cache()
         {
             var accounts = DependencyContainerFactory.Resolve<IAccountProvider>();
             Assert.Null(accounts.FindAccountByLoginId("j10-none", null));
             Assert.Null(accounts.FindAccount("j10-none"));
+            Assert.Null(DependencyContainerFactory.Resolve<IAccountProvider>("CacheAccountProvider").FindAccountByLoginId("j10-none", null));
         }
     }
 }
