@@ -56,8 +56,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                 {
                     item = _cache.Get(key);
 
-                    // A factory that returns null is stored but still counts as a miss next time,
-                    // so it is rebuilt on every call.
+                    // A factory that returns null stores nothing, so it is rebuilt on every call.
                     if (item == null)
                     {
                         T defaultValue = itemFactory();
@@ -84,10 +83,10 @@ namespace RENLAVIK.InfrastructureData.Cache
         /// <param name="key"></param>
         public void RemoveKey(string key)
         {
-            // Removes the entry and the keys it listed as dependencies; the dependency lists of
-            // those keys are not followed further.
+            // Removes the entry and every entry that depends on it, following the lists of
+            // dependents further down; a list is taken out before it is followed, so cycles end.
             _cache.Remove(key);
-            object depenedencies = _cache.Get(GetDependencyKey(key));
+            object depenedencies = _cache.Remove(GetDependencyKey(key));
             if (depenedencies != null)
             {
                 var multiKeys = depenedencies as IEnumerable<string>;
@@ -96,7 +95,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                 {
                     foreach (string multiKey in multiKeys)
                     {
-                        _cache.Remove(multiKey);
+                        RemoveKey(multiKey);
                     }
                 }
             }
@@ -122,13 +121,28 @@ namespace RENLAVIK.InfrastructureData.Cache
                 }
             }
 
-            _cache.Set(key, item, cacheItemPolicy);
+            // MemoryCache refuses null, so a null item only removes what the key held.
+            if (item == null)
+            {
+                _cache.Remove(key);
+            }
+            else
+            {
+                _cache.Set(key, item, cacheItemPolicy);
+            }
 
-            // Dependency and version entries share the item's policy so they expire together with
-            // it.
+            // The key joins the list of dependents of each key it depends on, as the Redis
+            // provider does; the version entry shares the item's policy.
             if (dependencies != null && dependencies.Any())
             {
-                _cache.Set(GetDependencyKey(key), dependencies, cacheItemPolicy);
+                lock (_cache)
+                {
+                    foreach (var dependency in dependencies)
+                    {
+                        var dependents = _cache.Get(GetDependencyKey(dependency)) as IEnumerable<string> ?? new string[0];
+                        _cache.Set(GetDependencyKey(dependency), dependents.Union(new[] { key }).ToList(), new CacheItemPolicy());
+                    }
+                }
             }
 
             if (version != null)

@@ -152,10 +152,9 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                 {
                     throw new EntityNotFoundException<PhraseInfo>(phraseInfoId);
                 }
-                // The neighbour is searched across all phrases, not only the same user's, and it
-                // must have a strictly greater OrderNo. Phrases that share the same number are
-                // skipped over.
-                var less = context.List<PhraseInfo>(x=>x.OrderNo>phrase.OrderNo).OrderBy(x => x.OrderNo).FirstOrDefault();
+                // The neighbour is searched among the same user's phrases, and it must have a
+                // strictly greater OrderNo. Phrases that share the same number are skipped over.
+                var less = context.List<PhraseInfo>(x=>x.UserId==phrase.UserId&&x.OrderNo>phrase.OrderNo).OrderBy(x => x.OrderNo).FirstOrDefault();
                 if(less==null)
                 {
                     // The phrase is already last, so nothing moves.
@@ -177,9 +176,8 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                 {
                     throw new EntityNotFoundException<PhraseInfo>(phraseInfoId);
                 }
-                // This picks the nearest phrase with a strictly smaller OrderNo, searched across
-                // every user and type.
-                var more = context.List<PhraseInfo>(x => x.OrderNo < phrase.OrderNo).OrderByDescending(x => x.OrderNo).FirstOrDefault();
+                // This picks the nearest phrase of the same user with a strictly smaller OrderNo.
+                var more = context.List<PhraseInfo>(x => x.UserId == phrase.UserId && x.OrderNo < phrase.OrderNo).OrderByDescending(x => x.OrderNo).FirstOrDefault();
                 if (more == null)
                 {
                     return;

@@ -74,13 +74,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 		public string CreateCode(string orgid)
 		{
 			// Codes are parsed as integers after loading, so a non-numeric code throws
-			// FormatException and an organisation with no enabled departments throws from Max;
+			// FormatException and an organisation with no enabled departments gets "01";
 			// codes 03 and 07 give "08", and values past 99 grow beyond two digits.
-			return (db.List<Department>()
+			return ((db.List<Department>()
 				.Status(ModelStateEnum.Enable)
 				.Where(x => x.OrganiseId == orgid)
 				.ToList()
-				.Max(x => int.Parse(x.Code))+1)
+				.Max(x => (int?)int.Parse(x.Code)) ?? 0)+1)
 				.ToString()
 				.PadLeft(2, '0');
 		}

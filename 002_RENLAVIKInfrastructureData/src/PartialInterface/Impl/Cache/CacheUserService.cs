@@ -46,7 +46,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
 
             // Returns null when the department is missing or disabled, or when its leader is not
             // among the organisation's enabled users.
-            return GetOrganiseUsers(dept.OrganiseId).FirstOrDefault(x => x.Id == dept.LeaderId);
+            return GetOrganiseUsers(dept.OrganiseId).FirstOrDefault(x => x.PersonId == dept.LeaderId);
         }
 
         IList<UserDTO> IUserService.GetDepartmentUsers(string deptId)

@@ -128,7 +128,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                     foreach (var similarOrg in similarOrgList)
                     {
                         similarOrg.Region = dis.Name;
-                        similarOrg.RegionAbbr = dis.Name;
+                        similarOrg.RegionAbbr = dis.Abbr;
                         similarOrg.RegionCode = dis.Code;
                         similarOrg.RegionGrade = dis.Grade;
                         similarOrg.RegionProperty = dis.Property;

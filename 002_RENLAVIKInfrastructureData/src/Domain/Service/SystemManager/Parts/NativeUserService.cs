@@ -272,9 +272,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 context.For<IRoleDao>(_roleDao).DeleteHost(userDept.Id, "USER");
             }
 
-            // A department's LeaderId holds the leader's user-department id here. Only posts that
-            // are the current leader get cleared.
-            foreach (UserDepartment ud in userDeptList.Where(x => x.Department != null && x.Department.LeaderId == x.Id).ToList())
+            // A department's LeaderId holds the leader's person id. Only departments this person
+            // currently leads get cleared.
+            foreach (UserDepartment ud in userDeptList.Where(x => x.Department != null && x.Department.LeaderId == x.PersonId).ToList())
             {
                 _mDeptService.SetLeader(ud.DepartmentId, null, "");
             }
