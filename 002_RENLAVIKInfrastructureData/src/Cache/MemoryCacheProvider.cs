@@ -56,16 +56,14 @@ namespace RENLAVIK.InfrastructureData.Cache
                 {
                     item = _cache.Get(key);
 
-                    // A factory that returns null is not stored (MemoryCache refuses null), so it
-                    // counts as a miss next time and is rebuilt on every call.
+                    // A factory that returns null stores nothing, so it is rebuilt on every call.
                     if (item == null)
                     {
                         T defaultValue = itemFactory();
                         // Without a version factory the key itself serves as the version.
                         var version = versionFactory != null ? versionFactory(defaultValue) : key;
                         var dependencies = dependenciesFactory != null ? dependenciesFactory(defaultValue) : null;
-                        if (defaultValue != null)
-                            Set(key, defaultValue, version, dependencies, policy);
+                        Set(key, defaultValue, version, dependencies, policy);
 
                         return new Tuple<T, string>(defaultValue, version);
                     }
@@ -85,7 +83,8 @@ namespace RENLAVIK.InfrastructureData.Cache
         /// <param name="key"></param>
         public void RemoveKey(string key)
         {
-            // Removes the entry and, in turn, every entry that depends on it.
+            // Removes the entry and every entry that depends on it, following the lists of
+            // dependents further down; a list is taken out before it is followed, so cycles end.
             _cache.Remove(key);
             object depenedencies = _cache.Remove(GetDependencyKey(key));
             if (depenedencies != null)
@@ -122,16 +121,27 @@ namespace RENLAVIK.InfrastructureData.Cache
                 }
             }
 
-            _cache.Set(key, item, cacheItemPolicy);
+            // MemoryCache refuses null, so a null item only removes what the key held.
+            if (item == null)
+            {
+                _cache.Remove(key);
+            }
+            else
+            {
+                _cache.Set(key, item, cacheItemPolicy);
+            }
 
-            // Each key depended on lists this key among its dependents, as the Redis provider does;
-            // the version entry shares the item's policy so they expire together.
+            // The key joins the list of dependents of each key it depends on, as the Redis
+            // provider does; the version entry shares the item's policy.
             if (dependencies != null && dependencies.Any())
             {
-                foreach (var dependency in dependencies)
+                lock (_cache)
                 {
-                    var dependents = _cache.Get(GetDependencyKey(dependency)) as IEnumerable<string> ?? new string[0];
-                    _cache.Set(GetDependencyKey(dependency), dependents.Union(new[] { key }).ToList(), new CacheItemPolicy());
+                    foreach (var dependency in dependencies)
+                    {
+                        var dependents = _cache.Get(GetDependencyKey(dependency)) as IEnumerable<string> ?? new string[0];
+                        _cache.Set(GetDependencyKey(dependency), dependents.Union(new[] { key }).ToList(), new CacheItemPolicy());
+                    }
                 }
             }
 
