@@ -116,6 +116,14 @@ namespace RENLAVIK.Web.Common
             _cacheProvider.RemoveKey(GetRemoteCacheAccountKey(sessionId));
         }
 
+        /// <summary>
+        /// The account of a login id, as the authority service knows it; null when there is none.
+        /// </summary>
+        public static Account GetLoginedAccountByLoginId(string loginId)
+        {
+            return new AuthorityServiceWcf().GetAccountByLoginId(loginId);
+        }
+
         public bool RemoveAccount(string sessionId)
         {
             var b = _accountHelp.Logout(sessionId);

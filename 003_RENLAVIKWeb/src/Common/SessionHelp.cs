@@ -102,6 +102,14 @@ namespace RENLAVIK.Web.Common
             return _sessionHelp.SignIn(loginId, password, orgId);
         }
 
+        /// <summary>
+        /// Signs in under the site's default organisation (ConfigHelp.GetDefaultOrgId).
+        /// </summary>
+        public static SignInResult SignIn(string loginId, string password)
+        {
+            return SignIn(loginId, password, ConfigHelp.GetDefaultOrgId());
+        }
+
         public static Account GetCurrentAccount(string sessionId)
         {
             return _sessionHelp.GetCurrentAccount(sessionId);

@@ -1,6 +1,6 @@
 using System;
 using System.Web.UI;
-using Teleware.JsLib;
+using Talmenix.Lib.JsLib;
 using TAP.Utility;
 using RENLAVIK.Web.Controls;
 

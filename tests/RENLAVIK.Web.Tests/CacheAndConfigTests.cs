@@ -1,0 +1,54 @@
+using System;
+using System.Text;
+using RENLAVIK.Web.Common;
+using RENLAVIK.Web.Common.Utils.Cache;
+using RENLAVIK.Web.SSO;
+using RENLAVIK.Web.Utils.Cache.Impl;
+using Xunit;
+
+namespace RENLAVIK.Web.Tests
+{
+    public class CacheAndConfigTests : WebTest
+    {
+        [Fact]
+        public void W07_CacheProviders()
+        {
+            var redis = CacheProviderFactory.GetProvider();
+            var memory = CacheProviderFactory.GetLocalProvider();
+            Assert.Equal(new[] { "Redis", "Memory" }, new[] { redis.ProviderName, memory.ProviderName });
+            foreach (var cache in new[] { redis, memory, new NullCacheProvider() })
+            {
+                var key = "W07:" + cache.ProviderName;
+                cache.RemoveKey(key);
+                Assert.Equal("first", cache.GetValueOrDefault(key, () => "first", new CachePolicy { SlidingExpiration = TimeSpan.FromMinutes(1) }));
+                var kept = cache is NullCacheProvider ? "second" : "first";
+                Assert.Equal(kept, cache.GetValueOrDefault(key, () => "second"));
+                cache.RemoveKey(key);
+                string value;
+                Assert.False(cache.TryGet(key, out value));
+            }
+        }
+
+        [Fact]
+        public void W08_ConfigHelp()
+        {
+            NewRequest();
+            Assert.Equal("init-pass", ConfigHelp.GetDefaultPassword("zhang"));
+            Assert.Equal("on", ConfigHelp.GetAppWebConfigValue("Main", "W08.SendMail"));
+            Assert.Throws<Exception>(() => ConfigHelp.GetAppWebConfigValue("W08-NoSuchApp", "W08.SendMail"));
+        }
+
+        [Fact]
+        public void W15_LocalEncryptionAndAuthority()
+        {
+            var encryption = new NativeEncryptionService();
+            Assert.Equal("W15 text", encryption.DecryptData(encryption.EncryptData("W15 text")));
+            const string url = "http://127.0.0.1/sub/page.aspx?x=1";
+            Assert.Equal(url, UrlEncryptHelper.DecryptData(UrlEncryptHelper.EncryptData(url)));
+            Assert.Throws<SignException>(() => UrlEncryptHelper.DecryptData(Convert.ToBase64String(Encoding.UTF8.GetBytes("no sign"))));
+
+            Assert.Equal("管理员", new NativeAuthorityService().GetAccountByLoginId("admin").UserName);
+            Assert.Null(new NativeAuthorityService().GetAccountByLoginId("W15-nobody"));
+        }
+    }
+}
