@@ -21,7 +21,7 @@ namespace TAP.Utility
             new CompositionContainer(new AggregateCatalog(Assemblies.Select(a => new AssemblyCatalog(a)))));
 
         /// <summary>The assemblies that reference this framework.</summary>
-        public static IEnumerable<Assembly> Assemblies
+        private static IEnumerable<Assembly> Assemblies
         {
             get { return assemblies.Value; }
         }
@@ -33,7 +33,7 @@ namespace TAP.Utility
         }
 
         /// <summary>The MEF container over those assemblies.</summary>
-        public static CompositionContainer Container
+        private static CompositionContainer Container
         {
             get { return mef.Value; }
         }

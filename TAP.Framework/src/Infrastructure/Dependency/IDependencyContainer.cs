@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace TAP.Infrastructure.Dependency
@@ -11,8 +10,6 @@ namespace TAP.Infrastructure.Dependency
         T Resolve<T>();
 
         T Resolve<T>(string name);
-
-        object Resolve(Type type, string name = null);
 
         /// <summary>Every named registration of T.</summary>
         IEnumerable<T> ResolveAll<T>();

@@ -45,11 +45,6 @@ namespace TAP.Infrastructure.Dependency.Impl
             return Container.Resolve<T>(name);
         }
 
-        public object Resolve(Type type, string name = null)
-        {
-            return Container.Resolve(type, name);
-        }
-
         public IEnumerable<T> ResolveAll<T>()
         {
             return Container.ResolveAll<T>();
