@@ -17,7 +17,8 @@ namespace RENLAVIK.InfrastructureData.DbContext
 
         public override object GetValue(ILifetimeContainer container = null)
         {
-            return CallContext.GetData(_key);
+            // Unity 5 takes null for a stored null; NoValue makes it create the instance.
+            return CallContext.GetData(_key) ?? NoValue;
         }
 
         public override void SetValue(object newValue, ILifetimeContainer container = null)
