@@ -71,19 +71,19 @@ namespace RENLAVIK.Web
         private string ReplaceCssContent(string cssFile, string themePath)
         {
             string sunFolder = cssFile.Replace(themePath, "");
-            string themeName = themePath.Substring(themePath.LastIndexOf('\\') + 1);
+            string themeName = themePath.Substring(themePath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
             if(string.IsNullOrEmpty(sunFolder))
                 sunFolder = string.Empty;
             else
             {
-                sunFolder = sunFolder.Substring(0, sunFolder.LastIndexOf('\\'));
+                sunFolder = sunFolder.Substring(0, sunFolder.LastIndexOf(Path.DirectorySeparatorChar));
                 sunFolder = sunFolder.Trim(new[] {'/', '\\'}) + "/";
             }
 
             var contents = File.ReadAllText(cssFile, Encoding.UTF8);
-            contents = contents.Replace("images/", string.Format("app_themes/{0}/{1}images/", themeName, sunFolder));
-            contents = contents.Replace("icons/", string.Format("app_themes/{0}/{1}icons/", themeName, sunFolder));
+            contents = contents.Replace("images/", string.Format("App_Themes/{0}/{1}images/", themeName, sunFolder));
+            contents = contents.Replace("icons/", string.Format("App_Themes/{0}/{1}icons/", themeName, sunFolder));
             return contents;
         }
 
@@ -92,7 +92,7 @@ namespace RENLAVIK.Web
         /// </summary>
         private string LoadThemeCss(string themeName)
         {
-            string appThemePath = HttpContext.Current.Server.MapPath("~/App_themes/");
+            string appThemePath = HttpContext.Current.Server.MapPath("~/App_Themes/");
             var sb = new StringBuilder();
             sb.AppendDebugFormat("/***** Load Css Date: {0}*****/\r\n", DateTime.Now);
 

@@ -19,7 +19,7 @@ namespace RENLAVIK.Web.Common
             // The theme comes from app settings with "Default" as fallback. The folder is created
             // if missing, so setting Theme does not fail on a name that has no folder.
             Theme = _theme = AppSettingCache.Get("Theme", "Default");
-            var themeFolder = Server.MapPath("~/app_themes/" + _theme);
+            var themeFolder = Server.MapPath("~/App_Themes/" + _theme);
             if (!System.IO.Directory.Exists(themeFolder))
             {
                 System.IO.Directory.CreateDirectory(themeFolder);

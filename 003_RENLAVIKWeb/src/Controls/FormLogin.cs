@@ -154,7 +154,7 @@ namespace RENLAVIK.Web.Controls
                                 <asp:Button ID='btnLogin' runat='server' CommandName='Login' Text='登 录' />
                             </div>
                             <div class='CloseButton'>
-                                <input id='btnClose' type='button' value='退 出' name='btnClose' onclick=' if (confirm('是否退出系统?')) window.close(); '>
+                                <input id='btnClose' type='button' value='退 出' name='btnClose' onclick="" if (confirm('是否退出系统?')) window.close(); "">
                             </div>
                         </div>";
                 return str;
@@ -217,9 +217,10 @@ namespace RENLAVIK.Web.Controls
             get
             {
                 // With no template assigned, it parses the default markup on each get. The result
-                // is not cached.
+                // is not cached. (Mono's System.Web has no TemplateParser.ParseTemplate; its ParseControl
+                // compiles the markup, with line pragmas that its compiler refuses unless turned off.)
                 return this._loginTemplate ??
-                       TemplateParser.ParseTemplate(LoginTemplateString, "~", false);
+                       new CompiledTemplateBuilder(container => container.Controls.Add(Page.ParseControl("<%@ Control LinePragmas=\"false\" %>" + LoginTemplateString)));
             }
             set { this._loginTemplate = value; }
         }
@@ -242,13 +243,15 @@ namespace RENLAVIK.Web.Controls
                         ? LoginSuccUrl
                         : url ?? FormsAuthentication.GetRedirectUrl(userName, false);
                     // Redirect with endResponse true throws ThreadAbortException, which is caught
-                    // below so it is not logged as a failure.
+                    // below so it is not logged as a failure, and raised again: the request ends here.
                     Page.Response.Redirect(targetUrl, true);
                 }
             }
             catch (ThreadAbortException)
             {
-
+                // (.NET raises it again by itself at the end of this block; Mono now and then does
+                // not, and the Login control then redirects to DestinationPageUrl instead.)
+                throw;
             }
         }
 

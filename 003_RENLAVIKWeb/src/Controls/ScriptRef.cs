@@ -40,7 +40,7 @@ namespace RENLAVIK.Web.Controls
             // Skips keys already used, so each stylesheet is linked once per page even with
             // several controls.
             var csslist = CssList
-                            .Where(pair => !Page.ClientScript.IsStartupScriptRegistered(pair.Key));
+                            .Where(pair => !Page.ClientScript.IsStartupScriptRegistered(GetType(), pair.Key));
             foreach (var current in csslist)
             {
                 writer.WriteLine("<link href=\"{0}\" type=\"text/css\" rel=\"stylesheet\" />", FormatThemePath(current.Value));

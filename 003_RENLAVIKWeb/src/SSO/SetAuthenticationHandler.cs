@@ -40,7 +40,7 @@ namespace RENLAVIK.Web.SSO
                 catch (System.Threading.ThreadAbortException)
                 {
                     //redirect 的时候抛出该异常，正常情况
-                    LoggerManager.Debug( "单点登录成功，跳转回目标页面:{1}", url );
+                    LoggerManager.Debug( "单点登录成功，跳转回目标页面:{0}", url );
                 }
             }
         }
