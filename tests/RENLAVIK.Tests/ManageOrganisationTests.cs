@@ -171,7 +171,8 @@ namespace RENLAVIK.Tests
             var liUser = manage.GetUserByIdcd("J38-li", org);
             Assert.Equal(new object[] { li, office, "科员", "J38-li", false }, new object[] { liUser.PersonId, liUser.DepartmentId, liUser.Duty, liUser.LoginId, liUser.IsLeader });
             Assert.True(manage.IdcdExists("J38-li", org));
-            Assert.Equal("J38李", manage.GetPersonByIdcd(org, "J38-li").UserName);
+            var person = manage.GetPersonByIdcd(org, "J38-li");
+            Assert.Equal(new[] { "J38李", li }, new[] { person.UserName, person.PersonId });
 
             // A second post, in the section, beside the one in the office.
             liUser.Mobile = "138";
@@ -234,13 +235,13 @@ namespace RENLAVIK.Tests
             var led = manage.GetDepartmentsByOrganiseId(org).Single(x => x.Id == section);
             Assert.Equal(new[] { wang, "J30王" }, new[] { led.LeaderId, led.LeaderName });
 
-            manage.ChangeDepartmentIntoOrganise(Form("OrganiseCode", "J30所", "OrganiseName", "J30所", "Abbr", "所", "SuperId", org), section, org);
+            manage.ChangeDepartmentIntoOrganise(Form("OrganiseCode", "J30所", "OrganiseName", "J30所", "Abbr", "所"), section, org);
             var institute = Get<IManageOrganiseService>().GetChildrenOrganise(org).Single();
             Assert.Equal(new[] { "J30所", "事业", "993001" }, new[] { institute.OrganiseName, institute.OrganiseNature, institute.RegionCode });
             Assert.Equal("直属单位", manage.GetDepartmentsByOrganiseId(institute.Id).Single(x => x.Id == section).DeptKind);
             Assert.Equal(institute.Id, Get<IManageUserService>().GetUserByIdcd("J30-wang", institute.Id).OrganiseId);
 
-            manage.ChangeOrganiseIntoDepartment(Form("OrganiseId", org, "DeptKind", "业务部门"), institute.Id, org);
+            manage.ChangeOrganiseIntoDepartment(Form("DeptKind", "业务部门"), institute.Id, org);
             Assert.Null(Get<IManageOrganiseService>().GetOrganise(institute.Id));
             Assert.Equal("业务部门", manage.GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).DeptKind);
             Assert.Equal(org, Get<IManageUserService>().GetUserByIdcd("J30-wang", org).OrganiseId);
@@ -387,6 +388,9 @@ namespace RENLAVIK.Tests
             Assert.Equal(post, manage.ModifyUserDepartment(Form("UserId", post, "DepartmentId", section, "Duty", "J37科长", "IsLeader", "1", "Mobile", "137")));
             var moved = manage.GetEnableUserDeparmentByPersonId(zhao).Single(x => x.UserId == post);
             Assert.Equal(new object[] { section, "J37科长", "137", 1 }, new object[] { moved.DepartmentId, moved.Duty, moved.Mobile, moved.IsLeader });
+            // Another person's post moved into the section, not as its leader, leaves its leader.
+            manage.ModifyUserDepartment(Form("UserId", qian, "DepartmentId", section, "Duty", "J37科员", "IsLeader", "0"));
+            Assert.Equal(zhao, Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).LeaderId);
 
             manage.DeleteUserDepartment(post);
             Assert.DoesNotContain(manage.GetEnableUserDeparmentByPersonId(zhao), x => x.UserId == post);

@@ -149,9 +149,10 @@ namespace RENLAVIK.Tests
             var october = manage.GetHolidays(2093, 10).Single();
             Assert.Equal(new[] { "2093-10-01", "2093,10,1", "J33国庆" }, new[] { october.Id, october.Date, october.DayKind });
 
+            manage.AddHoliDay(Form("Date", "2093-01-03", "DayKind", "J33元旦"));
             manage.SetWeekend(2093);
             var year = manage.GetHolidays(2093);
-            Assert.Equal(104, year.Count(x => x.DayKind == "双休"));
+            Assert.Equal(103, year.Count(x => x.DayKind == "双休"));
             Assert.True(manage.IsHoliDay(new DateTime(2093, 1, 3)));
             Assert.Contains(manage.GetAdllHolidays(), x => x.DayKind == "J33国庆");
 

@@ -127,9 +127,10 @@ namespace RENLAVIK.Tests
             Assert.Equal(allUsers.Id, rights.GetResourceOwners("J17all", "M").Single().HostId);
             Assert.Equal(member, facade.GetResourceOwnedUsers("J17all", "M", "R").Single().Id);
 
+            rights.SaveRoleRight(role, "Q", "J17menu", "R");
             facade.DeleteRoleRightWithResId(role, "M", "J17menu");
             facade.DeleteCreateRightByBusinessId("J17doc");
-            Assert.Empty(rights.GetRoleAllRights(new[] { role }));
+            Assert.Equal("Q", rights.GetRoleAllRights(new[] { role }).Single().ResourceIdType);
             facade.DeleteUserRole(role, user);
             Assert.Empty(roleGroups.GetUserRoles(role, null, false));
             facade.SaveUserRole(user, role);

@@ -158,13 +158,13 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         void IResourceRightService.DeleteRoleRightWithResId(string roleId, string rightType, string residValue)
         {
-            // Substring(1) drops the one-character right type prefix, so residValue is compared
-            // without it and rightType is not used; any type prefix with that value matches.
+            // The one-character right type prefix is matched by StartsWith and the value after it
+            // by Substring(1).
             foreach (var x in
                 _resourceRepo.Find(
                     a =>
                         a.HostId == roleId && a.HostType == "ROLE" &&
-                        a.ResId.Substring(1) == residValue).ToList())
+                        a.ResId.StartsWith(rightType) && a.ResId.Substring(1) == residValue).ToList())
             {
                 _resourceRepo.Remove(x);
             }

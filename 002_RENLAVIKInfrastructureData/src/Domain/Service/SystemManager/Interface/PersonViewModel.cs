@@ -51,13 +51,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
 
         /// <summary>
         /// Builds the view from a Person entity; the params array is ignored. The copied fields
-        /// come from Copy, and UserName is then set from the entity again.
+        /// come from Copy, and PersonId is then set from the entity's Id.
         /// </summary>
         public PersonViewModel CreateInstance(Person entity, params object[] para)
         {
             PersonViewModel p = entity.Copy<Person, PersonViewModel>();
 
-            p.UserName = entity.UserName;
+            p.PersonId = entity.Id;
             return p;
         }
 

@@ -212,9 +212,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 
                 dept.FillValue(deptNameValue);
                 dept.ShouldNotDefault("对应Id的机构不存在虚拟部门！数据问题，请先从数据库中删除此机构。OrgId：{0}", orgid);
+                dept.OrganiseId = superOrgId;
 
-                // OrderNo is computed over dept.OrganiseId, which is the organisation being
-                // converted, using the same max + 1 rule as AddDepartment.
+                // OrderNo is computed over dept.OrganiseId, now the superior organisation, using the
+                // same max + 1 rule as AddDepartment.
                 var maxOrderNo = context.List<Department>().Status(ModelStateEnum.Enable).Where(x => x.OrganiseId == dept.OrganiseId).Max(x => (int?)x.OrderNo);
                 dept.OrderNo = (maxOrderNo + 1) ?? 0;
 
@@ -270,6 +271,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 
                 // The new organisation takes the region code of its superior.
                 var regionCode = org.RegionCode;
+                orgnNameValueCollection["SuperId"] = superOrgId;
 
                 // The new organisation is always created with the ShiYe nature, so it can later be
                 // converted back into a department.

@@ -78,17 +78,16 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
             var endDate = new DateTime(year, 12, 31);
             using (var context = DbFactory.Instance.GetDbContext())
             {
-                // Only weekend rows already in that year are loaded, so calling this again adds no
+                // All rows already in that year are loaded, so calling this again adds no
                 // duplicates of those.
-                var thisHolidays = context.List<Holiday>().Where(x => x.Id.Year == year && x.DayKind == "双休").ToList();
+                var thisHolidays = context.List<Holiday>().Where(x => x.Id.Year == year).ToList();
                 var span = new TimeSpan(1, 0, 0, 0);
                 while (doingDate < endDate)
                 {
                     doingDate = doingDate + span;
                     if (doingDate.DayOfWeek == DayOfWeek.Saturday || doingDate.DayOfWeek == DayOfWeek.Sunday)
                     {
-                        // A Saturday or Sunday already stored with another DayKind is not in this
-                        // list, so adding it again would collide on the date key.
+                        // A Saturday or Sunday already stored, of whatever DayKind, is skipped.
                         if (!thisHolidays.Any(x => x.Id == doingDate))
                         {
                             context.List<Holiday>().Add(new Holiday { Id = doingDate, DayKind = "双休" });

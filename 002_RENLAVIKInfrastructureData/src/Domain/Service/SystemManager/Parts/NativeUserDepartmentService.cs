@@ -188,9 +188,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
             // DepartmentId key gives null and fails the same way.
             deptid = db.List<Department>().First(x => x.Id == deptid).Id;
 
-            // The leader is written on every edit. A flag other than "1" clears the department
-            // leader even when another person holds it.
-            db.For<IDepartmentDao>().SetLeader(deptid, leadertag == "1" ? userDepartment.PersonId : null);
+            // A flag of "1" makes this person the leader; otherwise the leader is cleared only when
+            // it is this person.
+            if (leadertag == "1" || db.Get<Department>(x => x.Id == deptid).LeaderId == userDepartment.PersonId)
+                db.For<IDepartmentDao>().SetLeader(deptid, leadertag == "1" ? userDepartment.PersonId : null);
 
             db.SaveChanges();
 
