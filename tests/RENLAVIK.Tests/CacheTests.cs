@@ -12,6 +12,7 @@ using RENLAVIK.InfrastructureData.Cache;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
 using RENLAVIK.InfrastructureData.DTO;
 using RENLAVIK.InfrastructureData.Enums;
+using RENLAVIK.InfrastructureData.PartialInterface;
 using TAP.Infrastructure.Caching;
 using TAP.Infrastructure.Dependency;
 using Xunit;
@@ -74,6 +75,48 @@ namespace RENLAVIK.Tests
             Assert.Equal("J13乙", accounts.FindAccount(accountId).LoginId);
             DependencyContainerFactory.Resolve<IManageAccountService>().ModifyAccount(accountId, new NameValueCollection { { "LoginId", "J22乙" } });
             Assert.Equal("J22乙", accounts.FindAccount(accountId).LoginId);
+        }
+
+        [Fact]
+        public void J22_role_member_leader_post_and_staff_writes_are_read_anew()
+        {
+            OrgData.District("862200", "J22区", "市级");
+            var org = OrgData.Organise("862200", "J22乙局");
+            var dept = OrgData.Department(org, "J22乙科");
+            var a = OrgData.Person(org, dept, "J22丙", true);
+            var b = OrgData.Person(org, dept, "J22丁");
+            // Resolved for each read, as in the test above.
+            Func<IUserService> users = DependencyContainerFactory.Resolve<IUserService>;
+            var manageUsers = DependencyContainerFactory.Resolve<IManageUserService>();
+            var roleGroups = DependencyContainerFactory.Resolve<IManageRoleGroupService>();
+            var rights = DependencyContainerFactory.Resolve<IResourceRightService>();
+            var role = rights.AddRole("J22删角色", org);
+            rights.SaveRoleRight(role, "M", "J22删", "R");
+            rights.SaveUserRole(b, role);
+            Assert.Single(DependencyContainerFactory.Resolve<IRightSearchService>().GetUserRoles(b));
+            roleGroups.DeleteUserRoles(roleGroups.GetUserRoles(role, org, false).Select(x => x.Id).ToArray());
+            Assert.Empty(DependencyContainerFactory.Resolve<IRightSearchService>().GetUserRoles(b));
+            rights.SaveUserRole(b, role);
+            Assert.Single(DependencyContainerFactory.Resolve<IRightSearchService>().GetUserRoles(b));
+            roleGroups.DeleteRole(role);
+            Assert.Empty(DependencyContainerFactory.Resolve<IRightSearchService>().GetUserRoles(b));
+
+            Assert.Equal(users().GetUser(a).PersonId, DependencyContainerFactory.Resolve<IDepartmentService>().GetDepartment(dept).LeaderId);
+            ManageOrganisationTests.OnOwnThread(() => DependencyContainerFactory.Resolve<IManageDepartmentSerice>().SetLeader(dept, users().GetUser(b).PersonId));
+            Assert.Equal(users().GetUser(b).PersonId, DependencyContainerFactory.Resolve<IDepartmentService>().GetDepartment(dept).LeaderId);
+
+            var bView = manageUsers.GetUser(b);
+            ManageOrganisationTests.OnOwnThread(() => DependencyContainerFactory.Resolve<IManageUserService>().ModifyPersonWitdDutys(bView, new List<UserDepartmentView>()));
+            Assert.Equal(new[] { a }, users().GetOrganizationUsers(org).Select(x => x.Id));
+            Assert.Null(users().GetUser(b));
+
+            // Staff of a 事业 unit: their entries hang on the unit's own list.
+            var unit = ManageOrganisationTests.AddOrganise("J22", "862200", "所", "事业", org);
+            var staff = OrgData.Person(unit, DependencyContainerFactory.Resolve<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(unit).Single().Id, "J22戊");
+            var personId = users().GetUser(staff).PersonId;
+            Assert.Equal("J22戊", users().GetUserByPersonId(personId).Single().PersonName);
+            manageUsers.ModifyPerson(new NameValueCollection { { "PersonId", personId }, { "UserName", "J22戊改" } });
+            Assert.Equal(new[] { "J22戊改", "J22戊改" }, new[] { users().GetUser(staff).PersonName, users().GetUserByPersonId(personId).Single().PersonName });
         }
     }
 

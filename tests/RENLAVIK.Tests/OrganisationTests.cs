@@ -145,8 +145,10 @@ namespace RENLAVIK.Tests
             Assert.Null(full.GetUser("J13-none"));
             Assert.Throws<NullReferenceException>(() => full.CheckRelationShip("J11-none", org));
 
-            DependencyContainerFactory.Resolve<IManageUserService>().DeletePerson(full.GetUser(user).PersonId, org);
+            var personId = full.GetUser(user).PersonId;
+            DependencyContainerFactory.Resolve<IManageUserService>().DeletePerson(personId, org);
             Assert.Null(full.GetUser(user));
+            Assert.Equal(new[] { user }, DependencyContainerFactory.Resolve<IUserService>().GetUsersWithDeletedByPersonId(personId, true).Select(x => x.Id));
             Assert.Null(DependencyContainerFactory.Resolve<IDepartmentService>().GetDepartment(dept).LeaderId);
             var depts = DependencyContainerFactory.Resolve<IManageDepartmentSerice>();
             depts.DeleteDepartment(dept);

@@ -61,12 +61,12 @@ namespace RENLAVIK.InfrastructureData.Cache
             AddOrReplaceRelation<IList<OrganiseDTO>>(CacheKey.AllOrganise, x => new[] { CacheKey.AllDistrict4Business, CacheKey.AllDistrict });
             AddOrReplaceRelation<IList<DepartmentDTO>>(CacheKey.AllDepartment, x => new[] { CacheKey.AllOrganise });
             AddOrReplaceRelation<IList<UserDTO>>(CacheKey.Prefix.OrganizationUsers, x => new[] { CacheKey.AllDepartment, CacheKey.AllOrganise });
-            // Person users depend on the organisation-user key of each user's organisation;
-            // duplicates are kept when users share one.
-            AddOrReplaceRelation<IList<UserDTO>>(CacheKey.Prefix.PersonUsers, x => x == null ? new List<string>() : x.Select(a => CacheKey.Prefix.OrganizationUsers + a.OrganiseId).ToList());
-            // For a user with OrganiseId 7 this yields the organisation-user prefix followed by
+            // Person users depend on the organisation-user key of each user's own organisation (the
+            // ShiYe unit itself for its staff); duplicates are kept when users share one.
+            AddOrReplaceRelation<IList<UserDTO>>(CacheKey.Prefix.PersonUsers, x => x == null ? new List<string>() : x.Select(a => CacheKey.Prefix.OrganizationUsers + (a.SubordinateOrganiseId ?? a.OrganiseId)).ToList());
+            // For a user of organisation 7 this yields the organisation-user prefix followed by
             // "7".
-            AddOrReplaceRelation<UserDTO>(CacheKey.Prefix.UserByUserId, x => x == null ? (IList<string>)new List<string>() : new[] { CacheKey.Prefix.OrganizationUsers + x.OrganiseId });
+            AddOrReplaceRelation<UserDTO>(CacheKey.Prefix.UserByUserId, x => x == null ? (IList<string>)new List<string>() : new[] { CacheKey.Prefix.OrganizationUsers + (x.SubordinateOrganiseId ?? x.OrganiseId) });
             AddOrReplaceRelation<AccountDTO>(CacheKey.Prefix.AccountByAccountId, x => new[] { CacheKey.AllAccount });
             AddOrReplaceRelation<AccountDTO>(CacheKey.Prefix.AccountByIdcd, x => new[] { CacheKey.AllAccount });
             AddOrReplaceRelation<AccountDTO>(CacheKey.Prefix.AccountByLoginId, x => new[] { CacheKey.AllAccount });

@@ -131,12 +131,11 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
 
         IList<UserDTO> IUserService.GetUsersWithDeletedByPersonId(string personId, bool status)
         {
-            // When status is true, disabled records are included as well; the users are still
-            // resolved through GetUser, which reads only enabled records.
+            // When status is true, disabled records are included as well, so they are read by the
+            // inner service; GetUser reads only enabled records.
             if (status)
             {
-                string[] ids = userdepartmentRepository.Where(x => x.PersonId == personId).Select(x => x.Id).ToArray();
-                return ((IUserService)this).GetUsers(ids);
+                return innerService.GetUsersWithDeletedByPersonId(personId, status);
             }
             else
             {

@@ -214,6 +214,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 dbContext.For<IRoleDao>().DeleteRole(id);
                 dbContext.SaveChanges();
             }
+            _msgCenter.SendMsg(this, new ResourcePurviewUpdateMsg());
         }
 
         /// <summary>
@@ -386,6 +387,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 context.List<Entity.ResourcePurview>().RemoveRange(x => ids.Contains(x.Id));
                 context.SaveChanges();
             }
+            _msgCenter.SendMsg(this, new ResourcePurviewUpdateMsg());
         }
 
         /// <summary>

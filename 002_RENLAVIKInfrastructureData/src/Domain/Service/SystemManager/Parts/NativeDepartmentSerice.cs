@@ -362,6 +362,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
             // clears it.
             _unitOfWork.Context.For<IDepartmentDao>().SetLeader(deptid, personid);
             _unitOfWork.Context.SaveChanges();
+            _msgCenter.SendMsg(this, new OgranizationInfoUpdateMsg { OrganiseId = dept.OrganiseId, DepartmentId = dept.Id });
         }
     }
 }

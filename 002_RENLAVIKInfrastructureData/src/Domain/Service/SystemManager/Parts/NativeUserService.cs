@@ -403,6 +403,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                     context.For<IUserDepartmentDao>().SetUserDepartmentStatus(ModelStateEnum.Disable, x => x.Id == oldDuty.Key && x.PersonId == p.Id);
                     updateMsgList.Add(new OgranizationInfoUpdateMsg() { OrganiseId = oldDuty.Value.Person.OrganiseId, UserId = oldDuty.Value.Id, DepartmentId = oldDuty.Value.DepartmentId, PersonId = oldDuty.Value.PersonId });
                 }
+                updateMsgList.ForEach(x => { _msgCenter.SendMsg(this, x); });
             }
             // Edits, new posts and status changes are saved together in one SaveChanges.
             context.SaveChanges();
