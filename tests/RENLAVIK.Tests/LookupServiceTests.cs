@@ -63,6 +63,7 @@ namespace RENLAVIK.Tests
             Assert.True(components.ServiceExists("J09App", "J09私有"));
             Assert.False(components.ServiceExists(null, "J09私有"));
             Assert.Equal(new[] { "J09公用" }, components.GetComponents("J09", "J09Other").Select(x => x.ComponentName));
+            Assert.Empty(components.GetComponents("J09公私"));
             Assert.Equal(2, components.GetComponents("J09", "J09App").Count());
 
             components.DeleteComponent(saved.Id);
