@@ -228,6 +228,7 @@ namespace RENLAVIK.Tests
             Assert.Equal(2, manage.UploadRightResource("J35app", "M"));
             Assert.Equal(new[] { "J35根", "J35叶" }, manage.GetAppResources(menus.Id).Select(x => x.Name));
             Assert.Equal("J35叶", manage.GetChildrenAppResources("Mr1").Single().Name);
+            Assert.Contains("J35根", manage.GetChildrenAppResources(null).Select(x => x.Name));
             Assert.Equal("J35根", manage.GetAppResource("Mr1").Name);
             Assert.Equal(2, manage.GetPurviews("Mr2").Count);
             Assert.Throws<SoltetroException>(() => manage.DeleteAppResourceDataSource(menus.Id));
