@@ -36,6 +36,9 @@ namespace RENLAVIK.Web.Tests
             Assert.Equal("init-pass", ConfigHelp.GetDefaultPassword("zhang"));
             Assert.Equal("on", ConfigHelp.GetAppWebConfigValue("Main", "W08.SendMail"));
             Assert.Throws<Exception>(() => ConfigHelp.GetAppWebConfigValue("W08-NoSuchApp", "W08.SendMail"));
+            // without LoginPage and GetSessionPage settings: beside UserValidateServiceUrl
+            Assert.EndsWith("/default.aspx", ConfigHelp.GetLoginPage);
+            Assert.EndsWith("/webservices/getsessionid.aspx", ConfigHelp.GetSessionPage);
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace RENLAVIK.Web.Tests
             var request = NewRequest(sessionId);
             Assert.Null(SessionHelp.CurrentAccount);
             Assert.Equal(302, request.Response.StatusCode);
-            Assert.StartsWith("/login.aspx", request.Response.RedirectLocation);
+            Assert.Equal("/login.aspx?ReturnUrl=%2fpage.aspx", request.Response.RedirectLocation);
         }
 
         [Fact]

@@ -185,6 +185,19 @@ namespace RENLAVIK.Web.Tests
             pages = new Browser(_site).LogIn("default.aspx", "admin", "admin-pass");
             Assert.Equal(new[] { "/default.aspx", "/manage.aspx" }, pages.Select(Path));
             Assert.Contains("management: 管理员", pages.Last().Body);
+            // a local LoginSuccRedirectUrl in the query string, here one starting with "/"
+            pages = new Browser(_site).LogIn("default.aspx?LoginSuccRedirectUrl=/control.aspx", "zhang", "zhang-pass");
+            Assert.Equal(new[] { "/default.aspx", "/control.aspx" }, pages.Select(Path));
+        }
+
+        [Fact]
+        public void W08_AppWebConfigValueOfTheMainApplication()
+        {
+            var browser = new Browser(_site);
+            browser.LogIn("default.aspx", "zhang", "zhang-pass");
+            // the sub-application asks the main one (WebRoot "/") on the site's port, once per key
+            var keys = new[] { "Theme", "DefaultOrgId", "PortalPage" };
+            Assert.Equal(new[] { "Default", "ORG1", "~/portal.aspx" }, keys.Select(key => Regex.Match(browser.Get("sub/default.aspx?config=" + key).Body, "<p id=\"config\">(.*)</p>").Groups[1].Value));
         }
 
         [Fact]

@@ -73,9 +73,9 @@ namespace RENLAVIK.Web.Common
                 _sendJsFile = sendJsSetting + (sendJsSetting.EndsWith(".js") ? string.Empty : "/send.js");
             }
 
-            _getSessionIdPage = GetAppSettingValue("GetSessionPage", "") ?? _userValidateServiceUrl.ToLower().Replace("uservalidateservice.asmx", "getsessionid.aspx");
+            _getSessionIdPage = GetAppSettingValue("GetSessionPage", null) ?? _userValidateServiceUrl.ToLower().Replace("uservalidateservice.asmx", "getsessionid.aspx");
 
-            _getLoginPage = GetAppSettingValue("LoginPage", "") ?? _userValidateServiceUrl.ToLower().Replace("webservices/uservalidateservice.asmx", "default.aspx");
+            _getLoginPage = GetAppSettingValue("LoginPage", null) ?? _userValidateServiceUrl.ToLower().Replace("webservices/uservalidateservice.asmx", "default.aspx");
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace RENLAVIK.Web.Common
                 if (!appInfo.WebRoot.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                 {
                     var req = HttpContext.Current.Request;
-                    appInfo.WebRoot = req.Url.Scheme + "://" + req.Url.DnsSafeHost + appInfo.WebRoot;
+                    appInfo.WebRoot = req.Url.GetLeftPart(UriPartial.Authority) + appInfo.WebRoot;
                 }
                 // The web root must end with "/" because the page path is appended directly.
                 var uri = appInfo.WebRoot + "webServices/GlobalResource.aspx?type=getwebconfig&value=" + key;
@@ -392,8 +392,8 @@ namespace RENLAVIK.Web.Common
                 req2.Method = "Get";
                 // The whole response body becomes the value. Request failures propagate, and
                 // nothing is cached for the key.
-                var sr = new StreamReader(req2.GetResponse().GetResponseStream());
-                value = sr.ReadToEnd();
+                using (var sr = new StreamReader(req2.GetResponse().GetResponseStream()))
+                    value = sr.ReadToEnd();
             }
             if (attachWebRoot)
             {

@@ -220,9 +220,9 @@ namespace RENLAVIK.Web.Common
             // Expiring the session cookie in the past makes the browser drop it, so the next
             // request gets a fresh session id.
             HttpContext.Current.Response.SetCookie(new HttpCookie(SessionName) { Expires = DateTime.Now.AddYears(-1) });
-            // RedirectToLoginPage does not end the response, so the caller still receives the null
-            // account.
-            System.Web.Security.FormsAuthentication.RedirectToLoginPage();
+            // The redirect does not end the response, so the caller still receives the null
+            // account. (ReturnUrl as RedirectToLoginPage gives it on Windows; Mono's gives none.)
+            HttpContext.Current.Response.Redirect(System.Web.Security.FormsAuthentication.LoginUrl + "?ReturnUrl=" + HttpUtility.UrlEncode(HttpContext.Current.Request.RawUrl), false);
         }
 
         void ISessionHelp.SignOut()

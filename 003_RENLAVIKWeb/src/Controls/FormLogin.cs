@@ -194,7 +194,8 @@ namespace RENLAVIK.Web.Controls
         {
             if (string.IsNullOrEmpty(url)) return false;
             Uri absolute;
-            if (Uri.TryCreate(url, UriKind.Absolute, out absolute))
+            // (Mono on Linux takes "/x" for the absolute file:///x: a leading "/" is tried as relative.)
+            if (!url.StartsWith("/") && Uri.TryCreate(url, UriKind.Absolute, out absolute))
             {
                 return (absolute.Scheme == Uri.UriSchemeHttp || absolute.Scheme == Uri.UriSchemeHttps)
                        && string.Equals(absolute.Host, Page.Request.Url.Host, StringComparison.OrdinalIgnoreCase);
