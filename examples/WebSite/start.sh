@@ -53,6 +53,7 @@ http {
     location / {
       fastcgi_pass $HOST:$FCGI_PORT;
       include /etc/nginx/fastcgi_params;
+      fastcgi_index default.aspx;
       fastcgi_param PATH_INFO "";
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
     }

@@ -248,11 +248,11 @@ namespace RENLAVIK.Web.Tests
         public void W12_SingleSignOnFromTheSubApplication()
         {
             var browser = new Browser(_site);
-            var pages = browser.Follow("sub/default.aspx");
-            Assert.Equal(new[] { "/sub/default.aspx", "/sub/sso/login.aspx", "/sso/redirect.aspx", "/sso/ssoservice.aspx", "/default.aspx" }, pages.Select(Path));
+            var pages = browser.Follow("sub/");
+            Assert.Equal(new[] { "/sub/", "/sub/sso/login.aspx", "/sso/redirect.aspx", "/sso/ssoservice.aspx", "/default.aspx" }, pages.Select(Path));
 
             pages = browser.LogIn(null, "zhang", "zhang-pass", pages.Last());
-            Assert.Equal(new[] { "/default.aspx", "/sso/ssoservice.aspx", "/sso/sign.aspx", "/sub/default.aspx" }, pages.Select(Path));
+            Assert.Equal(new[] { "/default.aspx", "/sso/ssoservice.aspx", "/sso/sign.aspx", "/sub/" }, pages.Select(Path));
             Assert.Equal(200, pages.Last().Status);
             Assert.Contains("<p id=\"user\">zhang: 张三</p>", pages.Last().Body);
             Assert.Equal(200, browser.Get("sub/default.aspx").Status);
