@@ -185,6 +185,19 @@ namespace RENLAVIK.Web.Tests
             pages = new Browser(_site).LogIn("default.aspx", "admin", "admin-pass");
             Assert.Equal(new[] { "/default.aspx", "/manage.aspx" }, pages.Select(Path));
             Assert.Contains("management: 管理员", pages.Last().Body);
+            // a local LoginSuccRedirectUrl in the query string, here one starting with "/"
+            pages = new Browser(_site).LogIn("default.aspx?LoginSuccRedirectUrl=/control.aspx", "zhang", "zhang-pass");
+            Assert.Equal(new[] { "/default.aspx", "/control.aspx" }, pages.Select(Path));
+        }
+
+        [Fact]
+        public void W08_AppWebConfigValueOfTheMainApplication()
+        {
+            var browser = new Browser(_site);
+            browser.LogIn("default.aspx", "zhang", "zhang-pass");
+            // the sub-application asks the main one (WebRoot "/") on the site's port, once per key
+            var keys = new[] { "Theme", "DefaultOrgId", "PortalPage" };
+            Assert.Equal(new[] { "Default", "ORG1", "~/portal.aspx" }, keys.Select(key => Regex.Match(browser.Get("sub/default.aspx?config=" + key).Body, "<p id=\"config\">(.*)</p>").Groups[1].Value));
         }
 
         [Fact]
@@ -235,11 +248,11 @@ namespace RENLAVIK.Web.Tests
         public void W12_SingleSignOnFromTheSubApplication()
         {
             var browser = new Browser(_site);
-            var pages = browser.Follow("sub/default.aspx");
-            Assert.Equal(new[] { "/sub/default.aspx", "/sub/sso/login.aspx", "/sso/redirect.aspx", "/sso/ssoservice.aspx", "/default.aspx" }, pages.Select(Path));
+            var pages = browser.Follow("sub/");
+            Assert.Equal(new[] { "/sub/", "/sub/sso/login.aspx", "/sso/redirect.aspx", "/sso/ssoservice.aspx", "/default.aspx" }, pages.Select(Path));
 
             pages = browser.LogIn(null, "zhang", "zhang-pass", pages.Last());
-            Assert.Equal(new[] { "/default.aspx", "/sso/ssoservice.aspx", "/sso/sign.aspx", "/sub/default.aspx" }, pages.Select(Path));
+            Assert.Equal(new[] { "/default.aspx", "/sso/ssoservice.aspx", "/sso/sign.aspx", "/sub/" }, pages.Select(Path));
             Assert.Equal(200, pages.Last().Status);
             Assert.Contains("<p id=\"user\">zhang: 张三</p>", pages.Last().Body);
             Assert.Equal(200, browser.Get("sub/default.aspx").Status);
