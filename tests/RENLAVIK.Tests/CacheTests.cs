@@ -202,6 +202,17 @@ namespace RENLAVIK.Tests
             Assert.True(cache.Exist(key + "e"));
             Thread.Sleep(800);
             Assert.False(cache.Exist(key + "e"));
+
+            // An entry kept alive by reads keeps its list of dependents too.
+            cache.Set(key + "g", "G", "v", new[] { key + "f" });
+            cache.Set(key + "f", "F", "v", new string[0], new CachePolicy { SlidingExpiration = TimeSpan.FromSeconds(2) });
+            for (var i = 0; i < 6; i++)
+            {
+                Thread.Sleep(500);
+                Assert.Equal("F", cache.GetValueOrDefaultCacheL2(key + "f", () => "new"));
+            }
+            cache.RemoveKey(key + "f");
+            Assert.False(cache.Exist(key + "g"));
         }
 
         [Fact]

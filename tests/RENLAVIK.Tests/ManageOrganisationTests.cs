@@ -95,6 +95,8 @@ namespace RENLAVIK.Tests
 
             var admin = Get<IManageAccountService>().GetSystemManagerAccounts("980000").Single();
             Assert.Equal(new object[] { "J31-admin", "J31区980000系统管理员", ModelStateEnum.Enable, "1/1" }, new object[] { admin.LoginId, admin.AccountName, admin.Status, admin.MappedAccount });
+            // The system manager, a person of no organisation, is found among people too.
+            Assert.Contains(Get<IManageUserService>().GetUserLikeUserName("系统管理员", null), x => x.LoginId == "J31-admin");
 
             Assert.Equal(city, manage.ModifyDistrict(Form("Id", city, "Name", "J31市", "Code", "989999")));
             Assert.Equal(new[] { "J31市", "980100" }, new[] { manage.GetDistrict(city).Name, manage.GetDistrict(city).Code });
@@ -144,7 +146,11 @@ namespace RENLAVIK.Tests
             ((ISaveItemOrderService)manage).OrderItem("0", new[] { institute, bureau });
             Assert.Equal(new[] { institute, bureau }, manage.GetOrganiseWithDistrictCode("993401").Select(x => x.Id));
 
+            // Deleting a unit puts its units under its own superior.
+            var station = AddOrganise("J34", "993401", "站", "事业", institute);
             manage.DeleteOrganise(institute);
+            Assert.Equal(bureau, manage.GetOrganise(station).SuperId);
+            manage.DeleteOrganise(station);
             Assert.Equal(new[] { bureau }, manage.GetOrganiseWithDistrictCode("993401").Select(x => x.Id));
             Assert.Empty(Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(institute));
         }
@@ -225,6 +231,7 @@ namespace RENLAVIK.Tests
             Assert.Equal(section, manage.ModifyDepartment(Form("Id", section, "DepartmentName", "J30业务科", "DepartmentCode", "11", "Tel", "30")));
             var modified = manage.GetDepartmentsByOrganiseId(org).Single(x => x.Id == section);
             Assert.Equal(new[] { "J30业务科", "11", "30" }, new[] { modified.DepartmentName, modified.DepartmentCode, modified.Tel });
+            Assert.Empty(modified.DepartmentBusinesses);
             Assert.Equal(new[] { "12", "20", "12" }, new[] { manage.GetSuggestCode("11", org), manage.GetSuggestCode("20", org), manage.GetSuggestCode("", org) });
 
             manage.OrderItem(org, new[] { section, office });
@@ -344,11 +351,19 @@ namespace RENLAVIK.Tests
             manage.SaveUserRole(new string[0], new[] { user }, roles[2].Id);
             var member = manage.GetUserRoles(roles[2].Id, org, false).Single();
             Assert.Equal(new[] { user, "J36吴", "科员" }, new[] { member.UserId, member.UserName, member.Duty });
+            Assert.Empty(manage.GetUserRoles(roles[2].Id, AddOrganise("J36", "993601", "空局"), false));
             manage.DeleteUserRoles(new[] { member.Id });
             Assert.Empty(manage.GetUserRoles(roles[2].Id, org, false));
             manage.SaveUserRole(new[] { org }, new[] { user }, roles[2].Id);
             manage.SaveUserRole(new[] { org }, new string[0], roles[2].Id);
             Assert.Empty(manage.GetUserRoles(roles[2].Id, null, false));
+
+            // A post the person no longer holds leaves the role's members.
+            var wu = Get<IManageUserService>().GetUserByIdcd("J36-wu", org);
+            var section = Get<IManageDepartmentSerice>().AddDepartment(Form("OrganiseId", org, "DepartmentName", "J36科", "DepartmentCode", "11", "DeptKind", "业务部门"));
+            var second = Get<IManageUserDepartmentService>().AddUserDepartment(Form("PersonId", wu.PersonId, "OrganiseId", org, "DepartmentId", section, "Duty", "J36兼职"));
+            OnOwnThread(() => Get<IManageUserService>().ModifyPersonWitdDutys(wu, new[] { new UserDepartmentView { UserId = user, PersonId = wu.PersonId, DepartmentId = Office(org), Duty = "科员" } }));
+            Assert.Equal(new[] { user }, manage.GetUserRoles(roles[0].Id, null, false).Select(x => x.UserId));
 
             manage.DeleteRole(roles[1].Id);
             Assert.Equal(new[] { "J36主任岗", "机构内一般用户" }, manage.GetRolesByOrganiseId(org).Select(x => x.RoleName));
@@ -392,6 +407,8 @@ namespace RENLAVIK.Tests
             manage.ModifyUserDepartment(Form("UserId", qian, "DepartmentId", section, "Duty", "J37科员", "IsLeader", "0"));
             Assert.Equal(zhao, Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).LeaderId);
 
+            manage.DeleteUserDepartment(qian);
+            Assert.Equal(zhao, Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).LeaderId);
             manage.DeleteUserDepartment(post);
             Assert.DoesNotContain(manage.GetEnableUserDeparmentByPersonId(zhao), x => x.UserId == post);
             Assert.Null(Get<IManageDepartmentSerice>().GetDepartmentsByOrganiseId(org).Single(x => x.Id == section).LeaderId);

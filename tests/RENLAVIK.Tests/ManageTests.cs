@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Linq;
+using RENLAVIK.InfrastructureData;
 using RENLAVIK.InfrastructureData.Domain.Exception;
 using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
 using RENLAVIK.InfrastructureData.Enums;
@@ -51,6 +52,8 @@ namespace RENLAVIK.Tests
             manage.ChangeApplicationConfigStatus(a.Id, ModelStateEnum.Disable);
             Assert.Equal("H", find("J27-a").StateStr);
 
+            Assert.Throws<InvalidOperationException>(() => manage.ModifyApplicationConfig(Form("Id", b.Id, "AppCode", "J27-a")));
+            Assert.Equal("J27-b", manage.GetApplicationConfig(b.Id).AppCode);
             manage.DeleteApplicationConfig(b.Id);
             Assert.DoesNotContain(manage.GetAllApplicationConfigs(), x => x.AppCode == "J27-b");
 
@@ -95,9 +98,25 @@ namespace RENLAVIK.Tests
             manage.DeleteCodeInfo(first.Id);
             Assert.Equal(new[] { "乙" }, manage.GetCodeInfosByTypeName("J28类型").Select(x => x.CodeName));
 
+            // A renamed type takes its codes along, and its old name reads empty; a used name is refused.
+            var second = types.Single(x => x.TypeName == "J28类型二");
+            manage.AddCodeInfo(Form("TypeName", "J28类型二", "CodeName", "丙", "CodeValue", "C"));
+            var codeService = Get<ICodeService>();
+            Assert.Single(codeService.GetCodeItems("J28类型二"));
+            manage.ModifyCodeType(Form("Id", second.Id, "TypeName", "J28类型三"));
+            Assert.Equal(new[] { "丙" }, codeService.GetCodeItems("J28类型三").Select(x => x.CodeName));
+            Assert.Empty(codeService.GetCodeItems("J28类型二"));
+            Assert.Throws<ArgumentException>(() => manage.ModifyCodeType(Form("Id", second.Id, "TypeName", "J28类型")));
+
             manage.DeleteCodeType(type.Id);
-            Assert.Equal(new[] { "J28类型二" }, manage.GetCodeTypesByAppCode("J28app").Select(x => x.TypeName));
+            Assert.Equal(new[] { "J28类型三" }, manage.GetCodeTypesByAppCode("J28app").Select(x => x.TypeName));
             Assert.Empty(manage.GetCodeInfosByTypeName("J28类型"));
+            // A type of the same name in another application keeps the codes of that name.
+            manage.AddCodeType(Form("TypeName", "J28同名", "AppCode", "J28app"));
+            manage.AddCodeType(Form("TypeName", "J28同名", "AppCode", "J28app2"));
+            manage.AddCodeInfo(Form("TypeName", "J28同名", "CodeName", "丁", "CodeValue", "D"));
+            manage.DeleteCodeType(manage.GetCodeTypesByAppCode("J28app2").Single().Id);
+            Assert.Single(manage.GetCodeInfosByTypeName("J28同名"));
         }
 
         [Fact]

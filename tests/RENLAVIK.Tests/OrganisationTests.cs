@@ -141,6 +141,11 @@ namespace RENLAVIK.Tests
             Assert.Equal(full.GetUser(user).PersonId, full.GetDepartment(dept).LeaderId);
 
             Assert.Null(full.GetOrganization("J11-none"));
+            Assert.Null(DependencyContainerFactory.Resolve<IOrganiseService>("DefaultOrganiseService").GetOrganization("J11-none"));
+            // A unit added without a superior has no ancestors.
+            var lone = DependencyContainerFactory.Resolve<IManageOrganiseService>().AddOrganise(new NameValueCollection
+                { { "DistrictCode", "861100" }, { "OrganiseCode", "J11独" }, { "OrganiseName", "J11独" }, { "OrganiseNature", "事业" } });
+            Assert.Empty(DependencyContainerFactory.Resolve<IOrganiseService>().GetAncestorOrganizations(lone));
             Assert.Null(full.GetDepartment("J12-none"));
             Assert.Null(full.GetUser("J13-none"));
             Assert.Throws<NullReferenceException>(() => full.CheckRelationShip("J11-none", org));

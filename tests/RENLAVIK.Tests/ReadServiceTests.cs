@@ -85,6 +85,7 @@ namespace RENLAVIK.Tests
         {
             var menus = DependencyContainerFactory.Resolve<IMenuService>();
             Assert.Null(menus.GetMenu("-5"));
+            Assert.Null(DependencyContainerFactory.Resolve<IMenuService>("NativeMenuServiceImpl").GetMenu("-5"));
             Assert.Empty(menus.GetChildrenMenus("-5"));
             // GET_ALLMENU_SQL uses CONNECT BY, which SQLite cannot parse.
             Assert.ThrowsAny<Exception>(() => menus.GetSSOMenus());

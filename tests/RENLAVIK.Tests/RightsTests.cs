@@ -153,6 +153,12 @@ namespace RENLAVIK.Tests
             Assert.Equal(new[] { first }, rights.GetResourceOwnedUsers("J17form", "F", "CRED").Select(x => x.Id));
             var second = NewUser("J17-leader2", leader: true);
             Assert.Equal(new[] { second }, rights.GetResourceOwnedUsers("J17form", "F", "CRED").Select(x => x.Id));
+            // A leader whose first post is elsewhere gets them on his post in the department he leads.
+            var dept = Get<IManageDepartmentSerice>().AddDepartment(new NameValueCollection { { "OrganiseId", Org[0] }, { "DepartmentName", "J17科" }, { "DepartmentCode", "17" }, { "DeptKind", "业务部门" } });
+            var third = Get<IUserService>().GetUser(NewUser("J17-leader3")).PersonId;
+            var post = Get<IManageUserDepartmentService>().AddUserDepartment(new NameValueCollection { { "PersonId", third }, { "OrganiseId", Org[0] }, { "DepartmentId", dept }, { "Duty", "科长" } });
+            ManageOrganisationTests.OnOwnThread(() => Get<IManageDepartmentSerice>().SetLeader(dept, third));
+            Assert.Equal(new[] { second, post }.OrderBy(x => x), rights.GetResourceOwnedUsers("J17form", "F", "CRED").Select(x => x.Id).OrderBy(x => x));
         }
 
         [Fact]
@@ -241,6 +247,11 @@ namespace RENLAVIK.Tests
             Assert.Equal(role, ((Role)search.GetResourceOwners(res[0]).Single()).Id);
             Assert.Equal(user, ((User)search.GetResourceOwners(res[1]).Single()).Id);
             Assert.Equal(user, search.GetResourceUsers(res[0]).Single().Id);
+            // Roles that inherit from each other: the role's users are still found once.
+            var other = rights.AddRole("J18他角色", Org[0]);
+            TestDatabase.Execute("INSERT INTO RESOURCEPURVIEW (RPID, RESID, HOSTTYPE, HOSTID, PURVIEW) VALUES ('J18a', :b, 'ROLE', :a, 'Inherit'), ('J18b', :a2, 'ROLE', :b2, 'Inherit')",
+                ":b", "ROLE:" + other, ":a", role, ":a2", "ROLE:" + role, ":b2", other);
+            Assert.Equal(user, search.GetResourceUsers(res[0]).Single().Id);
             // The user-purview count and page join as Oracle allows ("JOIN b JOIN c ON .. ON .."),
             // which SQLite refuses before it reaches the page's ROWNUM.
             Assert.Contains("near \"ON\"", Assert.ThrowsAny<Exception>(() => search.GetResourceUserPurviewCount(res[0])).Message);
@@ -277,6 +288,7 @@ namespace RENLAVIK.Tests
                 Assert.Equal("R:True,W:False", string.Join(",", right.OperationConfigs.Select(x => x.OperationTag + ":" + x.IsAuthorize)));
                 Assert.Equal("J19角色", service.GetUserRoles(user).Single().RoleName);
                 Assert.Empty(service.GetUserRights("J19无此人"));
+                Assert.Empty(service.GetUserRoles("J19无此人"));
             }
         }
 
@@ -303,6 +315,12 @@ namespace RENLAVIK.Tests
                 new ResourcePurviewItem { RightResourceItem = new UploadRightResourceItem { ResId = "J20" }, Purviews = Purviews(0, 0, 0) },
                 new ResourcePurviewItem { RightResourceItem = new UploadRightResourceItem { ResId = "J20" }, Purviews = Purviews(1, 0, 0) },
             }).Single()));
+            // A tag inside a longer one (E in EX) is read apart from it.
+            Get<IManageRightResourceService>().AddAppResourceDataSource(new NameValueCollection
+                { { "AppCode", "J20T" }, { "CatalogName", "J20T目录" }, { "RightNameValue", "E=编辑,EX=导出" }, { "GetMode", "SQL" }, { "GetMethod", TwoResources("J20T") }, { "RightType", "X" } });
+            Get<IManageRightResourceService>().UploadRightResource("J20T", "X");
+            manager.SaveRoleRight(role, "XJ20T1", new[] { new PurviewItem { OperationTag = "E", Status = 0 }, new PurviewItem { OperationTag = "EX", Status = 1 } });
+            Assert.Equal("E0,EX1", Statuses(Get<IResourcePurviewSearch>().GetRoleRights(role, "X", "J20T").ComputedResourcePurviews.Single()));
         }
 
         [Fact]

@@ -131,15 +131,13 @@ namespace RENLAVIK.InfrastructureData.Cache
         /// <returns></returns>
         public Tuple<T,string> GetValueOrDefault2<T>(string key, Func<T> itemFactory, Func<T, string> versionFactory, Func<T, IEnumerable<string>> dependenciesFactory, CachePolicy policy = null)
         {
-            // Blocks on the async path; a connection error raised inside the task is wrapped in an
-            // AggregateException, which the RedisConnectionException catch in InvokeFunc does not
-            // match.
+            // Blocks on the async path; GetResult raises an error of the task as it is, so a
+            // connection error reaches the RedisConnectionException catch in InvokeFunc.
             return InvokeFunc(() =>
             {
                 var db = Redis.GetDatabase();
                 var task = GetValueOrDefaultAsync(db, key, itemFactory, versionFactory, dependenciesFactory, policy);
-                task.Wait();
-                return task.Result;
+                return task.GetAwaiter().GetResult();
             });
         }
 
@@ -190,9 +188,9 @@ namespace RENLAVIK.InfrastructureData.Cache
                 slidingExpiration = policy.SlidingExpiration;
             }
 
-            // Redis TTLs do not slide by themselves, so the slide length is stored in seconds in
-            // the hash and re-applied on each read. For example, a 10-minute slide is stored as
-            // 600.
+            // Redis TTLs do not slide by themselves, so the slide length is stored in whole seconds
+            // (rounded up, as EXPIRE takes no fraction) in the hash and re-applied on each read. For
+            // example, a 10-minute slide is stored as 600.
             if (slidingExpiration != null)
             {
                 //slidingExpiration存放滑动到期时间，redis中不会实时更新key的剩余有效期，故手杜更新
@@ -202,7 +200,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                 tran.KeyDeleteAsync(key);
                 tran.HashSetAsync(key, new HashEntry[] {
                         new HashEntry("value",data),
-                        new HashEntry("slidingExpiration",slidingExpiration.Value.TotalSeconds),
+                        new HashEntry("slidingExpiration",(long)Math.Ceiling(slidingExpiration.Value.TotalSeconds)),
                         new HashEntry("version",version)//带时间戳的版本值，用于消除与本地缓存的数据一致性
                 });
                 // Registers this key under every key it depends on, so removing a dependency
@@ -284,8 +282,8 @@ namespace RENLAVIK.InfrastructureData.Cache
                 }
                 //一次性获取item及version
                 var cache = await TryGetCacheItemAsync<T>(db, key).ConfigureAwait(false);
-                // If the key vanished between the version read and the script, the result still
-                // reports found, with default(T).
+                // If the key vanished between the version read and the script, nothing is found and
+                // the caller builds the value anew.
                 if(cache.Item1)
                 {
                     // The fresh item replaces a missing or stale local copy, keyed by the same
@@ -293,9 +291,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                     localCache[key] = new L2CacheItem() { Item = cache.Item2, Version = cache.Item3 };
                 }
 
-                // Item1 is true here even when the script found nothing, so callers do not rebuild
-                // the value.
-                return new Tuple<bool, T, string>(true, cache.Item2, cache.Item3);
+                return new Tuple<bool, T, string>(cache.Item1, cache.Item2, cache.Item3);
             }
             return new Tuple<bool, T, string>(false, default(T), null);
         }
@@ -315,7 +311,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                 key = key
             }).ConfigureAwait(false);
             // HGETALL on a missing key returns an empty array rather than null, so a missing key
-            // still takes this branch.
+            // still takes this branch and is told by its missing version.
             if (!resultObj.IsNull)
             {
                 var result = (RedisResult[])resultObj;
@@ -332,9 +328,10 @@ namespace RENLAVIK.InfrastructureData.Cache
                         version = result[i + 1];
                     }
                 }
-                // If the version field is absent, version is null and calling ToString on it
-                // throws.
-                return new Tuple<bool, T, string>(true, _serializer.DeserializeObject<T>((byte[])value),version.ToString());
+                if (version != null)
+                {
+                    return new Tuple<bool, T, string>(true, _serializer.DeserializeObject<T>((byte[])value),version.ToString());
+                }
             }
             return new Tuple<bool, T, string>(false, default(T),null);
         }
@@ -355,9 +352,10 @@ namespace RENLAVIK.InfrastructureData.Cache
                 //重置slidingExpiration
                 if (slidingExpiration.HasValue)
                 {
-                    // Resets only the entry's TTL, not the dependents list; the script path resets
-                    // both. The stored value is in whole seconds, so 600 gives 10 minutes.
+                    // Resets the entry's TTL and its dependents list's, as the script path does.
+                    // The stored value is in whole seconds, so 600 gives 10 minutes.
                     await db.KeyExpireAsync(key, TimeSpan.FromSeconds((int)slidingExpiration)).ConfigureAwait(false);
+                    await db.KeyExpireAsync(GetDepdencyStoreKey(key), TimeSpan.FromSeconds((int)slidingExpiration)).ConfigureAwait(false);
                 }
                 return new Tuple<bool, string>(true, version.ToString());
             }
@@ -383,7 +381,7 @@ namespace RENLAVIK.InfrastructureData.Cache
                 {
                  
                     key = key
-                }).Wait();
+                }).GetAwaiter().GetResult();
             });
         }
 
@@ -401,7 +399,7 @@ namespace RENLAVIK.InfrastructureData.Cache
             InvokeAction(() => {
                 var db = this.Redis.GetDatabase();
                 // The Set call also overwrites the local copy once the Redis transaction has run.
-                SetCacheAsync(db, key, version, item, dependencies, policy).Wait();
+                SetCacheAsync(db, key, version, item, dependencies, policy).GetAwaiter().GetResult();
              });
         }
 

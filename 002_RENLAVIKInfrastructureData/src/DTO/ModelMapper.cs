@@ -12,20 +12,24 @@ namespace RENLAVIK.InfrastructureData.DTO
     /// </summary>
     internal class ModelMapper
     {
-        private static int _isInited = 0;
+        private static bool _isInited = false;
+        private static readonly object _initLock = new object();
         public static void MappingInited()
         {
-            // The atomic 0→1 swap lets only the first caller register maps, even when called from
-            // several threads. Later callers return at once and may run before registration has
-            // finished.
-            if (System.Threading.Interlocked.CompareExchange(ref _isInited, 1, 0) == 0)
+            // Only the first caller registers maps; callers from other threads wait until it has
+            // finished, and a registration that failed is tried again by the next caller.
+            lock (_initLock)
             {
-                Mapper.Initialize(cfg =>
+                if (!_isInited)
                 {
-                    cfg.CreateMissingTypeMaps = true;
-                    cfg.CreateMap<ComponentInfo, ComponentInfoDTO>();
-                    MappingOrganise(cfg);
-                });
+                    Mapper.Initialize(cfg =>
+                    {
+                        cfg.CreateMissingTypeMaps = true;
+                        cfg.CreateMap<ComponentInfo, ComponentInfoDTO>();
+                        MappingOrganise(cfg);
+                    });
+                    _isInited = true;
+                }
             }
         }
         private static void MappingOrganise(IMapperConfigurationExpression cfg)

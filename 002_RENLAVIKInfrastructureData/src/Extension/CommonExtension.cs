@@ -6,6 +6,7 @@ using RENLAVIK.InfrastructureData.Entity.Extensions;
 using RENLAVIK.InfrastructureData.Extension;
 using TAP.Infrastructure.Domain;
 using System.Data.Entity.Core.Objects;
+using TAP.Utility.Logger;
 
 namespace RENLAVIK.InfrastructureData.Extension
 {
@@ -30,7 +31,7 @@ namespace RENLAVIK.InfrastructureData.Extension
         /// </summary>
         public static IQueryable<T> LogSql<T>(this IQueryable<T> entitys)
         {
-            ((ObjectQuery<T>)entitys).ToTraceString();
+            LoggerManager.Debug("{0}", ((ObjectQuery<T>)entitys).ToTraceString());
 
             return entitys;
         }

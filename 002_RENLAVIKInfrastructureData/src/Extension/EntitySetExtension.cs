@@ -264,9 +264,9 @@ namespace RENLAVIK.InfrastructureData.Extension
             for (int i = 0; i < level; i++)
             {
 
-                // Parent ids with no matching item, such as those of top-level nodes, are skipped.
-                // The walk stops once none remain.
-                var sups = tempIds.Where(x => setdic.ContainsKey(x)).Select(x => setdic[x]).ToList();
+                // Parent ids with no matching item, such as those of top-level nodes (null
+                // included), are skipped. The walk stops once none remain.
+                var sups = tempIds.Where(x => x != null && setdic.ContainsKey(x)).Select(x => setdic[x]).ToList();
                 if (!sups.Any())
                 {
                     return data; //空
@@ -309,7 +309,8 @@ namespace RENLAVIK.InfrastructureData.Extension
         public static IQueryable<T> IncludeAll<T>(this IEntitySet<T> set, params string[] ignorNames)
             where T : class, IEntity
         {
-            // If no lazy-load properties are found, the loop never runs and null is returned.
+            // If no lazy-load properties are found, the loop never runs and the set itself is
+            // returned.
             PropertyInfo[] entityPropertys = EntityExtension.GetLazyLoadPropertyInfos<T>(ignorNames);
             IQueryable<T> iqueryAble = null;
             for (int i = 0; i < entityPropertys.Count(); i++)
@@ -341,7 +342,7 @@ namespace RENLAVIK.InfrastructureData.Extension
                                   select a).First().MakeGenericMethod(typeof(T), proName.PropertyType).Invoke(null, new object[] { iqueryAble, lambda }) as IQueryable<T>;
                 }
             }
-            return iqueryAble;
+            return iqueryAble ?? set;
         }
     }
 }

@@ -21,20 +21,22 @@ namespace RENLAVIK.InfrastructureData.Impl
     {
         AccountDTO IAccountProvider.FindAccountByLoginId(string loginId, string orgId)
         {
-            // This context is not disposed here, unlike the other lookups; the login lookup
-            // ignores orgId and applies no status filter.
-            var account = DbFactory.Instance.GetDbContext().List<AccountInfo>()
-                .Include(x => x.AccountPrivate)
-                .Include(x => x.Persons)
-                .Include(x => x.Persons.Select(a => a.UserDepartments))
-                .FirstOrDefault(acc => acc.LoginId == loginId);
-            if (account == null)
+            // The login lookup ignores orgId and applies no status filter.
+            using (IEfContext ctx = DbFactory.Instance.GetDbContext())
             {
-                return null;
+                var account = ctx.List<AccountInfo>()
+                    .Include(x => x.AccountPrivate)
+                    .Include(x => x.Persons)
+                    .Include(x => x.Persons.Select(a => a.UserDepartments))
+                    .FirstOrDefault(acc => acc.LoginId == loginId);
+                if (account == null)
+                {
+                    return null;
+                }
+                // GetAccountDTO reads AccountPrivate and Persons, which is why both are loaded eagerly
+                // above.
+                return GetAccountDTO(account);
             }
-            // GetAccountDTO reads AccountPrivate and Persons, which is why both are loaded eagerly
-            // above.
-            return GetAccountDTO(account);
         }
 
         /// <summary>

@@ -67,8 +67,8 @@ namespace RENLAVIK.InfrastructureData.Impl
             using (var dbcontext = DbFactory.Instance.GetDbContext())
             {
                 var m = dbcontext.List<WebMenu>(x => x.Id == id).FirstOrDefault();
-                // An unknown id passes null to getMenuItem, which throws on m.MenuHref.
-                return getMenuItem(m);
+                // An unknown id gives null.
+                return m == null ? null : getMenuItem(m);
             }
         }
 

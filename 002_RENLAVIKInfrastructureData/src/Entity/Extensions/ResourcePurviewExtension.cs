@@ -8,6 +8,7 @@ using TAP.Utility;
 using RENLAVIK.InfrastructureData.Domain.Exception;
 using RENLAVIK.InfrastructureData.Enums;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
+using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Extension;
 
 namespace RENLAVIK.InfrastructureData.Entity.Extensions
 {
@@ -83,13 +84,9 @@ namespace RENLAVIK.InfrastructureData.Entity.Extensions
                 return rightDefine.Aggregate(new List<PurviewItem>(), (c, f) =>
                 {
                     var tag = f.Key;
-                    int statu = 0;
-                    // Matches substrings: "-tag" gives -1, a bare tag gives 1, and a tag that is
-                    // part of a longer key also counts as a match.
-                    if (purview.Contains(tag))
-                    {
-                        statu = purview.Contains(string.Format("-{0}", tag)) ? -1 : 1;
-                    }
+                    // "-tag" gives -1 and a bare tag 1; a tag that is part of a longer key is read
+                    // apart from it.
+                    int statu = purview.GetPurviewStatus(tag, rightDefine.Keys);
                     c.Add(new PurviewItem() { OperationTag = tag, Status = statu,OperationCn=rightDefine[f.Key]});
                     return c;
                 });

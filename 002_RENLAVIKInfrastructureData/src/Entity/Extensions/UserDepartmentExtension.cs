@@ -184,17 +184,16 @@ namespace RENLAVIK.InfrastructureData.Entity.Extensions {
 			model.EntryTime = data.Person.EntryTime;
 			model.HouseTel = data.Person.HouseTel;
 			model.IdentityKey = data.Person.IdentityKey;
-			// Person.Organise is dereferenced without a check, so a user with no organisation
-			// throws here. ConvertToUserDTO handles that case instead.
-			model.OrganiseGrade =  data.Person.Organise.Grade;
-			model.OrganiseName = data.Person.Organise.Name;
+			// A user with no organisation, such as a system manager, gets no organisation fields.
+			model.OrganiseGrade = data.Person.Organise == null ? null : data.Person.Organise.Grade;
+			model.OrganiseName = data.Person.Organise == null ? null : data.Person.Organise.Name;
 			model.Status = data.Status.ConvertToStatusEnum();
 			// Person.AccountInfo must be loaded and non-null.
 			model.LoginId = data.Person.AccountInfo.LoginId;
 			model.AccountId = data.Person.AccountId;
 			// Display text prefers the department abbreviation and falls back to the full name.
 			model.DepartmentText = data.Department == null ? string.Empty : (string.IsNullOrEmpty(data.Department.Abbr)?data.Department.Name:data.Department.Abbr);
-			model.OrganiseText = data.Person.Organise.Abbr;
+			model.OrganiseText = data.Person.Organise == null ? null : data.Person.Organise.Abbr;
 			model.HeadImg = data.Person.HeadImg;
 			// The user counts as leader only when the linked department names this person as its
 			// leader.

@@ -48,9 +48,9 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
             using (var eDbContext = DbFactory.Instance.GetDbContext())
             {
                 var org = eDbContext.List<Organise>().Get(id).ConvertToOrganiseDTO();
-                // A unit that is not enabled comes back as null, the same as one the caller may
-                // not see.
-                return org.Status == ModelStateEnum.Enable ? org : null;
+                // A unit that is missing or not enabled comes back as null, the same as one the
+                // caller may not see.
+                return org != null && org.Status == ModelStateEnum.Enable ? org : null;
             }
         }
 

@@ -66,6 +66,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				organise.Grade = (district.Property == "区") ? "区局" : "县局";
 			}
 			int? maxOrderNo = (from x in db.List<Organise>().Status(ModelStateEnum.Enable)
+			where x.RegionCode == organise.RegionCode
 			select (int?)x.OrderNo).Max<int?>();
 			int defaultOrderNo = int.Parse(organise.RegionCode) * 100;
 			organise.OrderNo = (maxOrderNo + 1).GetValueOrDefault(defaultOrderNo);

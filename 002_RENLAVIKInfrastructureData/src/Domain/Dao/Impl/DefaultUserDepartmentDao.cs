@@ -33,7 +33,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			{
 				foreach (UserDepartment userDep in db.List<UserDepartment>().Where(whereUser).ToList<UserDepartment>())
 				{
-					userDep.Status = ModelStateEnum.Disable.ToFormatString("D");
+					userDep.Status = status.ToFormatString("D");
 					userDep.StatusTime = new DateTime?(DateTime.Now);
 				}
 			}

@@ -17,7 +17,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
             {
                 if (!data.AllKeys.Contains(key))
                 {
-                    throw new ArgumentNullException("键" + key + "不存在，请检查穿入参数");
+                    throw new ArgumentNullException(key, "键" + key + "不存在，请检查穿入参数");
                 }
             }
         }
@@ -33,7 +33,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Extension
             {
                 if (string.IsNullOrEmpty(data[key]))
                 {
-                    throw new ArgumentNullException(string.Format("键{0}对应的值为null或空字符串，请检查穿入的参数。", key));
+                    throw new ArgumentNullException(key, string.Format("键{0}对应的值为null或空字符串，请检查穿入的参数。", key));
                 }
             }
         }

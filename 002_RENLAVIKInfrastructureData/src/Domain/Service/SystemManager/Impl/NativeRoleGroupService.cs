@@ -314,7 +314,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                             x =>
                                 x.HostType == "USER" && x.ResId == resid &&
                                 x.Purview == "Inherit").ToList();
-                var orgUserList = new Dictionary<string, UserDTO>();
+                Dictionary<string, UserDTO> orgUserList = null;
                 if (!string.IsNullOrEmpty(orgid))
                 {
                     var org = _organiseFullService.GetOrganization(orgid);
@@ -344,12 +344,11 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                         UserId = x.HostId,
                         RoleId = roleId,
                     };
-                    // When the user map holds entries, it acts as a filter: assignments whose user
-                    // is not in it are left out. When it is empty, because no orgid was given, the
-                    // organisation was not found, or its organisations have no users, every
-                    // assignment is returned. Each user is then fetched one by one, and p is read
-                    // without a null check.
-                    if (orgUserList.Any())
+                    // When the user map was built it acts as a filter: assignments whose user is
+                    // not in it are left out, all of them when its organisations have no users.
+                    // When no orgid was given or the organisation was not found, every assignment
+                    // is returned, each user fetched one by one; a user no longer found is left out.
+                    if (orgUserList != null)
                     {
                         if (orgUserList.ContainsKey(item.UserId))
                         {
@@ -363,6 +362,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                     else
                     {
                         var p = _organiseFullService.GetUser(item.UserId);
+                        if (p == null) continue;
                         item.UserName = p.PersonName;
                         item.Duty = p.Duty;
                         item.OrderNo = p.OrderNo;

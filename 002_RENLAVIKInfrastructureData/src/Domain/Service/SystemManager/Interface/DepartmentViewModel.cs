@@ -87,7 +87,6 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
                 .Where(x => x.FunctionType == DepartmentFunctionType.Business)
                 .Select(x => x.FunctionValue)
                 .ToList();
-            node.DepartmentBusinesses = new List<string>() {"201001", "201002", "201003", "401001"};
             return node;
         }
 

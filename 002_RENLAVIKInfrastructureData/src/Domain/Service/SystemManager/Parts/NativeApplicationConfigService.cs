@@ -119,8 +119,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 }
 
                 // Only the posted fields are applied to the loaded record; a missing id raises
-                // ArgumentNullException, not EntityNotFoundException.
+                // ArgumentNullException, not EntityNotFoundException. The code stays unique, as on add.
                 appcfg.FillValue(data);
+                ctx.List<ApplicationConfig>().FirstOrDefault(t => t.AppCode == appcfg.AppCode && t.Id != idd).ShouldBe(x => x == null, "子系统代码{0}已存在", appcfg.AppCode);
                 ctx.SaveChanges();
                 _msgCenter.SendMsg(this, new ApplicationConfigUpdateMsg());
             }

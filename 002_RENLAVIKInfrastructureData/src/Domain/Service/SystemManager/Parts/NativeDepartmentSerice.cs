@@ -50,7 +50,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         {
             // The Id is taken from the S_DEPARTMENT sequence before Convert so that the converted
             // entity already carries it.
-            data["Id"] = DbFactory.Instance.GetDbContext().GetSeqNextVal("S_DEPARTMENT");
+            using (var seqContext = DbFactory.Instance.GetDbContext()) data["Id"] = seqContext.GetSeqNextVal("S_DEPARTMENT");
             Department dept = data.Convert<Department>();
             dept.Status = ModelStateEnum.Enable.ToFormatString("D");
             dept.StatusTime = DateTime.Now;
@@ -210,8 +210,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 var dept = context.List<Department>()
                     .FirstOrDefault(x => x.OrganiseId == orgid);
 
-                dept.FillValue(deptNameValue);
                 dept.ShouldNotDefault("对应Id的机构不存在虚拟部门！数据问题，请先从数据库中删除此机构。OrgId：{0}", orgid);
+                dept.FillValue(deptNameValue);
                 dept.OrganiseId = superOrgId;
 
                 // OrderNo is computed over dept.OrganiseId, now the superior organisation, using the
@@ -343,9 +343,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 string userId;
                 if (person != null && person.UserDepartments != null)
                 {
-                    // The first membership of the person is the one that receives the permissions;
-                    // a person with no membership fails here.
-                    userId = person.UserDepartments.FirstOrDefault().ShouldNotDefault("UserId 无效").Id;
+                    // The person's membership of this department receives the permissions, else his
+                    // first one; a person with no membership fails here.
+                    userId = (person.UserDepartments.FirstOrDefault(x => x.DepartmentId == deptid) ?? person.UserDepartments.FirstOrDefault()).ShouldNotDefault("UserId 无效").Id;
                 }
                 else
                 {

@@ -83,7 +83,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
             {
                 // The sequence value is written into rowData before Convert so the new District
                 // picks up its Id from the collection.
-                rowData["Id"] = DbFactory.Instance.GetDbContext().GetSeqNextVal("S_DISTRICT");
+                rowData["Id"] = context.GetSeqNextVal("S_DISTRICT");
                 var district = rowData.Convert<District>();
                 // Code must already be valid here; GetOrderNo throws on a code it cannot split.
                 district.OrderNo = this.GetOrderNo(district.Code);
@@ -196,8 +196,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                 context.For<IDistrictDao>().SetDistrictStatus(ModelStateEnum.Disable, x => x.Id == id);
                 //删除和区有关的系统管理员
                 context.For<IAccountDao>().DeleteSystemManager(re.Code);
-                _msgCenter.SendMsg(this, new DistrictInfoUpdateMsg());
                 context.SaveChanges();
+                _msgCenter.SendMsg(this, new DistrictInfoUpdateMsg());
             }
         }
 

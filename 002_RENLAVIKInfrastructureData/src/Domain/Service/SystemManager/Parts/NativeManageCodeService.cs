@@ -130,11 +130,32 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 					throw new ArgumentException("没有找到对应id的codeType");
 				}
 
-				// This overwrites the fields present in data. The message then uses the TypeName
-				// as it stands after the fill.
+				// This overwrites the fields present in data. A new TypeName must be unused in the
+				// AppCode, as on add; the entries follow it unless another type keeps the old name.
+				// The messages name the new TypeName, and the old one when it changed.
+				var oldTypeName = codetype.TypeName;
 				codetype.FillValue(data);
+				if (codetype.TypeName != oldTypeName)
+				{
+					if (db.List<CodeType>(x => x.AppCode == codetype.AppCode && x.TypeName == codetype.TypeName && x.Id != idd).Any())
+						throw new ArgumentException(string.Format("字典[{0}]已存在", codetype.TypeName));
+					if (!db.List<CodeType>(x => x.TypeName == oldTypeName && x.Id != idd).Any())
+					{
+						foreach (var codeinfo in db.List<CodeInfo>(x => x.TypeName == oldTypeName).ToList())
+						{
+							codeinfo.TypeName = codetype.TypeName;
+						}
+					}
+				}
 				db.SaveChanges();
 
+				if (codetype.TypeName != oldTypeName)
+				{
+					_msgCenter.SendMsg(this, new CodeInfoUpdateMsg
+					{
+						CodeTypeName = oldTypeName
+					});
+				}
 				_msgCenter.SendMsg(this, new CodeInfoUpdateMsg
 				{
 					CodeTypeName = codetype.TypeName
@@ -157,10 +178,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 				}
 				// Entries are linked to their type by TypeName, not by Id. They are removed first
 				// so that the single SaveChanges below deletes the type together with all its
-				// entries.
-				foreach (var codeinfo in db.List<CodeInfo>(x => x.TypeName == codetype.TypeName).ToList())
+				// entries, unless a type of another AppCode keeps that TypeName and so the entries.
+				if (!db.List<CodeType>(x => x.TypeName == codetype.TypeName && x.Id != idd).Any())
 				{
-					db.List<CodeInfo>().Remove(codeinfo);
+					foreach (var codeinfo in db.List<CodeInfo>(x => x.TypeName == codetype.TypeName).ToList())
+					{
+						db.List<CodeInfo>().Remove(codeinfo);
+					}
 				}
                 db.List<CodeType>().Remove(codetype);
                 db.SaveChanges();

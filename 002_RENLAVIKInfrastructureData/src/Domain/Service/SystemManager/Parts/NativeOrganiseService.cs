@@ -157,10 +157,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 				var subOrgs = db.List<Organise>().Status(ModelStateEnum.Enable).Where(x => x.SuperId == org.Id).ToList();
 				foreach (var subOrg in subOrgs)
 				{
-					// Enabled child units are moved up to SuperId "0", the same value
-					// GetRootOrganise looks for, so they are left as roots rather than pointing at
-					// a disabled parent.
-					subOrg.SuperId = "0";
+					// Enabled child units are moved up under the unit's own superior, rather than
+					// pointing at a disabled parent.
+					subOrg.SuperId = org.SuperId;
 				}
 				org.Status = ModelStateEnum.Disable.ToFormatString();
 				org.StatusTime = DateTime.Now;
@@ -217,9 +216,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
 		{
 			using (var dbContext = DbFactory.Instance.GetDbContext())
 			{
-				// Takes the first unit whose SuperId is "0", whatever its status, and that may be
-				// a unit lifted there when its parent was disabled.
-				return dbContext.List<Organise>().FirstOrDefault(x => x.SuperId == "0")
+				// Takes the first enabled unit whose SuperId is "0".
+				return dbContext.List<Organise>().Status(ModelStateEnum.Enable).FirstOrDefault(x => x.SuperId == "0")
 					.ConvertViewModel<Organise, OrganiseViewModel>();
 			}
 		}

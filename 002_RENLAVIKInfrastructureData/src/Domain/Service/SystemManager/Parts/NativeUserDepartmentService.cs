@@ -38,36 +38,39 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
             // The query runs in the database up to ToList. The mapping and GetEnable run in
             // memory, so the enabled filter is applied after every row of the person has been
             // loaded.
-            var v = DbFactory.Instance.GetDbContext().List<UserDepartment>().IncludeAll()
-                .Where(x => x.PersonId == personId)
-                .OrderBy(x => x.OrderNo)
-                .ToList()
-                .Select(de => new UserDepartmentView()
-                {
-                    UserId = de.Id,
-                    DepartmentId = de.DepartmentId,
-                    DepartmentName = de.Department == null ? null : de.Department.Name,
-                    Duty = de.Duty,
-                    Title = de.Title,
-                    PersonId = de.Person.Id,
-                    UserName = de.Person.UserName,
-                    OrganiseName = de.Person.Organise.Name,
-                    OrderNo = de.OrderNo,
-                    OrganiseNature = de.Person.Organise.Nature,
-                    OrganiseId = de.Person.OrganiseId,
-                    DepartmentOrderNo = de.Department == null ? 999999 : de.Department.OrderNo,
-                    IsLeader = de.Department != null && de.Department.LeaderId == de.PersonId ? 1 : 0,
-                    Mobile = de.Person.Mobile,
-                    Tel = de.Person.Tel,
-                    DutyType = de.DutyType,
-                    Status = de.Status.ConvertToStatusEnum(),
-                    DepartmentText = de.Department == null ? string.Empty : string.IsNullOrEmpty(de.Department.Abbr) ? de.Department.Name : de.Department.Abbr,
-                    OrganiseText = de.Person.Organise.Abbr,
-                    DefaultIdentity = de.DefaultIdentity,
-                    DutyOrderNo = de.DutyOrderNo ?? 0
-                })
-                .GetEnable();
-            return v.ToList();
+            using (var db = DbFactory.Instance.GetDbContext())
+            {
+                var v = db.List<UserDepartment>().IncludeAll()
+                    .Where(x => x.PersonId == personId)
+                    .OrderBy(x => x.OrderNo)
+                    .ToList()
+                    .Select(de => new UserDepartmentView()
+                    {
+                        UserId = de.Id,
+                        DepartmentId = de.DepartmentId,
+                        DepartmentName = de.Department == null ? null : de.Department.Name,
+                        Duty = de.Duty,
+                        Title = de.Title,
+                        PersonId = de.Person.Id,
+                        UserName = de.Person.UserName,
+                        OrganiseName = de.Person.Organise.Name,
+                        OrderNo = de.OrderNo,
+                        OrganiseNature = de.Person.Organise.Nature,
+                        OrganiseId = de.Person.OrganiseId,
+                        DepartmentOrderNo = de.Department == null ? 999999 : de.Department.OrderNo,
+                        IsLeader = de.Department != null && de.Department.LeaderId == de.PersonId ? 1 : 0,
+                        Mobile = de.Person.Mobile,
+                        Tel = de.Person.Tel,
+                        DutyType = de.DutyType,
+                        Status = de.Status.ConvertToStatusEnum(),
+                        DepartmentText = de.Department == null ? string.Empty : string.IsNullOrEmpty(de.Department.Abbr) ? de.Department.Name : de.Department.Abbr,
+                        OrganiseText = de.Person.Organise.Abbr,
+                        DefaultIdentity = de.DefaultIdentity,
+                        DutyOrderNo = de.DutyOrderNo ?? 0
+                    })
+                    .GetEnable();
+                return v.ToList();
+            }
         }
 
         [Obsolete]
@@ -81,9 +84,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                     throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<UserDepartment>(id, null), "删除人员职务信息时，没有找到对应Id的职务信息");
                 }
                 // Retiring sets the status to Disable instead of removing the row. The department
-                // leader is cleared as well, whoever holds it.
+                // leader is cleared as well when it is this post's person.
                 db.For<IUserDepartmentDao>().SetUserDepartmentStatus(ModelStateEnum.Disable, x => x.Id == id);
-                if (!string.IsNullOrEmpty(deletedEntity.DepartmentId))
+                if (!string.IsNullOrEmpty(deletedEntity.DepartmentId) && deletedEntity.Department != null && deletedEntity.Department.LeaderId == deletedEntity.PersonId)
                 {
                     db.For<IDepartmentDao>().SetLeader(deletedEntity.DepartmentId, null);
                 }
@@ -164,39 +167,40 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
         [Obsolete]
         string IManageUserDepartmentService.ModifyUserDepartment(NameValueCollection data)
         {
-            var db = DbFactory.Instance.GetDbContext();
-
-            var udid = data["UserId"];
-            // UserId names the position row, not a person. It is removed so FillValue below cannot
-            // copy it onto Person or the position.
-            data.Remove("UserId");
-
-            var leadertag = data["IsLeader"];
-            var deptid = data["DepartmentId"];
-
-            var userDepartment = db.Get<UserDepartment>(d => d.Id == udid);
-
-            if (userDepartment == null)
+            using (var db = DbFactory.Instance.GetDbContext())
             {
-                return string.Empty;
+                var udid = data["UserId"];
+                // UserId names the position row, not a person. It is removed so FillValue below cannot
+                // copy it onto Person or the position.
+                data.Remove("UserId");
+
+                var leadertag = data["IsLeader"];
+                var deptid = data["DepartmentId"];
+
+                var userDepartment = db.Get<UserDepartment>(d => d.Id == udid);
+
+                if (userDepartment == null)
+                {
+                    return string.Empty;
+                }
+
+                userDepartment.Person.FillValue(data);
+                userDepartment.FillValue(data);
+                // First throws when the posted DepartmentId matches no department, and this happens
+                // after the fill but before any SaveChanges, so nothing is stored. A missing
+                // DepartmentId key gives null and fails the same way.
+                deptid = db.List<Department>().First(x => x.Id == deptid).Id;
+
+                // A flag of "1" makes this person the leader; otherwise the leader is cleared only when
+                // it is this person.
+                if (leadertag == "1" || db.Get<Department>(x => x.Id == deptid).LeaderId == userDepartment.PersonId)
+                    db.For<IDepartmentDao>().SetLeader(deptid, leadertag == "1" ? userDepartment.PersonId : null);
+
+                db.SaveChanges();
+
+                msgCenter.SendMsg(this, new OgranizationInfoUpdateMsg() { OrganiseId = userDepartment.Person.OrganiseId, DepartmentId = userDepartment.DepartmentId, UserId = userDepartment.Id });
+                return userDepartment.Id;
             }
-
-            userDepartment.Person.FillValue(data);
-            userDepartment.FillValue(data);
-            // First throws when the posted DepartmentId matches no department, and this happens
-            // after the fill but before any SaveChanges, so nothing is stored. A missing
-            // DepartmentId key gives null and fails the same way.
-            deptid = db.List<Department>().First(x => x.Id == deptid).Id;
-
-            // A flag of "1" makes this person the leader; otherwise the leader is cleared only when
-            // it is this person.
-            if (leadertag == "1" || db.Get<Department>(x => x.Id == deptid).LeaderId == userDepartment.PersonId)
-                db.For<IDepartmentDao>().SetLeader(deptid, leadertag == "1" ? userDepartment.PersonId : null);
-
-            db.SaveChanges();
-
-            msgCenter.SendMsg(this, new OgranizationInfoUpdateMsg() { OrganiseId = userDepartment.Person.OrganiseId, DepartmentId = userDepartment.DepartmentId, UserId = userDepartment.Id });
-            return userDepartment.Id;
         }
 
         void ISaveItemOrderService.OrderItem(string superId, string[] orderIds)

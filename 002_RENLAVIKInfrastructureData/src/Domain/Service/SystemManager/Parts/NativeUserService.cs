@@ -382,18 +382,16 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                         }
                         updateMsgList.Add(new OgranizationInfoUpdateMsg() { OrganiseId = duty.OrganiseId, UserId = userId, DepartmentId = duty.DepartmentId, PersonId = duty.PersonId });
                     }
-                    // Any enabled post whose id is absent from the submitted duties is disabled.
-                    // An empty duty list goes to the else branch and disables every enabled post.
-                    foreach (var oldDuty in oldDutyDic)
-                    {
-                        if (dutys.All(x => x.UserId != oldDuty.Key))
-                        {   //无对应部门了，那么删除之
-                            context.For<IUserDepartmentDao>().SetUserDepartmentStatus(ModelStateEnum.Disable, x => x.Id == oldDuty.Key && x.PersonId == p.Id);
-                            updateMsgList.Add(new OgranizationInfoUpdateMsg() { OrganiseId = oldDuty.Value.Person.OrganiseId, UserId = oldDuty.Value.Id, DepartmentId = oldDuty.Value.DepartmentId, PersonId = oldDuty.Value.PersonId });
-                        }
+                }
+                // Any enabled post whose id is absent from the submitted duties is disabled.
+                // An empty duty list goes to the else branch and disables every enabled post.
+                foreach (var oldDuty in oldDutyDic)
+                {
+                    if (dutys.All(x => x.UserId != oldDuty.Key))
+                    {   //无对应部门了，那么删除之
+                        context.For<IUserDepartmentDao>().SetUserDepartmentStatus(ModelStateEnum.Disable, x => x.Id == oldDuty.Key && x.PersonId == p.Id);
+                        updateMsgList.Add(new OgranizationInfoUpdateMsg() { OrganiseId = oldDuty.Value.Person.OrganiseId, UserId = oldDuty.Value.Id, DepartmentId = oldDuty.Value.DepartmentId, PersonId = oldDuty.Value.PersonId });
                     }
-                    updateMsgList.ForEach(x => { _msgCenter.SendMsg(this, x); });
-                    _msgCenter.SendMsg(this, new AllAccountInfoUpdateMsg());
                 }
             }
             else
@@ -403,10 +401,12 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts
                     context.For<IUserDepartmentDao>().SetUserDepartmentStatus(ModelStateEnum.Disable, x => x.Id == oldDuty.Key && x.PersonId == p.Id);
                     updateMsgList.Add(new OgranizationInfoUpdateMsg() { OrganiseId = oldDuty.Value.Person.OrganiseId, UserId = oldDuty.Value.Id, DepartmentId = oldDuty.Value.DepartmentId, PersonId = oldDuty.Value.PersonId });
                 }
-                updateMsgList.ForEach(x => { _msgCenter.SendMsg(this, x); });
             }
-            // Edits, new posts and status changes are saved together in one SaveChanges.
+            // Edits, new posts and status changes are saved together in one SaveChanges, and the
+            // messages go out once it has stored them.
             context.SaveChanges();
+            updateMsgList.ForEach(x => { _msgCenter.SendMsg(this, x); });
+            _msgCenter.SendMsg(this, new AllAccountInfoUpdateMsg());
         }
         #endregion
     }

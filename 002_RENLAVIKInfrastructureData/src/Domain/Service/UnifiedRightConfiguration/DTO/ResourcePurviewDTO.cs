@@ -68,6 +68,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.D
     /// <summary>
     /// 拥有附加信息的主体（角色，权限空间）
     /// </summary>
+    [DataContract(IsReference = true)]
     [KnownType(typeof(Role))]
     public class CanInheritBase : ResourceOwnerBase
     {
@@ -198,6 +199,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.D
     /// <summary>
     /// 角色类
     /// </summary>
+    [DataContract(IsReference = true)]
     public class Role : CanInheritBase
     {
         /// <summary>

@@ -6,6 +6,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.D
     /// <summary>
     /// 用户
     /// </summary>
+    [DataContract(IsReference = true)]
     public class User : ResourceOwnerBase
     {
         /// <summary>

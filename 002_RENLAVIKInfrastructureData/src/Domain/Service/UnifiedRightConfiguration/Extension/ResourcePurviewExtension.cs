@@ -64,13 +64,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.E
                               (c, f) =>
                               {
                                   var tag = f.Key;
-                                  var status = 0;
-                                  // Matching uses substrings, so a tag that is part of a longer
-                                  // tag also counts as present.
-                                  if (purview.Contains(tag))
-                                  {
-                                      status = purview.Contains(string.Format("-{0}", tag)) ? -1 : 1;
-                                  }
+                                  // A tag that is part of a longer tag is read apart from it.
+                                  var status = purview.GetPurviewStatus(tag, operationDic.Keys);
 
                                   c.Add(new PurviewItem()
                                   {
@@ -80,6 +75,25 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.E
                                   });
                                   return c;
                               });
+        }
+
+        /// <summary>
+        /// The status of a tag in a purview string such as "A-B", where the tags stand side by
+        /// side and a "-" before one denies it: -1 denied, 1 granted, 0 not set. At each place the
+        /// longest of the defined tags is read, so a tag that is part of a longer one is not taken
+        /// for it.
+        /// </summary>
+        public static int GetPurviewStatus(this string purview, string tag, ICollection<string> tags)
+        {
+            for (var i = 0; i < purview.Length;)
+            {
+                var status = purview[i] == '-' ? -1 : 1;
+                if (status < 0) i++;
+                var found = tags.Where(x => purview.Substring(i).StartsWith(x, System.StringComparison.Ordinal)).OrderByDescending(x => x.Length).FirstOrDefault();
+                if (found == tag) return status;
+                i += string.IsNullOrEmpty(found) ? 1 : found.Length;
+            }
+            return 0;
         }
 
         /// <summary>

@@ -244,13 +244,14 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                 List<ResourcePurview> temp = purviews.Except(users).ToList();
                 // Walks the inheritance graph breadth first: each non-user host is looked up as a
                 // resource id "HOSTTYPE:HOSTID" with Purview "Inherit", user rows are collected
-                // and the rest are expanded next round. The loop ends only when a round finds no
-                // further non-user hosts.
+                // and the rest are expanded next round. Each host is expanded once, so the loop
+                // ends when a round finds no host not yet expanded, cycles included.
+                var expanded = new HashSet<string>();
                 while (temp.Any())
                 {
                     // Each lookup opens its own context, so a wide graph costs one query per host
                     // per level.
-                    var foundInherits = temp.Select(x => GetInheritResourcePurview(x.HostId, x.HostType)).Where(x => x.Count > 0).ToList();
+                    var foundInherits = temp.Where(x => expanded.Add(x.HostType + ":" + x.HostId)).Select(x => GetInheritResourcePurview(x.HostId, x.HostType)).Where(x => x.Count > 0).ToList();
                     temp.Clear();
                     foreach (var item in foundInherits)
                     {
@@ -318,7 +319,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                             HostType = x.HostType,
                             RightResourceItem = rightResourceItem,
                             Purview = x.Purview,
-                            Purviews = ResourcePurviewExtension.GetPurviewItems(x.Purview, app.DataSource.RightNameValue)
+                            Purviews = app == null || app.DataSource == null ? ResourcePurviewExtension.GetPurviewItems(x.Purview) : ResourcePurviewExtension.GetPurviewItems(x.Purview, app.DataSource.RightNameValue)
                         }
                     }).ToList();
                     var userIds = data.Select(x => x.Id).ToArray();

@@ -51,9 +51,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
 
         IList<RoleDTO> IRightSearchService.GetUserRoles(string userid)
         {
-            // Unlike GetUserRights there is no null check on the search result here, so a user
-            // with no rights record fails rather than returning an empty list.
-            List<string> roleids = _resourcePurviewSearch.GetUserRights(userid, true).Inherits.OfType<Role>().Select(x => x.Id).ToList();
+            // As in GetUserRights, a user with no rights record gets an empty list.
+            var userrights = _resourcePurviewSearch.GetUserRights(userid, true);
+            if (userrights == null)
+            {
+                return new List<RoleDTO>();
+            }
+            List<string> roleids = userrights.Inherits.OfType<Role>().Select(x => x.Id).ToList();
 
             // The right service is resolved from the container on each call instead of being
             // injected through the constructor.

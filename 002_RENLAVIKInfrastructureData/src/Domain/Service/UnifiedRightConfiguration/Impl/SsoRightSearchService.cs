@@ -38,8 +38,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
         IList<RoleDTO> IRightSearchService.GetUserRoles(string userid)
         {
             // Only inherits that are Role entries count as roles; each is then loaded one by one
-            // through the role service.
-            List<string> roleids = _resourcePurviewSearch.GetUserRights(userid, true).Inherits.OfType<Role>().Select(x=>x.Id).ToList();
+            // through the role service. A null result gives an empty list.
+            var ures = _resourcePurviewSearch.GetUserRights(userid, true);
+            if (ures == null)
+            {
+                return new List<RoleDTO>();
+            }
+            List<string> roleids = ures.Inherits.OfType<Role>().Select(x=>x.Id).ToList();
             var roleservice = DependencyContainerFactory.Resolve<IResourceRightService>();
             return roleids.Select(x => roleservice.GetRole(x)).ToList();
         }

@@ -46,12 +46,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
         {
             // The request carries the process's default credentials. The body is decoded as UTF-8
             // and must be a JSON array of resources.
-            var webClient = new WebClient();
+            using (var webClient = new WebClient())
+            {
+                webClient.Credentials = CredentialCache.DefaultCredentials;
+                var responseData = webClient.DownloadData(ResourceParam);
 
-            webClient.Credentials = CredentialCache.DefaultCredentials;
-            var responseData = webClient.DownloadData(ResourceParam);
-
-           return   JsonConvert.DeserializeObject<IList<RemoteRightResourceDTO>>(Encoding.UTF8.GetString(responseData));
+               return   JsonConvert.DeserializeObject<IList<RemoteRightResourceDTO>>(Encoding.UTF8.GetString(responseData));
+            }
             
         }
    
