@@ -39,7 +39,7 @@ namespace RENLAVIK.Web
         static ThemeHandler()
         {
             _enableCache = AppSettingCache.Get("EnableThemeCache", true);
-            cssCache = new Dictionary<string, string>(5);
+            cssCache = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
         }
 
         public void ProcessRequest(HttpContext context)
@@ -98,9 +98,9 @@ namespace RENLAVIK.Web
 
             if (Directory.Exists(appThemePath))
             {
-                string currentThemePath = Path.Combine(appThemePath, themeName);
-                //获取指定的皮肤名称
-                if (Directory.Exists(currentThemePath))
+                string currentThemePath = Path.GetFullPath(Path.Combine(appThemePath, themeName));
+                //获取指定的皮肤名称, 只在皮肤文件夹之内
+                if (currentThemePath.StartsWith(Path.GetFullPath(appThemePath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar) && Directory.Exists(currentThemePath))
                 {
                     var cssFiles = Directory.GetFiles(currentThemePath, "*.css", SearchOption.AllDirectories);
                     //循环遍历文件中的CSS文件

@@ -1,7 +1,11 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using RENLAVIK.Web.Common;
 using RENLAVIK.Web.Common.Utils.Cache;
+using RENLAVIK.Web.Common.Utils.Cache.Impl;
 using RENLAVIK.Web.SSO;
 using RENLAVIK.Web.Utils.Cache.Impl;
 using Xunit;
@@ -26,6 +30,48 @@ namespace RENLAVIK.Web.Tests
                 cache.RemoveKey(key);
                 string value;
                 Assert.False(cache.TryGet(key, out value));
+            }
+        }
+
+        /// <summary>The Redis provider of an application domain whose settings name the given port.</summary>
+        public class RedisOfOwnDomain : MarshalByRefObject
+        {
+            public string Read()
+            {
+                try
+                {
+                    return new RedisCacheProvider().GetValueOrDefault("W07:own", () => "built");
+                }
+                catch (Exception e)
+                {
+                    return e.GetType().Name;
+                }
+            }
+        }
+
+        [Fact]
+        public void W07_TheRedisProviderConnectsOnceTheServerIsUp()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "w07-redis.config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"Redis.ConnectionString\" value=\"127.0.0.1:" + port + "\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("W07", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                var redis = (RedisOfOwnDomain)domain.CreateInstanceAndUnwrap(typeof(RedisOfOwnDomain).Assembly.FullName, typeof(RedisOfOwnDomain).FullName);
+                Assert.Equal("RemoteCacheUnableToConnectException", redis.Read());
+                using (var server = Servers.StartRedis(port))
+                {
+                    Assert.Equal("built", redis.Read());
+                    server.Kill();
+                }
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
             }
         }
 

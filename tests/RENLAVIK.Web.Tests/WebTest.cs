@@ -30,12 +30,7 @@ namespace RENLAVIK.Web.Tests
             domain.SetData(".appPath", domain.BaseDirectory);
             domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
             var port = int.Parse(ConfigurationManager.AppSettings["Redis.ConnectionString"].Split(':')[1]);
-            _redis = Start("redis-server", "--bind 127.0.0.1 --port " + port + " --save \"\" --appendonly no --loglevel warning");
-            for (var i = 0; !Listening(port); i++)
-            {
-                if (i == 50) throw new InvalidOperationException("redis-server did not start on port " + port);
-                Thread.Sleep(100);
-            }
+            _redis = StartRedis(port);
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SignInServer.exe");
             _signIn = Type.GetType("Mono.Runtime") != null ? Start("mono", "\"" + exe + "\"") : Start(exe, "");
             var line = _signIn.StandardOutput.ReadLine();
@@ -43,7 +38,19 @@ namespace RENLAVIK.Web.Tests
                 throw new InvalidOperationException("SignInServer did not start: " + line);
         }
 
-        private static Process Start(string file, string arguments)
+        /// <summary>redis-server on the loopback port, once it listens.</summary>
+        internal static Process StartRedis(int port)
+        {
+            var redis = Start("redis-server", "--bind 127.0.0.1 --port " + port + " --save \"\" --appendonly no --loglevel warning");
+            for (var i = 0; !Listening(port); i++)
+            {
+                if (i == 50) throw new InvalidOperationException("redis-server did not start on port " + port);
+                Thread.Sleep(100);
+            }
+            return redis;
+        }
+
+        internal static Process Start(string file, string arguments)
         {
             return Process.Start(new ProcessStartInfo(file, arguments)
             {
@@ -56,7 +63,7 @@ namespace RENLAVIK.Web.Tests
             });
         }
 
-        private static bool Listening(int port)
+        internal static bool Listening(int port)
         {
             try
             {

@@ -352,20 +352,20 @@ namespace RENLAVIK.Web.Common
 
         /// <summary>
         /// Sub-site settings cached per app code, with app codes and keys compared ignoring case.
-        /// Entries stay for the lifetime of the AppDomain and are never refreshed.
+        /// Entries stay for the lifetime of the AppDomain and are never refreshed; an app code
+        /// joins only once its config is found. Reads and writes hold its lock.
         /// </summary>
         private static readonly Dictionary<string, Dictionary<string, string>> AppWebConfigs = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
 
         public static string GetAppWebConfigValue(string appCode, string key, bool attachWebRoot = false)
         {
-            var dict = AppWebConfigs.GetValue(appCode, true);
-            if (dict == null)
+            Dictionary<string, string> dict;
+            lock (AppWebConfigs)
             {
-                dict = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                AppWebConfigs.Add(appCode, dict);
+                dict = AppWebConfigs.GetValue(appCode, true);
+                if (dict != null && dict.ContainsKey(key))
+                    return dict.GetValue(key, true);
             }
-            else if (dict.ContainsKey(key))
-                return dict.GetValue(key, true);
             // Reached only on a cache miss. Throws when the app is unknown or has no web root.
             var appInfo = GetAppConfig(appCode);
             if (appInfo == null || string.IsNullOrEmpty(appInfo.WebRoot))
@@ -395,13 +395,23 @@ namespace RENLAVIK.Web.Common
                 using (var sr = new StreamReader(req2.GetResponse().GetResponseStream()))
                     value = sr.ReadToEnd();
             }
-            if (attachWebRoot)
+            // An empty value stays empty, so callers can tell that the setting is missing.
+            if (attachWebRoot && !string.IsNullOrEmpty(value))
             {
                 value = appInfo.WebRoot + value;
             }
             // The stored value keeps the form produced by the first call, so attachWebRoot has no
             // effect on later calls for the same key.
-            dict.Add(key, value);
+            lock (AppWebConfigs)
+            {
+                dict = AppWebConfigs.GetValue(appCode, true);
+                if (dict == null)
+                {
+                    dict = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    AppWebConfigs.Add(appCode, dict);
+                }
+                dict[key] = value;
+            }
             return value;
         }
 

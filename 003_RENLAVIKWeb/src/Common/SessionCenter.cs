@@ -188,11 +188,10 @@ namespace RENLAVIK.Web.Common
             }
 
             //获取用户时的ccache在改变用户时是替换掉的 所以只需要清除账户缓存
-            ClearCurrentAccountCache(sessionId);
-            
-            // The cache is cleared before this call, so if the call fails the next read reloads
-            // the account from the service.
+            // The cache is cleared after this call, so a read of the session during the switch
+            // cannot keep the old user cached; if the call fails the cache still holds that user.
             _accountHelp.SwitchUser(sessionId, userId);
+            ClearCurrentAccountCache(sessionId);
         }
 
         /// <summary>

@@ -263,8 +263,7 @@ namespace RENLAVIK.Web.Common
                 // exception.
                 if (e is SoltetroException)
                     throw;
-                // IndexOf returning more than 0 means a match at position 0 does not count.
-                if (e.Message.IndexOf("windes", StringComparison.Ordinal) > 0)
+                if (e.Message.IndexOf("windes", StringComparison.Ordinal) >= 0)
                 {
                     throw ExceptionManager.Instance.CreateException("SOLTETRO0100400007", e);
                 }

@@ -37,10 +37,9 @@ namespace RENLAVIK.Web.Controls
 
         private readonly IDictionary<string, Action<string>> permissionMethod = new Dictionary<string, Action<string>>(5);
         /// <summary>
-        /// A static, unlocked Dictionary shared by all requests, so concurrent first access can
-        /// race on Add.
+        /// A static dictionary shared by all requests, safe for concurrent first access.
         /// </summary>
-        private static IDictionary<string, PropertyInfo> accessPropertyList = new Dictionary<string, PropertyInfo>();
+        private static IDictionary<string, PropertyInfo> accessPropertyList = new System.Collections.Concurrent.ConcurrentDictionary<string, PropertyInfo>();
 
         private bool PropertyCacheEnable
         {
@@ -78,7 +77,7 @@ namespace RENLAVIK.Web.Controls
             // A listed name with no matching public property throws, so the list must match real
             // properties.
             if (info == null) throw new ArgumentNullException(string.Format("未找到指定的属性器{0}", dataName));
-            if (PropertyCacheEnable) accessPropertyList.Add(key, info);
+            if (PropertyCacheEnable) accessPropertyList[key] = info;
             return info;
         }
 

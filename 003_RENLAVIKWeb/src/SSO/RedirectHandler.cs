@@ -27,7 +27,7 @@ namespace RENLAVIK.Web.SSO
             string url = context.Server.UrlDecode(request.QueryString["returnurl"]);
             string currentServer = requesturl.Substring(0, requesturl.IndexOf('/', 8) + 1).Replace(":80/", "/");
             Debug.Assert(url != null, "returnurl != null");
-            string returnurl = (url.ToLower().Contains("http://")) ? url : currentServer + url;
+            string returnurl = (url.ToLower().Contains("http://") || url.ToLower().Contains("https://")) ? url : currentServer + url;
             string query = "returnurl=" + UrlEncryptHelper.EncryptData(returnurl);
             response.Redirect(SsoLoginPath + "?" + query);
         }

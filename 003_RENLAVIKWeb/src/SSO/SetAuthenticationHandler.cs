@@ -1,6 +1,9 @@
+using System;
 using System.Web;
 using System.Web.Security;
 using TAP.Utility.Logger;
+using RENLAVIK.Web.DTO;
+using RENLAVIK.Web.Impl;
 
 namespace RENLAVIK.Web.SSO
 {
@@ -30,6 +33,16 @@ namespace RENLAVIK.Web.SSO
                 response.AddHeader("P3P", "CP=CAO PSA OUR");
                 string loginId = UrlEncryptHelper.DecryptData(sign);
                 string url = UrlEncryptHelper.DecryptData(returnUrl);
+                // The session id is taken only when the sign-in server holds a ticket under it for
+                // the signed account: a sign alone signs no one in, and no session id of another
+                // party's choosing is set.
+                AccountTicket ticket;
+                using (var security = new SecurityService())
+                    ticket = security.GetAccountTicket(sessionId);
+                if (ticket == null || !string.Equals(ticket.LoginId, loginId, StringComparison.OrdinalIgnoreCase))
+                {
+                    throw new SignException("无效签名", sign, null);
+                }
                 response.SetCookie(new HttpCookie(SessionIdConfig.SessionName, sessionId));
                 FormsAuthentication.SetAuthCookie(loginId, false);
                 //跳转回目标页面

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Web;
 using System.Web.Configuration;
 using System.Web.Security;
@@ -32,7 +33,10 @@ namespace RENLAVIK.Web.SSO
             string requestUrl = request.QueryString["returnUrl"];
             //解释符串中+号问题
             string url = UrlEncryptHelper.DecryptData(requestUrl).ToLower();
-            redirect = ProcessAuthRequest(context);
+            // Only a return URL under one of the listed applications is given the sign and the
+            // session id; any other goes to the default page.
+            if (appList.Any(x => !string.IsNullOrEmpty(x.RootUrl) && url.StartsWith(new Uri(request.Url, x.RootUrl).AbsoluteUri.ToLower())))
+                redirect = ProcessAuthRequest(context);
             response.Redirect(redirect);
         }
 

@@ -10,7 +10,8 @@ namespace RENLAVIK.Web.Common.Utils.Cache.Impl
     {
         /// <summary>
         /// One connection is shared across all instances and created lazily. An unreachable server
-        /// surfaces as RemoteCacheUnableToConnectException.
+        /// surfaces as RemoteCacheUnableToConnectException, and the next call tries again (the
+        /// Lazy keeps no exception).
         /// </summary>
         static Lazy<ConnectionMultiplexer> _redis = new Lazy<ConnectionMultiplexer>(() =>
                {
@@ -26,7 +27,7 @@ namespace RENLAVIK.Web.Common.Utils.Cache.Impl
                        }
                        throw;
                    }
-               });
+               }, System.Threading.LazyThreadSafetyMode.PublicationOnly);
 
         private IObjectSerializer _serializer;
 
@@ -124,7 +125,8 @@ namespace RENLAVIK.Web.Common.Utils.Cache.Impl
                      expiration = policy.Expiration;
                      slidingExpiration = policy.SlidingExpiration;
                  }
-                 // Sliding entries are stored as a hash with the TTL in seconds. The old key is
+                 // Sliding entries are stored as a hash with the TTL in whole seconds (rounded up, as
+                 // EXPIRE takes no fraction). The old key is
                  // deleted first so a prior string value cannot break HSET, and all three steps
                  // run in one transaction.
                  if (slidingExpiration != null)
@@ -134,7 +136,7 @@ namespace RENLAVIK.Web.Common.Utils.Cache.Impl
                      transaction.HashSetAsync(key, new[]
                      {
                          new HashEntry("value",serializedValue),
-                         new HashEntry("slidingExpiration",slidingExpiration.Value.TotalSeconds)
+                         new HashEntry("slidingExpiration",(long)Math.Ceiling(slidingExpiration.Value.TotalSeconds))
                      });
                      transaction.KeyExpireAsync(key, slidingExpiration);
                      var task = transaction.ExecuteAsync();
@@ -200,7 +202,7 @@ namespace RENLAVIK.Web.Common.Utils.Cache.Impl
                                                                      }
                                                                      throw;
                                                                  }
-                                                             });
+                                                             }, System.Threading.LazyThreadSafetyMode.PublicationOnly);
                 result = func();
             }
             return result;
