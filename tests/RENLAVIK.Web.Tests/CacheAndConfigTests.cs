@@ -63,9 +63,13 @@ namespace RENLAVIK.Web.Tests
             {
                 var redis = (RedisOfOwnDomain)domain.CreateInstanceAndUnwrap(typeof(RedisOfOwnDomain).Assembly.FullName, typeof(RedisOfOwnDomain).FullName);
                 Assert.Equal("RemoteCacheUnableToConnectException", redis.Read());
-                using (var server = Servers.StartRedis(port))
+                var server = Servers.StartRedis(port);
+                try
                 {
                     Assert.Equal("built", redis.Read());
+                }
+                finally
+                {
                     server.Kill();
                 }
             }
