@@ -11,10 +11,9 @@ namespace RENLAVIK.WorkflowDefinition.StepPosition
         
         public IEnumerable<string> GetDepartmentStepPositionIds()
         {
-           string sql = "";
             // The value 2 in actortype marks a department actor, per the service's purpose; rows
             // of other actor types are excluded. Duplicate role ids are not removed.
-            sql += @"select roleid from steptoposition where actortype=2";
+            string sql = @"select roleid from steptoposition where actortype=2";
             return DbFactory.Instance.GetDbContext().SqlQuery<string>(sql);
         }
     }
