@@ -9,7 +9,6 @@ namespace RENLAVIK.InfrastructureData
     using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl;
     using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl.NameValueColloectionConverter;
     using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface;
-    using RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Parts;
     using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration;
     using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl;
     using RENLAVIK.InfrastructureData.Entity;
