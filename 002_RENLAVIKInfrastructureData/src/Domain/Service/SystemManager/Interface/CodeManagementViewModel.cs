@@ -4,53 +4,17 @@ using TAP.Utility;
 namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
 {
     /// <summary>
-    ///holiday模型类
+    /// 代码类型视图模型
     /// </summary>
-    public class HolidayViewModel : IViewModel<Holiday, HolidayViewModel>
+    public class CodeTypeViewModel : IViewModel<CodeType, CodeTypeViewModel>
     {
         /// <summary>
-        /// The Id on the entity is a date and feeds both outputs.
+        /// Id is excluded from the generic copy and converted to a string separately.
         /// </summary>
-        HolidayViewModel IViewModel<Holiday, HolidayViewModel>.CreateInstance(Holiday data, params object[] para)
+        CodeTypeViewModel IViewModel<CodeType, CodeTypeViewModel>.CreateInstance(CodeType data, params object[] para)
         {
-            var d = data.Copy<Holiday, HolidayViewModel>("Id");
-            // Id is the sortable form, e.g. 2024-03-05.
-            d.Id = data.Id.ToString("yyyy-MM-dd");
-            // Date uses unpadded year, month, day separated by commas, e.g. 2024,3,5, for
-            // consumers that build a date from three numbers.
-            d.Date = data.Id.ToString("yyyy,M,d");
-            return d;
-        }
-        /// <summary>
-        /// 编号
-        /// </summary>
-        public string Id { get; set; }
-
-        /// <summary>
-        /// 日期
-        /// </summary>
-        public string Date { get; set; }
-        /// <summary>
-        /// 日期类型
-        /// </summary>
-        public string DayKind { get; set; }
-    }
-
-    /// <summary>
-    /// 应用配置视图模型
-    /// </summary>
-    public class ApplicationConfigViewModel : IViewModel<ApplicationConfig, ApplicationConfigViewModel>
-    {
-        /// <summary>
-        /// Id is excluded from the copy and set as text afterwards.
-        /// </summary>
-        ApplicationConfigViewModel IViewModel<ApplicationConfig, ApplicationConfigViewModel>.CreateInstance(ApplicationConfig entity, params object[] para)
-        {
-            var viewModel = entity.Copy<ApplicationConfig, ApplicationConfigViewModel>("Id");
-            viewModel.Id = entity.Id.ToString();
-            // OrgName is left empty, not null, when the related organisation is not loaded or
-            // absent.
-            viewModel.OrgName = entity.Organise != null ? entity.Organise.Name : string.Empty;
+            var viewModel = data.Copy<CodeType, CodeTypeViewModel>("Id");
+            viewModel.Id = data.Id.ToString();
             return viewModel;
         }
         /// <summary>
@@ -59,64 +23,24 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         public string Id { get; set; }
 
         /// <summary>
-        /// 应用代码
+        /// 类型名
         /// </summary>
-        public string AppCode { get; set; }
+        public string TypeName { get; set; }
 
         /// <summary>
-        /// 应用类别
-        /// </summary>
-        public string AppKind { get; set; }
-
-        /// <summary>
-        /// 部署级别
-        /// </summary>
-        public short? AppLevel { get; set; }
-
-        /// <summary>
-        /// 应用名称
-        /// </summary>
-        public string AppName { get; set; }
-
-        /// <summary>
-        /// 属性
-        /// </summary>
-        public string Attributes { get; set; }
-
-        /// <summary>
-        /// 基座代码
-        /// </summary>
-        public string BaseCode { get; set; }
-
-        /// <summary>
-        /// 业务类别
-        /// </summary>
-        public string BusinessKind { get; set; }
-
-        /// <summary>
-        /// 数据库名称
-        /// </summary>
-        public string DbName { get; set; }
-
-        /// <summary>
-        /// 集成方式
-        /// </summary>
-        public string IntegrateMode { get; set; }
-
-        /// <summary>
-        /// 排序号
+        /// 排序
         /// </summary>
         public int OrderNo { get; set; }
 
         /// <summary>
-        /// 组织编号
+        /// 种类
         /// </summary>
-        public string OrgId { get; set; }
+        public string Kind { get; set; }
 
         /// <summary>
-        /// 组织名称
+        /// 标志
         /// </summary>
-        public string OrgName { get; set; }
+        public string Flag { get; set; }
 
         /// <summary>
         /// 备注
@@ -124,13 +48,68 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         public string Remark { get; set; }
 
         /// <summary>
-        /// 状态
+        /// 应用代码
         /// </summary>
-        public string StateStr { get; set; }
+        public string AppCode { get; set; }
+    }
+
+    /// <summary>
+    /// View model for a single code entry within a code type.
+    /// </summary>
+    public class CodeInfoViewModel : IViewModel<CodeInfo, CodeInfoViewModel>
+    {
+        /// <summary>
+        /// The same pattern as the code type: copy all but Id, then set Id as text.
+        /// </summary>
+        CodeInfoViewModel IViewModel<CodeInfo, CodeInfoViewModel>.CreateInstance(CodeInfo data, params object[] para)
+        {
+            var viewModel = data.Copy<CodeInfo, CodeInfoViewModel>("Id");
+            viewModel.Id = data.Id.ToString();
+            return viewModel;
+        }
+        /// <summary>
+        /// 编号
+        /// </summary>
+        public string Id { get; set; }
 
         /// <summary>
-        /// 网站根目录
+        /// 所属字典名
         /// </summary>
-        public string WebRoot { get; set; }
+        public string TypeName { get; set; }
+
+        /// <summary>
+        /// 值名
+        /// </summary>
+        public string CodeName { get; set; }
+
+        /// <summary>
+        /// 值
+        /// </summary>
+        public string CodeValue { get; set; }
+
+        /// <summary>
+        /// 排序
+        /// </summary>
+        public int CodeOrder { get; set; }
+
+        /// <summary>
+        /// 上级值
+        /// </summary>
+        public string SuperCode { get; set; }
+
+        /// <summary>
+        /// 等级
+        /// </summary>
+        public string Grade { get; set; }
+
+        /// <summary>
+        /// 标记
+        /// </summary>
+        public string Flag { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remark { get; set; }
     }
 }
