@@ -53,9 +53,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
         {
             using (var ctx = DbFactory.Instance.GetDbContext())
             {
-                var exc =  ctx.List<ApplicationConfig>().OrderBy(x => x.OrderNo).ToList()
+                return ctx.List<ApplicationConfig>().OrderBy(x => x.OrderNo).ToList()
                     .Select(x => x.ConvertViewModel<ApplicationConfig, ApplicationConfigViewModel>()).ToList();
-                return exc;
             }
         }
 
@@ -109,7 +108,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
         /// <param name="data"></param>
         void IManageApplicationConfigService.ModifyApplicationConfig(NameValueCollection data)
         {
-            var idd = data["Id"].To<int>(); ;
+            var idd = data["Id"].To<int>();
             using (var ctx = DbFactory.Instance.GetDbContext())
             {
                 var appcfg = ctx.Get<ApplicationConfig>(x => x.Id == idd);

@@ -122,8 +122,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl {
         /// </summary>
         private DateTime setTimeZero(DateTime dt)
         {
-            DateTime dtt = new DateTime(dt.Year, dt.Month, dt.Day);
-            return dtt;
+            return new DateTime(dt.Year, dt.Month, dt.Day);
         }
     
         /// <summary>
@@ -140,13 +139,12 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl {
         {
             using ( var db = DbFactory.Instance.GetDbContext( ) )
             {
-                var daylightConfigs = db.List<DaylightConfig>( )
+                return db.List<DaylightConfig>( )
                     .Where( x => x.BeginDate.Year == year || x.EndDate.Year == year )
                     .OrderBy( x => x.BeginDate )
                     .ToList( )
                     .Select( x => x.ConvertViewModel<DaylightConfig, DaylightConfigViewModel>( ) )
                     .ToList( );
-                return daylightConfigs;
             }
         }
 
@@ -182,8 +180,5 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl {
                 db.SaveChanges( );
             }
         }
-        #region Implementation of ISoltetroComponent
-
-        #endregion
     }
 }

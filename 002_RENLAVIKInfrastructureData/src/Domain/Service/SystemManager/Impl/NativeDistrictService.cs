@@ -66,17 +66,17 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
             var filterRowData = new { Code = rowData["Code"], Name = rowData["Name"], LoginId = rowData["LoginId"] };
             if (string.IsNullOrEmpty(filterRowData.Name))
             {
-                throw new System.ArgumentException("行政区名称不得为空");
+                throw new ArgumentException("行政区名称不得为空");
             }
             if (string.IsNullOrEmpty(filterRowData.Code))
             {
-                throw new System.ArgumentException("行政区划代码不得为空");
+                throw new ArgumentException("行政区划代码不得为空");
             }
             // Only enabled districts count, so a code held by a disabled district can be added
             // again.
             if (((IManageDistrictService)this).CodeIsExists(filterRowData.Code))
             {
-                throw new System.ArgumentOutOfRangeException("已存在相同编号的行政区，无法添加。");
+                throw new ArgumentOutOfRangeException("已存在相同编号的行政区，无法添加。");
             }
 
             using (var context = DbFactory.Instance.GetDbContext())
@@ -183,7 +183,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 var re = context.Get<District>(x => x.Id == id);
                 if (re == null)
                 {
-                    throw new System.ArgumentOutOfRangeException("找不到对应Id的行政区");
+                    throw new ArgumentOutOfRangeException("找不到对应Id的行政区");
                 }
                 // Disabling is refused while any enabled organisation still uses this district's
                 // code.

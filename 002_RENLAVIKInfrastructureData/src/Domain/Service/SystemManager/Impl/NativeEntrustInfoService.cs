@@ -31,7 +31,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 // entruster is stored as both operator and source user.
                 var entrustinfo = new EntrustInfo()
                 {
-                    Id = System.Guid.NewGuid().ToString().ToUpper(),
+                    Id = Guid.NewGuid().ToString().ToUpper(),
                     StartDate = beginTime,
                     Status = 1,
                     OpUserId = entruster,
@@ -120,10 +120,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
             {
                 // An unknown id is ignored: nothing changes and no error is raised. The end date
                 // is left as it is.
-                var eii = ctx.List<EntrustInfo>(x => x.Id == id).FirstOrDefault();
-                if (eii != null)
+                var entrustInfo = ctx.List<EntrustInfo>(x => x.Id == id).FirstOrDefault();
+                if (entrustInfo != null)
                 {
-                    eii.Status = 0;
+                    entrustInfo.Status = 0;
                 }
                 ctx.SaveChanges();
             }
@@ -137,17 +137,17 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
         {
             using (var ctx = DbFactory.Instance.GetDbContext())
             {
-                var eii = ctx.List<EntrustInfo>(x => x.Id == id).FirstOrDefault();
-                if (eii != null)
+                var entrustInfo = ctx.List<EntrustInfo>(x => x.Id == id).FirstOrDefault();
+                if (entrustInfo != null)
                 {
-                    eii.StartDate = beginTime;
-                    eii.Status = status;
-                    eii.OpUserId = entruster;
-                    eii.ToUserId = enstrustedUser;
-                    eii.FromUserId = entruster;
-                    eii.EndDate = endtTime;
-                    eii.ToPersonId = toPersonId;
-                    eii.FromPersonId = fromPersonId;
+                    entrustInfo.StartDate = beginTime;
+                    entrustInfo.Status = status;
+                    entrustInfo.OpUserId = entruster;
+                    entrustInfo.ToUserId = enstrustedUser;
+                    entrustInfo.FromUserId = entruster;
+                    entrustInfo.EndDate = endtTime;
+                    entrustInfo.ToPersonId = toPersonId;
+                    entrustInfo.FromPersonId = fromPersonId;
                 }
                 ctx.SaveChanges();
             }

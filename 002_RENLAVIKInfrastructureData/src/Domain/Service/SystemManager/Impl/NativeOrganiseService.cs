@@ -230,9 +230,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
 			}
 		}
 
-		readonly MsgCenter.Interface.IMsgCenter _msgCenter
+		readonly IMsgCenter _msgCenter
 			= DependencyContainerFactory.Resolve
-				<MsgCenter.Interface.IMsgCenter>();
+				<IMsgCenter>();
 		readonly IOrganizationFullService organizationFullService =
 			DependencyContainerFactory.Resolve<IOrganizationFullService>();
 	}

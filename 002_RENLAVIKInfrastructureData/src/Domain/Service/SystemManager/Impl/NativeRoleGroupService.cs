@@ -264,7 +264,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                                 x.HostType == ResourcePurviewType.USER && x.ResId == resid && x.Purview ==
                                 ResourcePurviewType.INHERIT && !userids.Contains(x.HostId));
                 }
-                var change = context.List<ResourcePurview>()
+                var existingUserIds = context.List<ResourcePurview>()
                     .Where(x => x.HostType == ResourcePurviewType.USER && x.ResId == resid &&
                                 x.Purview == ResourcePurviewType.INHERIT && userids.Contains(x.HostId))
                     .Select(x => x.HostId)
@@ -272,7 +272,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 // Drops users that already hold an inherited assignment for this role, so
                 // rerunning the save does not add a second row for them. For example, if userids
                 // is {a, b, c} and a already has a row, only b and c are added.
-                userids = userids.Except(change).ToArray();
+                userids = userids.Except(existingUserIds).ToArray();
                 // Adds one row per remaining user id. The row id is a new GUID written as 32
                 // upper-case hex digits with no hyphens. A duplicate id inside userids yields two
                 // rows for the same user.
@@ -384,7 +384,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
             {
                 // Deletes assignment rows by their own row ids, the Id values returned by
                 // GetUserRoles, not by user ids.
-                context.List<Entity.ResourcePurview>().RemoveRange(x => ids.Contains(x.Id));
+                context.List<ResourcePurview>().RemoveRange(x => ids.Contains(x.Id));
                 context.SaveChanges();
             }
             _msgCenter.SendMsg(this, new ResourcePurviewUpdateMsg());

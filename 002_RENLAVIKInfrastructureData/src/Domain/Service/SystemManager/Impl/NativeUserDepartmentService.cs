@@ -40,7 +40,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
             // loaded.
             using (var db = DbFactory.Instance.GetDbContext())
             {
-                var v = db.List<UserDepartment>().IncludeAll()
+                return db.List<UserDepartment>().IncludeAll()
                     .Where(x => x.PersonId == personId)
                     .OrderBy(x => x.OrderNo)
                     .ToList()
@@ -68,8 +68,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                         DefaultIdentity = de.DefaultIdentity,
                         DutyOrderNo = de.DutyOrderNo ?? 0
                     })
-                    .GetEnable();
-                return v.ToList();
+                    .GetEnable()
+                    .ToList();
             }
         }
 
@@ -104,12 +104,12 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
             using (var database = DbFactory.Instance.GetDbContext())
             {
 
-                var p = new { infoVo = data["PersonId"], organiseId = data["OrganiseId"], departmentId = data["DepartmentId"], duty = data["Duty"], isLeader = data["IsLeader"] == "1" };
+                var p = new { personId = data["PersonId"], organiseId = data["OrganiseId"], departmentId = data["DepartmentId"], duty = data["Duty"], isLeader = data["IsLeader"] == "1" };
 
                 // A person may hold only one enabled position per department. The organisation is
                 // loaded only to choose the wording of the error.
                 if (database.List<UserDepartment>().Status(ModelStateEnum.Enable).Any(x =>
-                           x.PersonId == p.infoVo && x.DepartmentId == p.departmentId)
+                           x.PersonId == p.personId && x.DepartmentId == p.departmentId)
                     )
                 {
                     var organise = _organizationFullService.GetOrganization(p.organiseId);
@@ -128,7 +128,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 }
 
 
-                var newId = database.For<IUserDepartmentDao>().AddUserDepartment(p.infoVo, p.departmentId, p.duty, data);
+                var newId = database.For<IUserDepartmentDao>().AddUserDepartment(p.personId, p.departmentId, p.duty, data);
 
                 if (p.isLeader)
                 {
@@ -138,9 +138,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
 
                     // Every enabled position of the person is read before SaveChanges, so the
                     // position created above is not among them.
-                    database.List<UserDepartment>().FirstOrDefault(x => x.DefaultIdentity == 1 && x.PersonId == p.infoVo);
+                    database.List<UserDepartment>().FirstOrDefault(x => x.DefaultIdentity == 1 && x.PersonId == p.personId);
 
-                    database.For<IDepartmentDao>().SetLeader(p.departmentId, p.infoVo);
+                    database.For<IDepartmentDao>().SetLeader(p.departmentId, p.personId);
 
 
                 }

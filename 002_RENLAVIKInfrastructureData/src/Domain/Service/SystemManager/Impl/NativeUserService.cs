@@ -35,7 +35,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
 
         #region Native
 
-        private readonly RENLAVIK.InfrastructureData.DbContext.IUnitOfWorkContext _unitOfWork = DependencyContainerFactory.Resolve<IUnitOfWorkContext>();
+        private readonly IUnitOfWorkContext _unitOfWork = DependencyContainerFactory.Resolve<IUnitOfWorkContext>();
         private readonly IManageDepartmentSerice _mDeptService = DependencyContainerFactory.Resolve<IManageDepartmentSerice>();
         bool IManageUserService.IdcdExists(string idcd, string orgid)
         {

@@ -99,8 +99,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
             using (var ctx = DbFactory.Instance.GetDbContext())
             {
                 // The key comes from the S_WEBMENU sequence, read as a string and parsed to long.
-                var n = ctx.GetSeqNextVal("S_WEBMENU");
-                t.Id = long.Parse(n);
+                t.Id = long.Parse(ctx.GetSeqNextVal("S_WEBMENU"));
                 // New menus get order 99, which places them after menus ordered below that until a
                 // reorder assigns a real position.
                 t.OrderBy = 99;
@@ -156,8 +155,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
                 }
                 // A menu with children cannot be deleted, so deleting a subtree means removing
                 // leaves first.
-                var c = ctx.List<WebMenu>(x => x.SuperId == id).Count();
-                if (c != 0)
+                if (ctx.List<WebMenu>(x => x.SuperId == id).Count() != 0)
                 {
                     throw new ArgumentException("无法删除，此菜单下存在下级菜单。");
                 }

@@ -31,11 +31,11 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         /// The decimal is a number of minutes after midnight, truncated to whole minutes; 510 gives
         /// 08:30 on today's date.
         /// </summary>
-        private static DateTime GetDatetime(decimal dec)
+        private static DateTime GetDatetime(decimal minutes)
         {
             // Today's date only anchors the value; the "t" format then keeps just the time, in the
             // current culture's style.
-            return DateTime.Now.Date + new TimeSpan(0, 0, (int) dec, 0);
+            return DateTime.Now.Date + new TimeSpan(0, 0, (int) minutes, 0);
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
             node.LeaderName = data.Leader != null ? data.Leader.UserName : null;
             // This reads DeptKind from the copied node, so it depends on Copy having filled that
             // field. Only an exact "领导部门" gives "1"; anything else, null included, gives "0".
-            node.IsLeading = (@node.DeptKind == "领导部门" ? "1" : "0");
+            node.IsLeading = (node.DeptKind == "领导部门" ? "1" : "0");
             node.DepartmentBusinesses = data.DepartmentFunctions
                 .Where(x => x.FunctionType == DepartmentFunctionType.Business)
                 .Select(x => x.FunctionValue)

@@ -49,21 +49,21 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         /// Copies every field one to one; EndDate stays nullable, so an open-ended delegation keeps
         /// no end date.
         /// </summary>
-        public EntrustInfoViewModel CreateInstance(EntrustInfo x, params object[] para)
+        public EntrustInfoViewModel CreateInstance(EntrustInfo entity, params object[] para)
         {
             // Public here, unlike the explicit implementations elsewhere, so it can be called on
             // the view model directly.
             return new EntrustInfoViewModel
             {
-                Id = x.Id,
-                OpUserId = x.OpUserId,
-                FromUserId = x.FromUserId,
-                ToUserId = x.ToUserId,
-                StartDate = x.StartDate,
-                EndDate = x.EndDate,
-                Status = x.Status,
-                FromPersonId = x.FromPersonId,
-                ToPersonId = x.ToPersonId
+                Id = entity.Id,
+                OpUserId = entity.OpUserId,
+                FromUserId = entity.FromUserId,
+                ToUserId = entity.ToUserId,
+                StartDate = entity.StartDate,
+                EndDate = entity.EndDate,
+                Status = entity.Status,
+                FromPersonId = entity.FromPersonId,
+                ToPersonId = entity.ToPersonId
             };
         }
     }

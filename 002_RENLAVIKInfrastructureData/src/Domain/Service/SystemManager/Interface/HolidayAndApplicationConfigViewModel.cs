@@ -13,13 +13,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         /// </summary>
         HolidayViewModel IViewModel<Holiday, HolidayViewModel>.CreateInstance(Holiday data, params object[] para)
         {
-            var d = data.Copy<Holiday, HolidayViewModel>("Id");
+            var viewModel = data.Copy<Holiday, HolidayViewModel>("Id");
             // Id is the sortable form, e.g. 2024-03-05.
-            d.Id = data.Id.ToString("yyyy-MM-dd");
+            viewModel.Id = data.Id.ToString("yyyy-MM-dd");
             // Date uses unpadded year, month, day separated by commas, e.g. 2024,3,5, for
             // consumers that build a date from three numbers.
-            d.Date = data.Id.ToString("yyyy,M,d");
-            return d;
+            viewModel.Date = data.Id.ToString("yyyy,M,d");
+            return viewModel;
         }
         /// <summary>
         /// 编号

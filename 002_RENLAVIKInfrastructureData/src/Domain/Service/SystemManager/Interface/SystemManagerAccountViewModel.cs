@@ -42,18 +42,18 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         /// <summary>
         /// AccountPrivate must be loaded, or reading LastLoginTime throws.
         /// </summary>
-        public AccountInfoViewModel CreateInstance(AccountInfo x, params object[] para)
+        public AccountInfoViewModel CreateInstance(AccountInfo entity, params object[] para)
         {
             // Status "1" means enabled here; every other value, null included, is shown as
             // disabled.
             return new AccountInfoViewModel()
             {
-                Id = x.Id,
-                AccountName = x.AccountName,
-                LoginId = x.LoginId,
-                Status = x.Status == "1" ? ModelStateEnum.Enable : ModelStateEnum.Disable,
-                LastLoginTime = x.AccountPrivate.LastLoginTime,
-                MappedAccount = string.Format("{0}/{1}", x.Persons.Status(ModelStateEnum.Enable).Count(), x.Persons.Count)
+                Id = entity.Id,
+                AccountName = entity.AccountName,
+                LoginId = entity.LoginId,
+                Status = entity.Status == "1" ? ModelStateEnum.Enable : ModelStateEnum.Disable,
+                LastLoginTime = entity.AccountPrivate.LastLoginTime,
+                MappedAccount = string.Format("{0}/{1}", entity.Persons.Status(ModelStateEnum.Enable).Count(), entity.Persons.Count)
             };
         }
     }
@@ -73,19 +73,19 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Interface
         /// <summary>
         /// As in the base class, Status "1" means enabled.
         /// </summary>
-        public SystemManagerAccountViewModel CreateInstance(SystemManagerAccount x, params object[] para)
+        public SystemManagerAccountViewModel CreateInstance(SystemManagerAccount entity, params object[] para)
         {
             // MappedAccount reads as enabled over total persons, e.g. 2 enabled of 3 gives "2/3".
             return new SystemManagerAccountViewModel()
             {
-                AccountName = x.AccountName,
-                DistrictCode = x.DistricCode,
-                Id = x.Id,
-                LastLoginTime = x.AccountPrivate.LastLoginTime,
-                LoginId = x.LoginId,
-                MappedAccount = string.Format("{0}/{1}", x.Persons.Count(a => a.Status == "1"), x.Persons.Count),
-                Status = x.Status == "1" ? ModelStateEnum.Enable : ModelStateEnum.Disable,
-                Persons = x.Persons.AsQueryable().Include(c => c.UserDepartments).ToList()
+                AccountName = entity.AccountName,
+                DistrictCode = entity.DistricCode,
+                Id = entity.Id,
+                LastLoginTime = entity.AccountPrivate.LastLoginTime,
+                LoginId = entity.LoginId,
+                MappedAccount = string.Format("{0}/{1}", entity.Persons.Count(a => a.Status == "1"), entity.Persons.Count),
+                Status = entity.Status == "1" ? ModelStateEnum.Enable : ModelStateEnum.Disable,
+                Persons = entity.Persons.AsQueryable().Include(c => c.UserDepartments).ToList()
             };
         }
 
