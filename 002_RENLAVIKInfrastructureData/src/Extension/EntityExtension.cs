@@ -16,9 +16,7 @@ namespace RENLAVIK.InfrastructureData.Extension
         /// </summary>
         public static PropertyInfo[] GetLazyLoadPropertyInfos<T>(params string[] ignorNames) where T : IEntity
         {
-            var s = typeof(T).GetProperties().Where(propertyInfo => propertyInfo.GetMethod.IsVirtual && !ignorNames.Contains(propertyInfo.Name)).Where(x => x.Name.ToUpper() != "ID").ToArray();
-
-            return s;
+            return typeof(T).GetProperties().Where(propertyInfo => propertyInfo.GetMethod.IsVirtual && !ignorNames.Contains(propertyInfo.Name)).Where(x => x.Name.ToUpper() != "ID").ToArray();
         }
     }
 }

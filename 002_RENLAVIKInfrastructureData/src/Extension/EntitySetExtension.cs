@@ -157,19 +157,19 @@ namespace RENLAVIK.InfrastructureData.Extension
             {
                 // The current generation's ids are mapped to their child groups and flattened into
                 // one list. Ids without children contribute nothing.
-                var temp1 = rootId.Select(x => superGroup.ContainsKey(x) ? superGroup[x] : null).Aggregate(new List<T>(), (c, p) =>
+                var children = rootId.Select(x => superGroup.ContainsKey(x) ? superGroup[x] : null).Aggregate(new List<T>(), (c, p) =>
                 {
                     if (p != null) c.AddRange(p);
                     return c;
                 });
-                if (!temp1.Any())
+                if (!children.Any())
                 {
                     return data; //空
                 }
                 // The ids are materialized so the next level does not re-run the whole chain of
                 // deferred selects.
-                rootId = temp1.Select(idSelecter).ToList();
-                data.AddRange(temp1);
+                rootId = children.Select(idSelecter).ToList();
+                data.AddRange(children);
             }
             return data;
         }
@@ -312,37 +312,37 @@ namespace RENLAVIK.InfrastructureData.Extension
             // If no lazy-load properties are found, the loop never runs and the set itself is
             // returned.
             PropertyInfo[] entityPropertys = EntityExtension.GetLazyLoadPropertyInfos<T>(ignorNames);
-            IQueryable<T> iqueryAble = null;
+            IQueryable<T> queryable = null;
             for (int i = 0; i < entityPropertys.Count(); i++)
             {
                 //参数
-                var proName = entityPropertys[i];
-                var n = Expression.Parameter(typeof(T));
+                var propertyInfo = entityPropertys[i];
+                var parameter = Expression.Parameter(typeof(T));
                 // This builds x => x.Property as a LambdaExpression whose delegate type is Func<T,
                 // PropertyType>, which the generic Include overloads expect.
-                var lambda = Expression.Lambda(Expression.Property(n, proName.Name), n);
+                var lambda = Expression.Lambda(Expression.Property(parameter, propertyInfo.Name), parameter);
                 if (i == 0)
                 {
                     // The first include is applied through IEntitySet<T>'s own single-argument
                     // generic Include, because there is no IQueryable yet.
-                    iqueryAble = (from a in typeof(IEntitySet<T>).GetMethods()
+                    queryable = (from a in typeof(IEntitySet<T>).GetMethods()
                                   where a.Name == "Include"
                                   let b = a.GetParameters()
-                                  where b.Length == 1 && b[0].ParameterType.IsGenericType == true
-                                  select a).First().MakeGenericMethod(proName.PropertyType).Invoke(set, new object[] { lambda }) as IQueryable<T>;
+                                  where b.Length == 1 && b[0].ParameterType.IsGenericType
+                                  select a).First().MakeGenericMethod(propertyInfo.PropertyType).Invoke(set, new object[] { lambda }) as IQueryable<T>;
                 }
                 else
                 {
                     // Later includes go through QueryableExtensions.Include(IQueryable<T>, Expression) on
                     // the query built so far, so all navigations load in one query.
-                    iqueryAble = (from a in typeof(QueryableExtensions).GetMethods()
+                    queryable = (from a in typeof(QueryableExtensions).GetMethods()
                                   where a.Name == "Include"
                                   let b = a.GetParameters()
-                                  where b.Length == 2 && b[1].ParameterType.IsGenericType == true
-                                  select a).First().MakeGenericMethod(typeof(T), proName.PropertyType).Invoke(null, new object[] { iqueryAble, lambda }) as IQueryable<T>;
+                                  where b.Length == 2 && b[1].ParameterType.IsGenericType
+                                  select a).First().MakeGenericMethod(typeof(T), propertyInfo.PropertyType).Invoke(null, new object[] { queryable, lambda }) as IQueryable<T>;
                 }
             }
-            return iqueryAble ?? set;
+            return queryable ?? set;
         }
     }
 }

@@ -47,14 +47,14 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				AccountName = districtName + "系统管理员",
 				LoginId = loginId,
 				Status = ModelStateEnum.Enable.ToFormatString("D"),
-				StatusTime = new DateTime?(DateTime.Now),
+				StatusTime = DateTime.Now,
 				DistricCode = districtCode
 			};
 			systemManagerAccount.AccountPrivate = new AccountPrivate
 			{
 				Id = systemManagerAccount.Id,
 				Pwd = Cryptography.EncryptData((!string.IsNullOrEmpty(password)) ? password : CodeCache.Instance["系统参数", "初始密码"]),
-				ResetPwdByNextLoginTime = new short?(Convert.ToInt16(AppSettingCache.Get<bool>("ResetPasswordWhenFirstLoginInForNewAccount", false) ? 1 : 0))
+				ResetPwdByNextLoginTime = Convert.ToInt16(AppSettingCache.Get<bool>("ResetPasswordWhenFirstLoginInForNewAccount", false) ? 1 : 0)
 			};
 			this.db.List<SystemManagerAccount>().Add(systemManagerAccount);
 			Person person = new Person
@@ -73,7 +73,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				Title = systemManagerAccount.AccountName,
 				DepartmentId = SystemManagerAccount.VirtualDepartmentId,
 				Status = ModelStateEnum.Enable.ToFormatString("D"),
-				StatusTime = new DateTime?(DateTime.Now),
+				StatusTime = DateTime.Now,
 				OrderNo = 0,
 				PersonId = person.Id,
 				DutyType = null
@@ -96,35 +96,35 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 
 		public void DeleteAccount(string accountId, string loginId)
 		{
-			IEntitySet<AccountInfo> entitySet = this.db.List<AccountInfo>();
-			IEntitySet<AccountPrivate> entitySet2 = this.db.List<AccountPrivate>();
+			IEntitySet<AccountInfo> accounts = this.db.List<AccountInfo>();
+			IEntitySet<AccountPrivate> accountPrivates = this.db.List<AccountPrivate>();
 			if (!string.IsNullOrEmpty(accountId))
 			{
-				AccountInfo accountInfo = (from x in this.db.List<AccountInfo>().Include((AccountInfo x) => x.AccountPrivate)
+				AccountInfo accountInfo = (from x in this.db.List<AccountInfo>().Include(x => x.AccountPrivate)
 				where x.Id == accountId
 				select x).FirstOrDefault<AccountInfo>();
 				if (accountInfo != null)
 				{
-					entitySet2.Remove(accountInfo.AccountPrivate);
-					entitySet.Remove(accountInfo);
+					accountPrivates.Remove(accountInfo.AccountPrivate);
+					accounts.Remove(accountInfo);
 				}
 			}
 			if (!string.IsNullOrEmpty(loginId))
 			{
-				AccountInfo accountInfo2 = (from x in this.db.List<AccountInfo>().Include((AccountInfo x) => x.AccountPrivate)
+				AccountInfo accountInfo2 = (from x in this.db.List<AccountInfo>().Include(x => x.AccountPrivate)
 				where x.LoginId == loginId
 				select x).FirstOrDefault<AccountInfo>();
 				if (accountInfo2 != null)
 				{
-					entitySet2.Remove(accountInfo2.AccountPrivate);
-					entitySet.Remove(accountInfo2);
+					accountPrivates.Remove(accountInfo2.AccountPrivate);
+					accounts.Remove(accountInfo2);
 				}
 			}
 		}
 
 		public void DeleteSystemManager(string districtCode)
 		{
-			SystemManagerAccount systemManagerAccount = (from x in this.db.List<SystemManagerAccount>().IncludeAll(new string[0])
+			SystemManagerAccount systemManagerAccount = (from x in this.db.List<SystemManagerAccount>().IncludeAll()
 			where x.DistricCode == districtCode
 			select x).FirstOrDefault<SystemManagerAccount>();
 			if (systemManagerAccount != null)
@@ -154,7 +154,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				AccountName = username,
 				LoginId = loginid,
 				Status = ModelStateEnum.Enable.ToFormatString("D"),
-				StatusTime = new DateTime?(DateTime.Now),
+				StatusTime = DateTime.Now,
 				AccountPrivate = extends.Convert<AccountPrivate>()
 			};
 			normalAccount.AccountPrivate.Id = normalAccount.Id;
@@ -170,7 +170,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			select x).FirstOrDefault<AccountInfo>();
 			if (accountInfo == null)
 			{
-				throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<AccountInfo>(accountid, null), string.Format("修改用户名时出错，没有找到用户Id对应的账户信息。用户Id：【{0}】", accountid));
+				throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<AccountInfo>(accountid), string.Format("修改用户名时出错，没有找到用户Id对应的账户信息。用户Id：【{0}】", accountid));
 			}
 			accountInfo.LoginId = newLoginId;
 		}
@@ -186,17 +186,17 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			select x).FirstOrDefault<AccountPrivate>();
 			if (accountPrivate == null)
 			{
-				throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<AccountPrivate>(accountid, null), "没有找到对应Id的账号，无法重置密码");
+				throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<AccountPrivate>(accountid), "没有找到对应Id的账号，无法重置密码");
 			}
 			accountPrivate.FillValue(extends);
 			if (string.IsNullOrEmpty(pwd))
 			{
-				string text = CodeCache.Instance["系统参数", "初始密码"];
-				if (string.IsNullOrEmpty(text))
+				string initialPassword = CodeCache.Instance["系统参数", "初始密码"];
+				if (string.IsNullOrEmpty(initialPassword))
 				{
 					throw ExceptionManager.Instance.CreateException(new ArgumentNullException(), "在重置密码时遇到了“无法读取系统初始密码”的错误，请检查系统初始密码是否存在。");
 				}
-				accountPrivate.Pwd = Cryptography.EncryptData(text);
+				accountPrivate.Pwd = Cryptography.EncryptData(initialPassword);
 				return;
 			}
 			accountPrivate.Pwd = Cryptography.EncryptData(pwd);

@@ -65,7 +65,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			var p = db.List<Department>().FirstOrDefault(x => x.Id == deptid);
 			if (p == null)
 			{
-				throw ExceptionManager.Instance.CreateException(new System.ArgumentOutOfRangeException(nameof(deptid)),
+				throw ExceptionManager.Instance.CreateException(new ArgumentOutOfRangeException(nameof(deptid)),
 					"设置负责人时，没有找到对应Id的部门信息");
 			}
 			p.LeaderId = personid;

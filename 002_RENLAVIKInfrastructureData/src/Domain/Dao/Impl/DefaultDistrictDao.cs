@@ -37,9 +37,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
                     "检查行政区上下级关系时，居然传入了空的行政区实体。");
             }
             // Code is assumed to hold at least six characters; shorter codes make Substring throw.
-            var wstr = root.Code.Substring(0, 2);
-            var wstr2 = wstr + "0000";
-            var wstr4 = root.Code.Substring(0, 4);
+            var provincePrefix = root.Code.Substring(0, 2);
+            var provinceCode = provincePrefix + "0000";
+            var cityPrefix = root.Code.Substring(0, 4);
             var code = root.Code;
             // Reset to "0" first so that a district whose parent is not found ends up with no
             // parent.
@@ -49,14 +49,14 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
             if (code.Substring(2) == "0000")
             {
                 //本身是省级
-                var pros = _db.List<District>(x => x.Code.Length == 6
-                        && x.Code.StartsWith(wstr)
+                var cities = _db.List<District>(x => x.Code.Length == 6
+                        && x.Code.StartsWith(provincePrefix)
                         && x.Code.EndsWith("00")
                         && !x.Code.EndsWith("0000"))
                     .Status(ModelStateEnum.Enable)
                     .ToList();
                 //需要成为下级的市级行政区
-                foreach (var d in pros)
+                foreach (var d in cities)
                 {
                     //所有市级设置SuperId为省级。
                     CopySuperProperty(d, root);
@@ -71,7 +71,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
             if (code.Substring(4) == "00")
             {
                 //如果本身为市级，则将同前2位的省级作为上级
-                var super = _db.List<District>(x => x.Code.Length == 6 && x.Code == wstr2)
+                var super = _db.List<District>(x => x.Code.Length == 6 && x.Code == provinceCode)
                     .Status(ModelStateEnum.Enable)
                     .FirstOrDefault();
 
@@ -81,13 +81,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
                 }
                 // Enabled counties that start with the first four digits and do not end in 00
                 // become children of this city.
-                var cities = _db.List<District>(x => x.Code.Length == 6
-                                                         && x.Code.StartsWith(wstr4)
+                var counties = _db.List<District>(x => x.Code.Length == 6
+                                                         && x.Code.StartsWith(cityPrefix)
                                                          && !x.Code.EndsWith("00"))
                     .Status(ModelStateEnum.Enable)
                     .ToList();
                 //需要成为下级的县级行政区
-                foreach (var d in cities)
+                foreach (var d in counties)
                 {
                     CopySuperProperty(d, root);
                 }
@@ -96,7 +96,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
             {
                 // Otherwise the district is a county whose city is the first four digits plus 00,
                 // e.g. 320506 looks up 320500.
-                var super = _db.List<District>(x => x.Code.Length == 6 && x.Code == wstr4 + "00")
+                var super = _db.List<District>(x => x.Code.Length == 6 && x.Code == cityPrefix + "00")
                     .Status(ModelStateEnum.Enable)
                     .FirstOrDefault();
                 if (super != null)
@@ -124,10 +124,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 		public void SetDistrictStatus(ModelStateEnum status, Expression<System.Func<District, bool>> whereFunc)
         {
             // The filter runs on the full set, so disabled districts can be matched too.
-            var its = _db.List<District>().Where(whereFunc).ToList();
-            foreach (var it in its)
+            var districts = _db.List<District>().Where(whereFunc).ToList();
+            foreach (var district in districts)
             {
-                it.Status = status.ToFormatString("D");
+                district.Status = status.ToFormatString("D");
                 // Enabled districts whose SuperId equals their own id are reset to "0"; this pass
                 // is repeated once per matched district.
                 foreach (var t in _db.List<District>().Status(ModelStateEnum.Enable).Where(x => x.SuperId == x.Id).ToList())

@@ -34,7 +34,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 
 			organise.Id = db.GetSeqNextVal("S_ORGANISE");
 			organise.Status = ModelStateEnum.Enable.ToFormatString("D");
-			organise.StatusTime = new DateTime?(DateTime.Now);
+			organise.StatusTime = DateTime.Now;
 			organise.Code = orgCode;
 			organise.Name = orgName;
 			organise.Nature = orgNature;
@@ -45,7 +45,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			select x).Status(ModelStateEnum.Enable).FirstOrDefault<District>();
 			if (district == null)
 			{
-				throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<District>("", null), "没有找到对应行政区划代码的行政区信息。");
+				throw ExceptionManager.Instance.CreateException(new EntityNotFoundException<District>(""), "没有找到对应行政区划代码的行政区信息。");
 			}
 			organise.Region = district.Name;
 			organise.RegionCode = district.Code;
@@ -82,21 +82,21 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				}
 				else
 				{
-					superDistrict = db.List<District>().Status(ModelStateEnum.Enable).FirstOrDefault((District x) => x.Id == district.SuperId);
+					superDistrict = db.List<District>().Status(ModelStateEnum.Enable).FirstOrDefault(x => x.Id == district.SuperId);
 				}
 				if (superDistrict != null)
 				{
-					Organise superOrganise = db.List<Organise>().Status(ModelStateEnum.Enable).FirstOrDefault((Organise x) => x.RegionCode == superDistrict.Code && x.Nature == Organise.XingZheng);
+					Organise superOrganise = db.List<Organise>().Status(ModelStateEnum.Enable).FirstOrDefault(x => x.RegionCode == superDistrict.Code && x.Nature == Organise.XingZheng);
 					if (superOrganise != null)
 					{
 						organise.SuperId = superOrganise.Id;
 					}
 				}
-				List<string> childrenDisIds = (from x in db.List<District>().Status(ModelStateEnum.Enable)
+				List<string> childDistrictCodes = (from x in db.List<District>().Status(ModelStateEnum.Enable)
 				where x.SuperId == district.Id
 				select x.Code).ToList<string>();
 				foreach (Organise childOrganise in (from x in db.List<Organise>().Status(ModelStateEnum.Enable)
-				where childrenDisIds.Contains(x.RegionCode)
+				where childDistrictCodes.Contains(x.RegionCode)
 				select x).IsNature(OrganiseNature.XingZheng).ToList<Organise>())
 				{
 					childOrganise.SuperId = organise.Id;
@@ -123,7 +123,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				string code = string.Format("{0}2101{1}", districtCode, i.ToString().PadLeft(2, '0'));
 				if ((from x in db.List<Organise>().Status(ModelStateEnum.Enable)
 				where x.RegionCode == districtCode
-				select x).All((Organise x) => x.Code != code))
+				select x).All(x => x.Code != code))
 				{
 					return code;
 				}

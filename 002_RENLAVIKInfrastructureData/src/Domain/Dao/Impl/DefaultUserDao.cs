@@ -34,7 +34,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
         /// <param name="idcd"></param>
         /// <param name="extends"></param>
         /// <returns></returns>
-        public Entity.Person AddPerson(string username, string idcd, NameValueCollection extends = null)
+        public Person AddPerson(string username, string idcd, NameValueCollection extends = null)
         {
             // A null extends is passed straight to Convert.
             var person = extends.Convert<Person>();
@@ -54,7 +54,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
         /// </summary>
         /// <param name="status"></param>
         /// <param name="whereUser"></param>
-        public void SetPersonStatus(RENLAVIK.InfrastructureData.Enums.ModelStateEnum status, System.Linq.Expressions.Expression<Func<Person, bool>> whereUser)
+        public void SetPersonStatus(ModelStateEnum status, Expression<Func<Person, bool>> whereUser)
         {
             // Only Status is changed; StatusTime stays as it was. Changes are tracked by the
             // context and saved by the caller.

@@ -34,7 +34,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 				foreach (UserDepartment userDep in db.List<UserDepartment>().Where(whereUser).ToList<UserDepartment>())
 				{
 					userDep.Status = status.ToFormatString("D");
-					userDep.StatusTime = new DateTime?(DateTime.Now);
+					userDep.StatusTime = DateTime.Now;
 				}
 			}
 		}
@@ -52,7 +52,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Impl
 			userDepartment.Duty = duty;
 			userDepartment.Id = db.GetSeqNextVal("S_USERDEPARTMENT");
 			userDepartment.Status = ModelStateEnum.Enable.ToFormatString("D");
-			userDepartment.StatusTime = new DateTime?(DateTime.Now);
+			userDepartment.StatusTime = DateTime.Now;
 			int? maxOrderNo = (from x in db.List<UserDepartment>(x => x.DepartmentId == userDepartment.DepartmentId).Status(ModelStateEnum.Enable)
 			select (int?)x.OrderNo).Max<int?>();
 			userDepartment.OrderNo = (maxOrderNo + 1).GetValueOrDefault();

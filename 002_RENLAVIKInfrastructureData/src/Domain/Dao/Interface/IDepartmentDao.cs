@@ -13,7 +13,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Dao.Interface
         /// </summary>
         string AddDepartment(string orgId, string deptName, string deptAbbr, string deptType, string deptCode, NameValueCollection extends = null);
 
-        void SetLeader(string deptid, string userid);
+        void SetLeader(string deptid, string personid);
 
         /// <summary>
         /// Builds a department code scoped to the given organisation.

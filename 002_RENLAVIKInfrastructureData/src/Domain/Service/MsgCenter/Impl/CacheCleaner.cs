@@ -21,35 +21,35 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Impl
         {
             switch (msg.MsgType)
             {
-                case Domain.Service.MsgCenter.Interface.MsgType.OgranizationInfoUpdate:
+                case MsgType.OgranizationInfoUpdate:
                     _cacheProvider.RemoveKey(CacheKey.AllOrganise);
                     // The organisation message is cast with as, so a message of another class with
                     // the same type still clears the organisation list.
-                    var organiseMsg =msg as Interface.OgranizationInfoUpdateMsg;
+                    var organiseMsg =msg as OgranizationInfoUpdateMsg;
                     if (organiseMsg != null && !string.IsNullOrEmpty(organiseMsg.LoginId))
                     {
                         _cacheProvider.RemoveKey(CacheKey.Prefix.AccountByLoginId + organiseMsg.LoginId);
                     }
                     break;
-                case Interface.MsgType.DistrictInfoUpdate:
+                case MsgType.DistrictInfoUpdate:
                     _cacheProvider.RemoveKey(CacheKey.AllDistrict);
                     _cacheProvider.RemoveKey(CacheKey.AllDistrict4Business);
                     break;
-                case Interface.MsgType.ApplicationConfigUpdate:
+                case MsgType.ApplicationConfigUpdate:
                     _cacheProvider.RemoveKey(CacheKey.AllApplicationConfigs);
                     break;
-                case Interface.MsgType.CodeInfoUpdate:
+                case MsgType.CodeInfoUpdate:
                     // A null CodeTypeName clears only the bare prefix key.
-                    var codeMsg = msg as Interface.CodeInfoUpdateMsg;
+                    var codeMsg = msg as CodeInfoUpdateMsg;
                     _cacheProvider.RemoveKey(CacheKey.Prefix.Codes+codeMsg.CodeTypeName);
                     break;
-                case Domain.Service.MsgCenter.Interface.MsgType.MenuUpdate:
+                case MsgType.MenuUpdate:
                     _cacheProvider.RemoveKey(CacheKey.AllMenus);
                     break;
-                case Interface.MsgType.ResourcePurviewUpdate:
+                case MsgType.ResourcePurviewUpdate:
                     _cacheProvider.RemoveKey(CacheKey.AllResourcePurview);
                     break;
-                case Interface.MsgType.AllAccountInfoUpdate:
+                case MsgType.AllAccountInfoUpdate:
                     _cacheProvider.RemoveKey(CacheKey.AllAccount);
                     break;
                 default:

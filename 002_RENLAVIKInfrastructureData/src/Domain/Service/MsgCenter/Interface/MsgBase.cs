@@ -32,7 +32,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
         /// The consumer clears the whole organisation cache and, if LoginId is set, also that
         /// login's account entry; the other ids are not used there.
         /// </summary>
-        public override MsgType MsgType { get { return Domain.Service.MsgCenter.Interface.MsgType.OgranizationInfoUpdate; } }
+        public override MsgType MsgType { get { return MsgType.OgranizationInfoUpdate; } }
         public string OrganiseId { get; set; }
         public string DepartmentId { get; set; }
         public string UserId { get; set; }
@@ -59,7 +59,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
     /// </summary>
     public class ApplicationConfigUpdateMsg : MsgBase
     {
-        public override MsgType MsgType { get { return Interface.MsgType.ApplicationConfigUpdate; } }
+        public override MsgType MsgType { get { return MsgType.ApplicationConfigUpdate; } }
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
     /// </summary>
     public class DistrictInfoUpdateMsg : MsgBase
     {
-        public override MsgType MsgType { get { return Interface.MsgType.DistrictInfoUpdate; } }
+        public override MsgType MsgType { get { return MsgType.DistrictInfoUpdate; } }
         public string Id { get; set; }
         public string Code { get; set; }
     }
@@ -77,7 +77,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.MsgCenter.Interface
     /// </summary>
     public class ResourcePurviewUpdateMsg : MsgBase
     {
-        public override MsgType MsgType { get { return Interface.MsgType.ResourcePurviewUpdate; } }
+        public override MsgType MsgType { get { return MsgType.ResourcePurviewUpdate; } }
     }
 
     /// <summary>

@@ -36,8 +36,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.E
                                    (c, p) =>
                                    {
                                        c.AppendFormat("{0}{1}",
-                                                          p.Status == -1 ? "-" : string.Empty,
-                                                          p.Status == 0 ? string.Empty : p.OperationTag);
+                                                          p.Status == PurviewStatus.Forbidden ? "-" : string.Empty,
+                                                          p.Status == PurviewStatus.NotSet ? string.Empty : p.OperationTag);
                                        return c;
                                    }).ToString();
 
@@ -87,13 +87,13 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.E
         {
             for (var i = 0; i < purview.Length;)
             {
-                var status = purview[i] == '-' ? -1 : 1;
+                var status = purview[i] == '-' ? PurviewStatus.Forbidden : PurviewStatus.Allowed;
                 if (status < 0) i++;
                 var found = tags.Where(x => purview.Substring(i).StartsWith(x, System.StringComparison.Ordinal)).OrderByDescending(x => x.Length).FirstOrDefault();
                 if (found == tag) return status;
                 i += string.IsNullOrEmpty(found) ? 1 : found.Length;
             }
-            return 0;
+            return PurviewStatus.NotSet;
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.E
                                    {
                                        c.Add(new PurviewItem()
                                                  {
-                                                     Status = 0,
+                                                     Status = PurviewStatus.NotSet,
                                                      OperationCn = operationDic[p.Key],
                                                      OperationTag = p.Key
                                                  });
@@ -128,10 +128,10 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.E
                               (c, f) =>
                                   {
                                       var tag = f.Key;
-                                      var status = 0;
+                                      var status = PurviewStatus.NotSet;
                                       if (purview.Contains(tag))
                                       {
-                                          status = purview.Contains(string.Format("-{0}", tag)) ? -1 : 1;
+                                          status = purview.Contains(string.Format("-{0}", tag)) ? PurviewStatus.Forbidden : PurviewStatus.Allowed;
                                       }
 
                                       c.Add(new PurviewItem()

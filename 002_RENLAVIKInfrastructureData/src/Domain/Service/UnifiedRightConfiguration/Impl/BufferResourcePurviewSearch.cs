@@ -7,7 +7,6 @@ using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO;
 
 using User = RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO.User;
 using RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration;
-using InfrastructureUser = RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO.User;
 using Role = RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.DTO.Role;
 
 namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.Impl
@@ -54,12 +53,12 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                 return _innerService.GetRoleRights(roleId);
             });
         }
-        InfrastructureUser IResourcePurviewSearch.GetUserRights(string userId, bool includeInherit)
+        User IResourcePurviewSearch.GetUserRights(string userId, bool includeInherit)
         {
             return GetUserAllRights(userId, includeInherit);
         }
 
-        private InfrastructureUser GetUserAllRights(string userId, bool includeInherit)
+        private User GetUserAllRights(string userId, bool includeInherit)
         {
             // The cache always holds the full inherited result, so both includeInherit values
             // share one entry under UserAllRight + userId.
@@ -69,7 +68,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                         return _innerService.GetUserRights(userId, true);
                     });
             // The lists are set on a shallow copy, so the cached object keeps the full result.
-            if (includeInherit == false)
+            if (!includeInherit)
             {
                 re = re?.Copy();
                 re.ComputedResourcePurviews = re.SelfResourcePurviews;

@@ -17,7 +17,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
         /// </summary>
         IList<ResourcePurviewItem> IResourcePurviewComputer.Compute(IList<ResourcePurviewItem> purviewItems)
         {
-            return purviewItems.Select(x => x).GroupBy(x => x.RightResourceItem.ResId).ToList().Select(x => new ResourcePurviewItem()
+            return purviewItems.GroupBy(x => x.RightResourceItem.ResId).ToList().Select(x => new ResourcePurviewItem()
             {
                 Id = Guid.NewGuid().ToString(),
                 RightResourceItem = x.First().RightResourceItem,
@@ -28,8 +28,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                         // SingleOrDefault relies on each operation tag appearing at most once in
                         // the accumulator, which holds because new tags are only added when
                         // absent.
-                        var purer = res.SingleOrDefault(a => a.OperationTag == item.OperationTag);
-                        if (purer == null)
+                        var existing = res.SingleOrDefault(a => a.OperationTag == item.OperationTag);
+                        if (existing == null)
                         {
                             // A copy is added so later merges change the accumulator and not the
                             // caller's input item.
@@ -38,21 +38,21 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                         else
                         {
                             //如果item当前状态为0
-                            if (purer.Status == 0)
+                            if (existing.Status == PurviewStatus.NotSet)
                             {
                                 //使用新item状态，无论是0,1,-1
-                                purer.Status = item.Status;
+                                existing.Status = item.Status;
                             }//end if item为0
 
                             //如果item当前状态为1
-                            else if (purer.Status == 1)
+                            else if (existing.Status == PurviewStatus.Allowed)
                             {
                                 //如果item不为0，则使用.
-                                if (item.Status != 0)
+                                if (item.Status != PurviewStatus.NotSet)
                                 {
                                     // Reached only when the current status is 1 and the new one is
                                     // non-zero, so this either keeps 1 or downgrades to -1.
-                                    purer.Status = item.Status;
+                                    existing.Status = item.Status;
                                 }//end 如果item不为0，则使用.
 
                                 /*如果item为0，则当前还是当前

@@ -40,7 +40,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                 }//end if
 
                 //如果全部是无权限，则不保存
-                if (purviewItems.Any(x => x.Status != 0))
+                if (purviewItems.Any(x => x.Status != PurviewStatus.NotSet))
                 {
                     // When every item is 0 the old row is deleted and nothing replaces it, so
                     // storing "no rights" means having no row at all.
@@ -83,7 +83,7 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                 }//end if
 
                 //如果全部是无权限，则不保存
-                if (purviewItems.Any(x => x.Status != 0))
+                if (purviewItems.Any(x => x.Status != PurviewStatus.NotSet))
                 {
                     purEntity = new ResourcePurview()
                     {

@@ -241,23 +241,23 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
             {
                 List<ResourcePurview> purviews = efContext.List<ResourcePurview>(x => x.ResId == uploadResourceId).ToList();
                 List<ResourcePurview> users = purviews.Where(x => x.HostType == "USER").ToList();
-                List<ResourcePurview> temp = purviews.Except(users).ToList();
+                List<ResourcePurview> pendingHosts = purviews.Except(users).ToList();
                 // Walks the inheritance graph breadth first: each non-user host is looked up as a
                 // resource id "HOSTTYPE:HOSTID" with Purview "Inherit", user rows are collected
                 // and the rest are expanded next round. Each host is expanded once, so the loop
                 // ends when a round finds no host not yet expanded, cycles included.
                 var expanded = new HashSet<string>();
-                while (temp.Any())
+                while (pendingHosts.Any())
                 {
                     // Each lookup opens its own context, so a wide graph costs one query per host
                     // per level.
-                    var foundInherits = temp.Where(x => expanded.Add(x.HostType + ":" + x.HostId)).Select(x => GetInheritResourcePurview(x.HostId, x.HostType)).Where(x => x.Count > 0).ToList();
-                    temp.Clear();
+                    var foundInherits = pendingHosts.Where(x => expanded.Add(x.HostType + ":" + x.HostId)).Select(x => GetInheritResourcePurview(x.HostId, x.HostType)).Where(x => x.Count > 0).ToList();
+                    pendingHosts.Clear();
                     foreach (var item in foundInherits)
                     {
                         var curusers = item.Where(x => x.HostType == "USER").AsEnumerable();
                         users.AddRange(curusers);
-                        temp.AddRange(item.Except(curusers));
+                        pendingHosts.AddRange(item.Except(curusers));
                     }
                 }
                 // A user reached through several paths appears once, because only distinct host
@@ -308,8 +308,8 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                     // the lower bound pageSize*pageIndex, so pageIndex 2 with pageSize 10 returns
                     // rows with RN 21 to 30. The bounds are formatted into the SQL text; only the
                     // resource id is a bind parameter.
-                    var userids = efContext.SqlQuery<ResourcePurview>(string.Format(RESOURCE_USER_RIGHT, pageSize * (pageIndex + 1), pageSize * pageIndex), uploadResourceId);
-                    List<UserResourcePurview> data = userids.Select(x => new UserResourcePurview
+                    var userPurviews = efContext.SqlQuery<ResourcePurview>(string.Format(RESOURCE_USER_RIGHT, pageSize * (pageIndex + 1), pageSize * pageIndex), uploadResourceId);
+                    List<UserResourcePurview> data = userPurviews.Select(x => new UserResourcePurview
                     {
                         Id = x.HostId,
                         Resource = new ResourcePurviewDTO

@@ -41,9 +41,9 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
                {
                    ResourceId = _keyBuilder.GetId(x.RightResourceItem.ResId),    //主键内容
                    ResourceTypeTag = x.RightResourceItem.TypeTag,
-                   OperationConfigs = x.Purviews.Where(a=>a.Status!=0).Select(a => new OperationConfigDTO()
+                   OperationConfigs = x.Purviews.Where(a=>a.Status!=PurviewStatus.NotSet).Select(a => new OperationConfigDTO()
                    {
-                       IsAuthorize = a.Status == 1,         //0无权限 1有权限 -1禁止
+                       IsAuthorize = a.Status == PurviewStatus.Allowed,         //0无权限 1有权限 -1禁止
                        OperationTag = a.OperationTag
                    }).ToList()
                }).ToList();

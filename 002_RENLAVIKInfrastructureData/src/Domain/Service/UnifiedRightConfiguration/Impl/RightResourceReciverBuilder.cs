@@ -16,11 +16,11 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
         /// <summary>
         /// 资源接收器集合
         /// </summary>
-        /// <param name="receiversTypeDic">资源接收器类型集合</param>
-        public RightResourceReciverBuilder(IRightResourceReceiver[] receiversTypeDic)
+        /// <param name="receivers">资源接收器类型集合</param>
+        public RightResourceReciverBuilder(IRightResourceReceiver[] receivers)
         {
             // ToDictionary throws if two receivers report the same ReceiverType.
-            _receiversTypeDic = receiversTypeDic.ToDictionary(x => x.ReceiverType, x => x);
+            _receiversTypeDic = receivers.ToDictionary(x => x.ReceiverType, x => x);
         }
 
         IList<IRightResourceReceiver> IRightResourceReciverBuilder.GetRightResourceReceivers(string appCode, string[] resourceType)

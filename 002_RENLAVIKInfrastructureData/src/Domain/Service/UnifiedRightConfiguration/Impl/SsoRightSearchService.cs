@@ -18,12 +18,12 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
         IList<UserRightDTO> IRightSearchService.GetUserRights(string userid,string appcode)
         {
             // A null result gives an empty list. The appcode argument is not used in the filter.
-            var ures = _resourcePurviewSearch.GetUserRights(userid, true);
-            if (ures == null)
+            var userRights = _resourcePurviewSearch.GetUserRights(userid, true);
+            if (userRights == null)
             {
                 return new List<UserRightDTO>();
             }
-            return ures.ComputedResourcePurviews.Select(x => new UserRightDTO
+            return userRights.ComputedResourcePurviews.Select(x => new UserRightDTO
             {
                 ResourceId = x.RightResourceItem.ResId,
                 ResourceTypeTag = x.RightResourceItem.TypeTag,
@@ -39,12 +39,12 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.UnifiedRightConfiguration.I
         {
             // Only inherits that are Role entries count as roles; each is then loaded one by one
             // through the role service. A null result gives an empty list.
-            var ures = _resourcePurviewSearch.GetUserRights(userid, true);
-            if (ures == null)
+            var userRights = _resourcePurviewSearch.GetUserRights(userid, true);
+            if (userRights == null)
             {
                 return new List<RoleDTO>();
             }
-            List<string> roleids = ures.Inherits.OfType<Role>().Select(x=>x.Id).ToList();
+            List<string> roleids = userRights.Inherits.OfType<Role>().Select(x=>x.Id).ToList();
             var roleservice = DependencyContainerFactory.Resolve<IResourceRightService>();
             return roleids.Select(x => roleservice.GetRole(x)).ToList();
         }
