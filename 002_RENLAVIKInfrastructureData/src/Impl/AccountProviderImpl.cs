@@ -131,7 +131,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 HasAvaliableMap = ac.Persons.Status(ModelStateEnum.Enable).Any(x =>
                                                             x.UserDepartments.Status(ModelStateEnum.Enable).Any()),
 
-                NeedChangePassowrd = ac.AccountPrivate.ResetPwdByNextLoginTime == 1 ? true : false,
+                NeedChangePassowrd = ac.AccountPrivate.ResetPwdByNextLoginTime == 1,
 
                 Status = ModelStateExtension.ConvertToStatusEnum(ac.Status),
                 DistrictCode = smAc != null ? smAc.DistricCode : String.Empty,
@@ -159,7 +159,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                     HasAvaliableMap = ac.Persons.Status(ModelStateEnum.Enable).Any(x =>
                                                                 x.UserDepartments.Status(ModelStateEnum.Enable).Any()),
 
-                    NeedChangePassowrd = ac.AccountPrivate.ResetPwdByNextLoginTime == 1 ? true : false,
+                    NeedChangePassowrd = ac.AccountPrivate.ResetPwdByNextLoginTime == 1,
 
                     Status = ModelStateExtension.ConvertToStatusEnum(ac.Status),
                     DistrictCode = smAc != null ? smAc.DistricCode : ac.Persons.FirstOrDefault().Organise.RegionCode,

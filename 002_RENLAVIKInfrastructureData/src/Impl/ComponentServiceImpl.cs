@@ -135,41 +135,41 @@ namespace RENLAVIK.InfrastructureData.Impl
         public void SaveComponent(DTO.ComponentInfoDTO componentInfoDto)
         {
             var appConsumes = _appConsumeRepository.Find(p => p.ConsumeType == 1 && p.ConsumeId == componentInfoDto.Id).ToList();
-            foreach (var acsupportRow in appConsumes)
+            foreach (var appConsume in appConsumes)
             {
-                _appConsumeRepository.Remove(acsupportRow);
+                _appConsumeRepository.Remove(appConsume);
             }
-            var appConsumeInfoDb = _componentInfoRepository.Get(componentInfoDto.Id);
-            var appconsumeModel = AutoMapper.Mapper.Map<Entity.ComponentInfo>(componentInfoDto);
+            var componentInfoDb = _componentInfoRepository.Get(componentInfoDto.Id);
+            var componentInfoModel = AutoMapper.Mapper.Map<Entity.ComponentInfo>(componentInfoDto);
 
-            if (appConsumeInfoDb == null)
+            if (componentInfoDb == null)
             {
                 // The new Id must be set before the link below is built, because the link takes
                 // its ConsumeId from this model.
-                appconsumeModel.Id = Guid.NewGuid().ToString();
-                _componentInfoRepository.Add(appconsumeModel);
+                componentInfoModel.Id = Guid.NewGuid().ToString();
+                _componentInfoRepository.Add(componentInfoModel);
             }
             else
             {
-                appConsumeInfoDb.AccessLevel = appconsumeModel.AccessLevel;
-                appConsumeInfoDb.ComponentName = appconsumeModel.ComponentName;
-                appConsumeInfoDb.ComponentType = appconsumeModel.ComponentType;
-                appConsumeInfoDb.ComponentUse = appconsumeModel.ComponentUse;
+                componentInfoDb.AccessLevel = componentInfoModel.AccessLevel;
+                componentInfoDb.ComponentName = componentInfoModel.ComponentName;
+                componentInfoDb.ComponentType = componentInfoModel.ComponentType;
+                componentInfoDb.ComponentUse = componentInfoModel.ComponentUse;
                 // Config is ignored by the mapping, so this assignment is not persisted.
-                appConsumeInfoDb.Config = appconsumeModel.Config;
-                appConsumeInfoDb.Location = appconsumeModel.Location;
-                appConsumeInfoDb.Remark = appconsumeModel.Remark;
-                _componentInfoRepository.Update(appConsumeInfoDb);
+                componentInfoDb.Config = componentInfoModel.Config;
+                componentInfoDb.Location = componentInfoModel.Location;
+                componentInfoDb.Remark = componentInfoModel.Remark;
+                _componentInfoRepository.Update(componentInfoDb);
             }
 
-            Entity.AppConsume appInfoEntity = new Entity.AppConsume
+            Entity.AppConsume appConsumeEntity = new Entity.AppConsume
             {
                 Appcode = componentInfoDto.AppCode,
-                ConsumeId = appconsumeModel.Id,
+                ConsumeId = componentInfoModel.Id,
                 ConsumeType = 1,
                 Id = Guid.NewGuid().ToString()
             };
-            _appConsumeRepository.Add(appInfoEntity);
+            _appConsumeRepository.Add(appConsumeEntity);
             // A single commit applies the link removals, the component change and the new link
             // together.
             _unitOfWork.Commit();

@@ -131,9 +131,9 @@ namespace RENLAVIK.InfrastructureData.Impl
         /// <summary>
         /// A null date is passed through; how it is treated is decided by the wrapped user service.
         /// </summary>
-        IList<UserDTO> IUserService.GetEntrustUsers(string userid, DateTime? dateTime)
+        IList<UserDTO> IUserService.GetEntrustUsers(string personId, DateTime? dateTime)
         {
-            return UserService.GetEntrustUsers(userid, dateTime);
+            return UserService.GetEntrustUsers(personId, dateTime);
         }
         IList<UserDTO> IUserService.GetUsersByAccountId(string accountid)
         {

@@ -250,7 +250,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         string IResourceRightService.AddRole(string roleName, string orgId, string remark)
         {
-            using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
+            using (IEfContext ef = DbFactory.Instance.GetDbContext())
             {
                 string roleid = ef.For<IRoleDao>().AddPosition(roleName, orgId, remark);
                 ef.SaveChanges();
@@ -276,7 +276,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
             // Roles, their own rights and every user link ("ROLE:x") are removed in one context
             // and saved together, so no user is left linked to a deleted role.
-            using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
+            using (IEfContext ef = DbFactory.Instance.GetDbContext())
             {
                 //删除角色本身
                 ef.List<Role>().RemoveRange(x => ids.Contains(x.Id));
@@ -318,7 +318,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         void IResourceRightService.DeleteUserRole(string roleid, string userid)
         {
-            using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
+            using (IEfContext ef = DbFactory.Instance.GetDbContext())
             {
                 ef.List<ResourcePurview>()
                     .RemoveRange(x => x.HostId == userid && x.HostType == "USER" && x.ResId == "ROLE:" + roleid);
@@ -329,7 +329,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         IList<ResourceRightDTO> IResourceRightService.GetResourceOwners(string resourceId, string resourceType)
         {
-            using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
+            using (IEfContext ef = DbFactory.Instance.GetDbContext())
             {
                 string resid = resourceType + resourceId;
                 return
@@ -352,7 +352,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
         IList<ResourceRightDTO> IResourceRightService.GetRoleRightsByBusinessid(string businessid)
         {
-            using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
+            using (IEfContext ef = DbFactory.Instance.GetDbContext())
             {
                 string resid = "F" + businessid;
                 return
@@ -460,7 +460,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
             AssertExt.ShouldNotDefault(org, string.Format("不存在对应Id的机构。orgid：{0}", orgid));
 
-            using (IEfContext ef = DbFactory.Instance.GetDbContext(null))
+            using (IEfContext ef = DbFactory.Instance.GetDbContext())
             {
                 // Each organisation has one default role for all its users; it is created on first
                 // request and saved at once so its id can be read back.
@@ -484,9 +484,7 @@ namespace RENLAVIK.InfrastructureData.Impl
 
                 var role = ef.List<Role>().FirstOrDefault(x => x.Id == roleid);
                 AssertExt.ShouldNotDefault(role, string.Format("不存在对应Id的角色.roleid:{0}", roleidvalue));
-                var roleItem = role.ConvertToRoleItem(org);
-
-                return (roleItem);
+                return role.ConvertToRoleItem(org);
             }
         }
     }

@@ -40,9 +40,8 @@ namespace RENLAVIK.InfrastructureData.Impl
         {
             // The filter on "A" is exact, so rows stored as lowercase "a" are left out here
             // although ParseAppConfigState would treat them as enabled.
-            var appConfigShares =
+            return
                 _appConfigRepo.Find(ac => ac.StateStr == "A").ToArray().Select(CreateApplicationConfigItem).OrderBy(x => x.OrderNo).ToList();
-            return appConfigShares;
         }
 
         public ApplicationConfigDTO GetApplicationConfig(string appCode)
@@ -63,7 +62,7 @@ namespace RENLAVIK.InfrastructureData.Impl
         
         private ApplicationConfigDTO CreateApplicationConfigItem(ApplicationConfig appConfig)
         {
-            var target= new ApplicationConfigDTO
+            return new ApplicationConfigDTO
                         {
                             AppCode = appConfig.AppCode,
                             AppKind = appConfig.AppKind,
@@ -82,8 +81,6 @@ namespace RENLAVIK.InfrastructureData.Impl
                             Enabled = ParseAppConfigState(appConfig.StateStr) == ApplicationConfigState.Enabled,
                             WebRoot = appConfig.WebRoot
                         };
-            
-            return target;
         }
     }
 }

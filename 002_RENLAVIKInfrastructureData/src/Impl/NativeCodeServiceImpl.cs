@@ -34,7 +34,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 return false;
             }
 
-            codeItem = AutoMapper.Mapper.Map<CodeDTO>(entity);
+            codeItem = Mapper.Map<CodeDTO>(entity);
             return true;
         }
 
@@ -46,8 +46,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 // Unlike GetCodeItemOrDefault, a missing entry throws rather than returning null.
                 throw new KeyNotFoundException(string.Format("字典缓存中查找不到该键。代码类型：{0}，代码名称：{1}",typeName,codeName));
             }
-            var result = Mapper.Map<CodeDTO>(entity);
-            return result;
+            return Mapper.Map<CodeDTO>(entity);
         }
 
         public CodeDTO GetCodeItemOrDefault(string typeName, string codeName, CodeDTO defaultCodeItem)

@@ -42,8 +42,7 @@ namespace RENLAVIK.InfrastructureData.Impl
             {
                 // Order is whatever the database returns; only GetChildrenMenus sorts.
                 var list = dbcontext.List<WebMenu>().ToList();
-                var result = list.Select(getMenuItem).ToList();
-                return result;
+                return list.Select(getMenuItem).ToList();
             }
         }
 
@@ -55,8 +54,7 @@ namespace RENLAVIK.InfrastructureData.Impl
             using (var dbcontext = DbFactory.Instance.GetDbContext())
             {
                 var list = dbcontext.List<WebMenu>(x => x.SuperId == id).ToList();
-                var result = list.Select(getMenuItem).OrderBy(x=>x.OrderBy).ToList();
-                return result;
+                return list.Select(getMenuItem).OrderBy(x=>x.OrderBy).ToList();
             }
         }
 
@@ -92,9 +90,8 @@ namespace RENLAVIK.InfrastructureData.Impl
         {
             using (IEfContext context = DbFactory.Instance.GetDbContext())
             {
-                var menus= context.SqlQuery<SSOMenuDTO>(GET_ALLMENU_SQL)
+                return context.SqlQuery<SSOMenuDTO>(GET_ALLMENU_SQL)
                        .ToList();
-                return menus;
                  
             }
         }

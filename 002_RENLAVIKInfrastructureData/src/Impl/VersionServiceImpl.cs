@@ -40,8 +40,7 @@ namespace RENLAVIK.InfrastructureData.Impl
                 if (version == null)
                     return null;
 
-                var result = Mapper.Map<VersionInfo, VersionDTO>(version);
-                return result;
+                return Mapper.Map<VersionInfo, VersionDTO>(version);
             }
         }
     }

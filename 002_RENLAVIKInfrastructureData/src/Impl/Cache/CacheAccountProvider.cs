@@ -11,9 +11,9 @@ namespace RENLAVIK.InfrastructureData.Impl.Cache
     internal class CacheAccountProvider : IAccountProvider
     {
         private readonly IAccountProvider _innerAccountProvider;
-        private readonly RENLAVIK.InfrastructureData.Cache.IL2WithDependencyCacheProvider _cacheProvider;
+        private readonly IL2WithDependencyCacheProvider _cacheProvider;
 
-        public CacheAccountProvider(IAccountProvider innerAccountProvider, RENLAVIK.InfrastructureData.Cache.IL2WithDependencyCacheProvider cacheProvider)
+        public CacheAccountProvider(IAccountProvider innerAccountProvider, IL2WithDependencyCacheProvider cacheProvider)
         {
             _innerAccountProvider = innerAccountProvider;
             _cacheProvider = cacheProvider;
@@ -23,7 +23,7 @@ namespace RENLAVIK.InfrastructureData.Impl.Cache
         {
             // Each lookup kind has its own key prefix, so the same string used as login ID and
             // account ID never collides.
-            string loginIdCacheKey = RENLAVIK.InfrastructureData.Cache.CacheKey.Prefix.AccountByLoginId + loginId;
+            string loginIdCacheKey = CacheKey.Prefix.AccountByLoginId + loginId;
 
             // The cache key holds only the login ID, so orgId does not change which cached entry
             // is returned.
@@ -34,7 +34,7 @@ namespace RENLAVIK.InfrastructureData.Impl.Cache
 
         AccountDTO IAccountProvider.FindAccount(string accountId)
         {
-            string accountIdCacheKey = RENLAVIK.InfrastructureData.Cache.CacheKey.Prefix.AccountByAccountId + accountId;
+            string accountIdCacheKey = CacheKey.Prefix.AccountByAccountId + accountId;
 
             AccountDTO account = _cacheProvider.GetValueOrDefaultCacheL2<AccountDTO>(accountIdCacheKey, () => _innerAccountProvider.FindAccount(accountId));
 
@@ -43,7 +43,7 @@ namespace RENLAVIK.InfrastructureData.Impl.Cache
 
         AccountDTO IAccountProvider.FindAccountByIdcd(string idcd)
         {
-            string idcdCacheKey = RENLAVIK.InfrastructureData.Cache.CacheKey.Prefix.AccountByIdcd + idcd;
+            string idcdCacheKey = CacheKey.Prefix.AccountByIdcd + idcd;
 
             AccountDTO account = _cacheProvider.GetValueOrDefaultCacheL2<AccountDTO>(idcdCacheKey, () => _innerAccountProvider.FindAccountByIdcd(idcd));
 

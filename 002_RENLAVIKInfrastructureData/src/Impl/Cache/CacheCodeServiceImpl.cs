@@ -38,7 +38,7 @@ namespace RENLAVIK.InfrastructureData.Impl.Cache
             return result;
         }
 
-        public RENLAVIK.InfrastructureData.DTO.CodeDTO GetCodeItemOrDefault(string typeName, string codeName, RENLAVIK.InfrastructureData.DTO.CodeDTO defaultCodeItem)
+        public CodeDTO GetCodeItemOrDefault(string typeName, string codeName, CodeDTO defaultCodeItem)
         {
             CodeDTO result = GetCodeItems(typeName).FirstOrDefault(i => i.CodeName == codeName);
 
@@ -50,7 +50,7 @@ namespace RENLAVIK.InfrastructureData.Impl.Cache
             return result;
         }
 
-        public IList<RENLAVIK.InfrastructureData.DTO.CodeDTO> GetCodeItems(string typeName)
+        public IList<CodeDTO> GetCodeItems(string typeName)
         {
             string typeNameCacheKey = CacheKey.Prefix.Codes + typeName;
 

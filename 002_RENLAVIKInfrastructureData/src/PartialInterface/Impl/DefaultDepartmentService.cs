@@ -44,7 +44,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
             return dept;
         }
 
-        System.Collections.Generic.IList<DepartmentDTO> IDepartmentService.GetDepartments(params string[] ids)
+        IList<DepartmentDTO> IDepartmentService.GetDepartments(params string[] ids)
         {
             // An empty ids array gives an empty list. Ids that are missing or disabled are dropped
             // without an error.
@@ -54,7 +54,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                 .GetEnable(x => x.Status).OrderBy(x=>x.OrderNo).ToList();
             return result;
         }
-        System.Collections.Generic.IList<DepartmentDTO> IDepartmentService.GetOrganizationDepartments(string orgId, DepartmentKind deptKind, int level)
+        IList<DepartmentDTO> IDepartmentService.GetOrganizationDepartments(string orgId, DepartmentKind deptKind, int level)
         {
             // A missing or disabled organisation gives an empty list rather than an exception.
             if (!OrgniseExists(orgId))

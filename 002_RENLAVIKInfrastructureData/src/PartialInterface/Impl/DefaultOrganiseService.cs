@@ -161,24 +161,24 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                 return entities.Select(x => x.ConvertToOrganiseDTO()).OrderBy(x => x.OrderNo).ToList();
             }
         }
-        TreeNodeRelationDTO<OrganiseDTO> IOrganiseService.CheckRelationShip(string ka, string kb, TreeNodeRelationCheckMode checkMode)
+        TreeNodeRelationDTO<OrganiseDTO> IOrganiseService.CheckRelationShip(string keya, string keyb, TreeNodeRelationCheckMode checkMode)
         {
-            if (string.IsNullOrEmpty(ka))
+            if (string.IsNullOrEmpty(keya))
             {
                 throw new ArgumentNullException("无法查询Id为空的对应机构");
             }
-            if (string.IsNullOrEmpty(kb))
+            if (string.IsNullOrEmpty(keyb))
             {
                 throw new ArgumentNullException("无法查询Id为空的对应机构");
             }
 
             using (var eDbContext = DbFactory.Instance.GetDbContext())
             {
-                var ea = eDbContext.List<Organise>().Get(ka).ConvertToOrganiseDTO();
+                var ea = eDbContext.List<Organise>().Get(keya).ConvertToOrganiseDTO();
                 // Both units must exist and be enabled. Otherwise this throws instead of reporting
                 // NoRelation.
                 if (ea == null) throw new NullReferenceException("没有找到keya所对应的机构");
-                var eb = eDbContext.List<Organise>().Get(kb).ConvertToOrganiseDTO();
+                var eb = eDbContext.List<Organise>().Get(keyb).ConvertToOrganiseDTO();
                 if (eb == null) throw new NullReferenceException("没有找到keyb所对应的机构");
                 if (ea.Status != ModelStateEnum.Enable)
                 {
@@ -200,15 +200,15 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
 
                 if ((checkMode & TreeNodeRelationCheckMode.Ancestors) == TreeNodeRelationCheckMode.Ancestors)
                 {
-                    var ancestors = eDbContext.List<Organise>().GetAncestors(eb.Id, false, Int32.MaxValue);
-                    if (ancestors != null && ancestors.Count > 0)
+                    var ancestorsOfB = eDbContext.List<Organise>().GetAncestors(eb.Id, false, Int32.MaxValue);
+                    if (ancestorsOfB != null && ancestorsOfB.Count > 0)
                     {
 
                         // Level is the one-based position of A in B's ancestor list, so a match at
                         // index 0 gives Level 1.
-                        for (var j = 0; j < ancestors.Count; j++)
+                        for (var j = 0; j < ancestorsOfB.Count; j++)
                         {
-                            if (ancestors[j].Id == ea.Id)
+                            if (ancestorsOfB[j].Id == ea.Id)
                             {
                                 result.Relation = TreeNodeRelationEnum.Ancestors;
                                 result.Level = j + 1;
@@ -219,13 +219,13 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                 }
                 if ((checkMode & TreeNodeRelationCheckMode.Descendants) == TreeNodeRelationCheckMode.Descendants)
                 {
-                    var descendants = eDbContext.List<Organise>().GetAncestors(ea.Id, false, Int32.MaxValue);
-                    if (descendants != null && descendants.Count > 0)
+                    var ancestorsOfA = eDbContext.List<Organise>().GetAncestors(ea.Id, false, Int32.MaxValue);
+                    if (ancestorsOfA != null && ancestorsOfA.Count > 0)
                     {
 
-                        for (var j = 0; j < descendants.Count; j++)
+                        for (var j = 0; j < ancestorsOfA.Count; j++)
                         {
-                            if (descendants[j].Id == eb.Id)
+                            if (ancestorsOfA[j].Id == eb.Id)
                             {
                                 result.Relation = TreeNodeRelationEnum.Descendants;
                                 result.Level = j + 1;

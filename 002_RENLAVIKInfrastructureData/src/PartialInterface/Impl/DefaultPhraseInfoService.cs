@@ -45,8 +45,8 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
             {
                 // The user must exist before a personal phrase is added, because the stored
                 // UserName is copied from the linked person record.
-                var person = context.List<UserDepartment>(x => x.Id == userid).FirstOrDefault();
-                if (person == null)
+                var user = context.List<UserDepartment>(x => x.Id == userid).FirstOrDefault();
+                if (user == null)
                 {
                     throw new EntityNotFoundException<UserDepartment>(userid, "没有存在对应userid的用户。");
                 }
@@ -57,7 +57,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                     OrderNo = 0,
                     Type = 0,
                     UserId = userid,
-                    UserName=person.Person.UserName
+                    UserName=user.Person.UserName
                 };
                 context.List<PhraseInfo>().Add(phrase);
                 context.SaveChanges();
@@ -70,19 +70,19 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
             {
                 // SingleOrDefault throws if two rows share the id, whereas the other lookups in
                 // this class take the first match.
-                var delete = context.List<PhraseInfo>(x => x.Id == phraseInfoId).SingleOrDefault();
+                var phrase = context.List<PhraseInfo>(x => x.Id == phraseInfoId).SingleOrDefault();
                 //删除不存在的记录，不报错吧
-                if (delete == null)
+                if (phrase == null)
                 {
                     // Deleting an id that does not exist is a silent no-op rather than an error.
                     return;
                 }
-                context.List<PhraseInfo>().Remove(delete);
+                context.List<PhraseInfo>().Remove(phrase);
                 context.SaveChanges();
             }
         }
 
-        System.Collections.Generic.IList<DTO.PhraseInfoDTO>  IPhraseInfoService.GetUserPhraseInfo(string userid, Enums.PhraseInfoType phraseInfoType)
+        IList<PhraseInfoDTO>  IPhraseInfoService.GetUserPhraseInfo(string userid, PhraseInfoType phraseInfoType)
         {
             using (IEfContext context = DbFactory.Instance.GetDbContext())
             {
@@ -99,16 +99,16 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                     // can still append to it.
                     result = new List<PhraseInfo>().AsQueryable();
                 }
-               var tmp = result.AsEnumerable();
+               var phrases = result.AsEnumerable();
                 if ((phraseInfoType & PhraseInfoType.Public) == PhraseInfoType.Public)
                 {
                     // Public phrases are added whatever userid is passed. Asking for both flags
                     // returns the user's personal phrases plus all public ones.
-                    tmp = tmp.Concat(context.List<PhraseInfo>(x => x.Type == 1).AsEnumerable());
+                    phrases = phrases.Concat(context.List<PhraseInfo>(x => x.Type == 1).AsEnumerable());
                 }
                 // Both sets are sorted together by OrderNo, so personal and public phrases are
                 // interleaved by their order numbers.
-                return tmp.Select(x => x.Create()).OrderBy(x=>x.OrderNo).ToList();
+                return phrases.Select(x => x.Create()).OrderBy(x=>x.OrderNo).ToList();
             }
         }
 
@@ -154,13 +154,13 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                 }
                 // The neighbour is searched among the same user's phrases, and it must have a
                 // strictly greater OrderNo. Phrases that share the same number are skipped over.
-                var less = context.List<PhraseInfo>(x=>x.UserId==phrase.UserId&&x.OrderNo>phrase.OrderNo).OrderBy(x => x.OrderNo).FirstOrDefault();
-                if(less==null)
+                var next = context.List<PhraseInfo>(x=>x.UserId==phrase.UserId&&x.OrderNo>phrase.OrderNo).OrderBy(x => x.OrderNo).FirstOrDefault();
+                if(next==null)
                 {
                     // The phrase is already last, so nothing moves.
                     return;
                 }
-                SwapOrder(phrase.Id, less.Id);
+                SwapOrder(phrase.Id, next.Id);
             }
         }
 
@@ -177,12 +177,12 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl
                     throw new EntityNotFoundException<PhraseInfo>(phraseInfoId);
                 }
                 // This picks the nearest phrase of the same user with a strictly smaller OrderNo.
-                var more = context.List<PhraseInfo>(x => x.UserId == phrase.UserId && x.OrderNo < phrase.OrderNo).OrderByDescending(x => x.OrderNo).FirstOrDefault();
-                if (more == null)
+                var previous = context.List<PhraseInfo>(x => x.UserId == phrase.UserId && x.OrderNo < phrase.OrderNo).OrderByDescending(x => x.OrderNo).FirstOrDefault();
+                if (previous == null)
                 {
                     return;
                 }
-                SwapOrder(phrase.Id, more.Id);
+                SwapOrder(phrase.Id, previous.Id);
             }
            
         }

@@ -63,12 +63,10 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
         /// <returns>部门集合</returns>
         IList<DepartmentDTO> IDepartmentService.GetOrganizationDepartments(String orgId, DepartmentKind deptKind, Int32 level)
         {
-            var temp = GetAllDepartments();
-
             // Roots are the departments of this organisation whose kind shares a flag with
             // deptKind and that have no SuperId; kind is checked only on roots, not on
             // descendants.
-            return temp.GetDescendants(x => x.OrganiseId == orgId && ((deptKind & x.DepartmentKind) != 0) && string.IsNullOrEmpty(x.SuperId),
+            return GetAllDepartments().GetDescendants(x => x.OrganiseId == orgId && ((deptKind & x.DepartmentKind) != 0) && string.IsNullOrEmpty(x.SuperId),
               x => x.Id, x => x.SuperDept, true, level).OrderBy(x => x.OrderNo).ToList();
         }
 

@@ -29,7 +29,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             this.districtRepository = districtRepository;
         }
 
-        IList<DistrictDTO> IDistrictService.GetAncestorDistricts(string id, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
+        IList<DistrictDTO> IDistrictService.GetAncestorDistricts(string id, bool includeSelf, int level, string[] grades)
         {
             // Ancestors are found by walking SuperId from the region with this id; the grade
             // filter runs afterwards, so skipped grades still count towards level.
@@ -41,13 +41,13 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return result;
         }
 
-        IList<DistrictDTO> IDistrictService.GetAncestorDistrictsWithCode(string code, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
+        IList<DistrictDTO> IDistrictService.GetAncestorDistrictsWithCode(string code, bool includeSelf, int level, string[] grades)
         {
             string id = GetDistrictId(code);
             return ((IDistrictService)this).GetAncestorDistricts(id, includeSelf, level, grades);
         }
 
-        IList<DistrictDTO> IDistrictService.GetChildernDistricts(string id, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
+        IList<DistrictDTO> IDistrictService.GetChildernDistricts(string id, bool includeSelf, int level, string[] grades)
         {
             var result = GetAllDistricts().GetDescendants(x => x.Id == id, x => x.Id, x => x.SuperId, includeSelf, level);
             if (grades != null && grades.Any())
@@ -57,7 +57,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return result;
         }
 
-        IList<DistrictDTO> IDistrictService.GetChildernDistrictsWithCode(string code, bool includeSelf = true, int level = int.MaxValue, string[] grades = null)
+        IList<DistrictDTO> IDistrictService.GetChildernDistrictsWithCode(string code, bool includeSelf, int level, string[] grades)
         {
             string id = GetDistrictId(code);
             return ((IDistrictService)this).GetChildernDistricts(id, includeSelf, level, grades);
@@ -87,7 +87,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return ((IDistrictService)this).GetDistricts(ids);
         }
 
-        IList<DistrictDTO> IDistrictService.GetRelatedDistricts(string id, bool includeSelf = false, string[] grades = null)
+        IList<DistrictDTO> IDistrictService.GetRelatedDistricts(string id, bool includeSelf, string[] grades)
         {
             IDistrictService me = this;
             var ancestors = me.GetAncestorDistricts(id, includeSelf, int.MaxValue, grades);
@@ -98,7 +98,7 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             return ancestors.Union(children, new GeneralEqualityComparer<DistrictDTO, string>(x => x.Id)).ToList();
         }
 
-        IList<DistrictDTO> IDistrictService.GetRelatedDistrictsWithCode(string code, bool includeSelf = false, string[] grades = null)
+        IList<DistrictDTO> IDistrictService.GetRelatedDistrictsWithCode(string code, bool includeSelf, string[] grades)
         {
             string id = GetDistrictId(code);
             return ((IDistrictService)this).GetRelatedDistricts(id, includeSelf, grades);
@@ -135,10 +135,10 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
                     dis.OrderNo = int.Parse(dis.Code.Substring(2));
                     // A province is matched by the county's first two code digits plus "0000"; for
                     // county 411000 that is province 410000.
-                    var temp = shengfen.FirstOrDefault(x => x.Code == (dis.Code.Substring(0, 2) + "0000"));
-                    if (temp != null)
+                    var province = shengfen.FirstOrDefault(x => x.Code == (dis.Code.Substring(0, 2) + "0000"));
+                    if (province != null)
                     {
-                        dis.SuperId = temp.Id;
+                        dis.SuperId = province.Id;
                     }
                     else
                     {

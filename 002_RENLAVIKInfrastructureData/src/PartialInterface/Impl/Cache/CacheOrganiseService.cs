@@ -100,12 +100,12 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
         {
             // Descendants and ancestors are both taken without the organisation itself and with no
             // depth limit.
-            var setA = this.GetAllOgranise().GetDescendants(x => x.Id == orgId, x => x.Id, x => x.SuperId, false, Int32.MaxValue);
+            var descendants = this.GetAllOgranise().GetDescendants(x => x.Id == orgId, x => x.Id, x => x.SuperId, false, Int32.MaxValue);
 
-            var setB = this.GetAllOgranise().GetAncestors(x => x.Id == orgId, x => x.Id, x => x.SuperId, false, Int32.MaxValue);
+            var ancestors = this.GetAllOgranise().GetAncestors(x => x.Id == orgId, x => x.Id, x => x.SuperId, false, Int32.MaxValue);
 
             // The descendants come first, then the ancestors.
-            return setA.Concat(setB).ToList();
+            return descendants.Concat(ancestors).ToList();
         }
 
         /// <summary>

@@ -145,10 +145,10 @@ namespace RENLAVIK.InfrastructureData.PartialInterface.Impl.Cache
             }
         }
 
-        IList<UserDTO> IUserService.GetEntrustUsers(string userid, DateTime? dateTime)
+        IList<UserDTO> IUserService.GetEntrustUsers(string personId, DateTime? dateTime)
         {
 
-            return innerService.GetEntrustUsers(userid, dateTime);
+            return innerService.GetEntrustUsers(personId, dateTime);
 
 
         }
