@@ -12,19 +12,18 @@ namespace RENLAVIK.InfrastructureData
     {
         /// <summary>
         /// This class is resolved through the container so that both services arrive with their
-        /// registered implementations. OrgService is also cast to IOrganiseService and
-        /// IDepartmentService below, so the resolved implementation must implement both.
+        /// registered implementations.
         /// </summary>
         private class ServiceContainer
         {
             public IOrganizationFullService OrgService { get; set; }
 
-            public IRightSearchService ResourceRightService { get; set; }
+            public IRightSearchService RightSearchService { get; set; }
 
-            public ServiceContainer(IOrganizationFullService orgService, IRightSearchService resourceRightService)
+            public ServiceContainer(IOrganizationFullService orgService, IRightSearchService rightSearchService)
             {
                 OrgService = orgService;
-                ResourceRightService = resourceRightService;
+                RightSearchService = rightSearchService;
             }
         }
 
@@ -51,7 +50,7 @@ namespace RENLAVIK.InfrastructureData
                 var orgs = new List<OrganiseDTO>();
                 foreach (var rootOrg in rootOrgs)
                 {
-                    orgs.AddRange(((IOrganiseService)serviceContainer.OrgService).GetChildernOrganizations(rootOrg.Id, true, int.MaxValue, null));
+                    orgs.AddRange(serviceContainer.OrgService.GetChildernOrganizations(rootOrg.Id, true, int.MaxValue, null));
                 }
 
                 // The loop runs with at most 16 workers over all child organisations collected
@@ -61,13 +60,13 @@ namespace RENLAVIK.InfrastructureData
                     // The container is resolved again for each organisation instead of reusing the
                     // outer instance, so parallel workers do not share service objects.
                     var servecontainer = _container.Resolve<ServiceContainer>();
-                    ((IDepartmentService)servecontainer.OrgService).GetOrganizationDepartments(org.Id, DepartmentKind.All, int.MaxValue);
+                    servecontainer.OrgService.GetOrganizationDepartments(org.Id, DepartmentKind.All, int.MaxValue);
                     var users = servecontainer.OrgService.GetOrganizationUsers(org.Id);
                     foreach (var user in users)
                     {
                         // The rights are discarded. The call exists only so that each user's
                         // rights are loaded in advance.
-                        servecontainer.ResourceRightService.GetUserRights(user.Id, null);
+                        servecontainer.RightSearchService.GetUserRights(user.Id, null);
                     }
                 });
             }

@@ -35,11 +35,7 @@ namespace RENLAVIK.InfrastructureData
 
         public IList<OrganiseDTO> GetOrganizations(params string[] ids)
         {
-            // The cast selects the IOrganiseService member. If the resolved object does not also
-            // implement IOrganiseService, the cast yields null and this call throws
-            // NullReferenceException. The same holds for every cast to IOrganiseService,
-            // IDepartmentService or IUserService below.
-            return (_innerService as IOrganiseService).GetOrganizations(ids);
+            return _innerService.GetOrganizations(ids);
         }
 
         public IList<OrganiseDTO> GetRelatedOrganizations(string orgId)
@@ -49,7 +45,7 @@ namespace RENLAVIK.InfrastructureData
 
         public TreeNodeRelationDTO<OrganiseDTO> CheckRelationShip(string keya, string keyb, TreeNodeRelationCheckMode checkMode)
         {
-            return (_innerService as IOrganiseService).CheckRelationShip(keya, keyb, checkMode);
+            return _innerService.CheckRelationShip(keya, keyb, checkMode);
         }
 
         public DepartmentDTO GetDepartment(string id)
@@ -59,14 +55,12 @@ namespace RENLAVIK.InfrastructureData
 
         public IList<DepartmentDTO> GetDepartments(params string[] ids)
         {
-            // Casts to IDepartmentService, so the resolved class must implement it as well as the
-            // full interface.
-            return (_innerService as IDepartmentService).GetDepartments(ids);
+            return _innerService.GetDepartments(ids);
         }
 
         public IList<DepartmentDTO> GetOrganizationDepartments(string orgId, DepartmentKind deptKind, int level)
         {
-            return (_innerService as IDepartmentService).GetOrganizationDepartments(orgId, deptKind, level);
+            return _innerService.GetOrganizationDepartments(orgId, deptKind, level);
         }
 
         public UserDTO GetDepartmentLeader(string deptId)
@@ -100,9 +94,9 @@ namespace RENLAVIK.InfrastructureData
         }
         public IList<UserDTO> GetUsers(params string[] ids)
         {
-            // Casts to IUserService. The params array reaches the inner call as one array, so no
-            // arguments gives an empty array, not null.
-            return (_innerService as IUserService).GetUsers(ids);
+            // The params array reaches the inner call as one array, so no arguments gives an empty
+            // array, not null.
+            return _innerService.GetUsers(ids);
         }
 
         public IList<UserDTO> GetUsersByPositionId(string positionId)
@@ -116,12 +110,12 @@ namespace RENLAVIK.InfrastructureData
         /// </summary>
         public IList<OrganiseDTO> GetAncestorOrganizations(string id, bool includeSelf, int level, string[] grades = null)
         {
-            return (_innerService as IOrganiseService).GetAncestorOrganizations(id, includeSelf, level, grades);
+            return _innerService.GetAncestorOrganizations(id, includeSelf, level, grades);
         }
 
         public IList<OrganiseDTO> GetChildernOrganizations(string id, bool includeSelf, int level, string[] grades = null)
         {
-            return (_innerService as IOrganiseService).GetChildernOrganizations(id, includeSelf, level, grades);
+            return _innerService.GetChildernOrganizations(id, includeSelf, level, grades);
         }
 
         /// <summary>
@@ -130,15 +124,15 @@ namespace RENLAVIK.InfrastructureData
         /// </summary>
         public IList<OrganiseDTO> GetOrganisationsByDistrictCode(string districtCode, OrganizationNature nature = OrganizationNature.Administraion)
         {
-            return (_innerService as IOrganiseService).GetOrganisationsByDistrictCode(districtCode, nature);
+            return _innerService.GetOrganisationsByDistrictCode(districtCode, nature);
         }
 
         /// <summary>
         /// When no date is given, dateTime is passed on as null.
         /// </summary>
-        public IList<UserDTO> GetEntrustUsers(string userid, System.DateTime? dateTime = default(System.DateTime?))
+        public IList<UserDTO> GetEntrustUsers(string personId, System.DateTime? dateTime = null)
         {
-            return (_innerService as IUserService).GetEntrustUsers(userid, dateTime);
+            return _innerService.GetEntrustUsers(personId, dateTime);
         }
 
         public IList<UserDTO> GetUsersByAccountId(string accountid)
@@ -153,7 +147,7 @@ namespace RENLAVIK.InfrastructureData
 
         public IList<DepartmentDTO> GetChlidrenDepartments(string deptId, int level = int.MaxValue)
         {
-            return (_innerService as IDepartmentService).GetChlidrenDepartments(deptId, level);
+            return _innerService.GetChlidrenDepartments(deptId, level);
         }
 
         public IList<UserDTO> GetUsersByUserId(string userId)

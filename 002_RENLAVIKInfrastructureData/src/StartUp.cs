@@ -127,7 +127,7 @@ namespace RENLAVIK.InfrastructureData
             Container.RegisterType<IUserService, DefaultUserService>("DefaultUserService");
             Container.RegisterType<IUserService, CacheUserService>(
                 new InjectionConstructor(new ResolvedParameter<IUserService>("DefaultUserService"),
-                    new ResolvedParameter<RENLAVIK.InfrastructureData.Cache.IL2WithDependencyCacheProvider>(), new ResolvedParameter<TAP.Infrastructure.Data.IRepository<RENLAVIK.InfrastructureData.Entity.UserDepartment, string>>(), new ResolvedParameter<TAP.Infrastructure.Data.IRepository<RENLAVIK.InfrastructureData.Entity.Department, string>>()));
+                    new ResolvedParameter<RENLAVIK.InfrastructureData.Cache.IL2WithDependencyCacheProvider>(), new ResolvedParameter<TAP.Infrastructure.Data.IRepository<UserDepartment, string>>(), new ResolvedParameter<TAP.Infrastructure.Data.IRepository<Department, string>>()));
 
             //组织架构获取服务
             Container.RegisterType<IOrganizationFullService, DefaultOrganizationFullServiceImpl>();

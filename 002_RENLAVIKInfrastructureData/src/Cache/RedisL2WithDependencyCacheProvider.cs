@@ -149,10 +149,10 @@ namespace RENLAVIK.InfrastructureData.Cache
         {
             // Item1 is true when a version was found in Redis, and then Item2/Item3 are the value
             // and version, whether they came from the local or the remote copy.
-            var shouldBePut = await TryGetIfCacheExistAsync<T>(db,key).ConfigureAwait(false);
-            if(shouldBePut.Item1)
+            var cached = await TryGetIfCacheExistAsync<T>(db,key).ConfigureAwait(false);
+            if(cached.Item1)
             {
-                   return new Tuple<T, string>(shouldBePut.Item2,shouldBePut.Item3);
+                   return new Tuple<T, string>(cached.Item2,cached.Item3);
             }
             //调用工厂方法获取数据
             var value = itemFactory();
@@ -435,7 +435,7 @@ namespace RENLAVIK.InfrastructureData.Cache
             {
                 return func();
             }
-            catch (StackExchange.Redis.RedisConnectionException)
+            catch (RedisConnectionException)
             {
                 LoggerManager.Info("redis连接错误，尝试重新创建连接...");
                 try

@@ -128,7 +128,7 @@ namespace RENLAVIK.InfrastructureData.DTO {
         /// This follows the ISerializable signature, but the class does not implement that
         /// interface here, so the method has effect only when called directly.
         /// </summary>
-        public void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) {
+        public void GetObjectData(SerializationInfo info, StreamingContext context) {
             info.AddValue("Id", Id);
             info.AddValue("DepartmentName", DepartmentName);
             info.AddValue("OrderNo", OrderNo);

@@ -41,7 +41,7 @@ namespace RENLAVIK.InfrastructureData.DTO{
 		/// <summary>
         /// (StartDate)获取或设置开始时间
         /// </summary>
-        public System.Nullable<System.DateTime> StartDate { get; set; }
+        public DateTime? StartDate { get; set; }
         /// <summary>
         /// (OrderNo)获取或设置备用字段，用于展示顺序调整
         /// </summary>

@@ -196,7 +196,7 @@ namespace RENLAVIK.InfrastructureData.Entity
         /// <param name="orgs"></param>
         /// <param name="nature"></param>
         /// <returns></returns>
-        public static System.Linq.IQueryable<Organise> IsNature(this System.Linq.IQueryable<Organise> orgs, OrganiseNature nature)
+        public static IQueryable<Organise> IsNature(this IQueryable<Organise> orgs, OrganiseNature nature)
         {
             // For a nature other than the two known ones the query is returned unfiltered, not
             // empty, unlike the single-organisation overload, which returns false. The comparison

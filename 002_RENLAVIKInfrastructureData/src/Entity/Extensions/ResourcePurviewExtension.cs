@@ -75,7 +75,7 @@ namespace RENLAVIK.InfrastructureData.Entity.Extensions
             {
                 return rightDefine.Aggregate(new List<PurviewItem>(), (c, p) =>
                 {
-                    c.Add(new PurviewItem() { Status = 0,OperationCn=rightDefine[p.Key],OperationTag=p.Key });
+                    c.Add(new PurviewItem() { Status = PurviewStatus.NotSet,OperationCn=rightDefine[p.Key],OperationTag=p.Key });
                     return c;
                 });
             }

@@ -13,11 +13,10 @@ namespace RENLAVIK.InfrastructureData.Entity.Mapping
     {
         public object Building(string schema)
         {
-            string tableName = "DAYLIGHTTIME"; 
             // The configuration is built with the schema passed in, so the same mapping works
             // against any configured Oracle schema.
             OracleEntityConfiguration<DaylightConfig> mapping = new OracleEntityConfiguration<DaylightConfig>(schema);
-            mapping.ToTable(tableName, schema);
+            mapping.ToTable("DAYLIGHTTIME", schema);
             mapping.HasKey(t => t.Id);
             mapping.Property(t => t.Id).HasColumnName("DAYLIGHTTIMEID");
             // "A_" columns hold the afternoon period and "M_" columns hold the morning period.

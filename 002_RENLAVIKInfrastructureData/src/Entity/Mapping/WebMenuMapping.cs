@@ -21,7 +21,7 @@ namespace RENLAVIK.InfrastructureData.Entity.Mapping
 
             // With DatabaseGeneratedOption.None the caller has to assign MENUID before inserting;
             // the database does not generate it.
-            modelMap.Property(t => t.Id).HasColumnName("MENUID").HasDatabaseGeneratedOption(DatabaseGeneratedOption.None); ;
+            modelMap.Property(t => t.Id).HasColumnName("MENUID").HasDatabaseGeneratedOption(DatabaseGeneratedOption.None);
             // SuperId is stored in OWNERID, the column that holds the parent menu id.
             modelMap.Property(t => t.SuperId).HasColumnName("OWNERID");
             modelMap.Property(t => t.MenuHref).HasColumnName("MENUHREF");
