@@ -26,7 +26,7 @@ namespace RENLAVIK.Web.Common
         /// once, when the type first loads.
         /// </summary>
         private static readonly string _systemTitle = GetAppSettingValue("SystemName", "");
-        private static readonly string _portalPath = TAP.Utility.EnvironmentVar.VirtualPath + "Portal/" + GetAppSettingValue("PortalPath", "");
+        private static readonly string _portalPath = EnvironmentVar.VirtualPath + "Portal/" + GetAppSettingValue("PortalPath", "");
         private static string _portalResourcePath;
         private static bool _useLocalAuthentication;
         /// <summary>
@@ -35,7 +35,7 @@ namespace RENLAVIK.Web.Common
         private static bool _isSubFrame = GetAppSettingValue("IsSubFrame", "") == "true";
         private static string _userValidateServiceUrl;
         public const string BaseCss = "public.css";
-        private static readonly string _flowControlPath = TAP.Utility.EnvironmentVar.VirtualPath + GetAppSettingValue("FlowControlPath", "") + "/";
+        private static readonly string _flowControlPath = EnvironmentVar.VirtualPath + GetAppSettingValue("FlowControlPath", "") + "/";
         private static readonly string _sendJsFile;
         private static readonly string _getSessionIdPage;
         private static readonly string _getLoginPage;
@@ -61,9 +61,9 @@ namespace RENLAVIK.Web.Common
             if (string.IsNullOrEmpty(_userValidateServiceUrl))
             {
                 LoggerManager.Warn("使用本地验证，未配置单点登录验证地址，自动初始化单点登录验证地址为当前站点的webservices/uservalidateservice.asmx");
-                _userValidateServiceUrl = "http://localhost/" + TAP.Utility.EnvironmentVar.VirtualPath + "webservices/uservalidateservice.asmx";
+                _userValidateServiceUrl = "http://localhost/" + EnvironmentVar.VirtualPath + "webservices/uservalidateservice.asmx";
             }
-            var sendJsSetting = System.Configuration.ConfigurationManager.AppSettings["SendJsPath"];
+            var sendJsSetting = ConfigurationManager.AppSettings["SendJsPath"];
             if (string.IsNullOrEmpty(sendJsSetting))
                 _sendJsFile = "Workflow/jshtccss/send.js";
             else
@@ -162,7 +162,7 @@ namespace RENLAVIK.Web.Common
                     }
                     else
                     {
-                        _portalResourcePath = TAP.Utility.EnvironmentVar.VirtualPath + _portalResourcePath;
+                        _portalResourcePath = EnvironmentVar.VirtualPath + _portalResourcePath;
                     }
                 }
                 return _portalResourcePath;
@@ -230,7 +230,7 @@ namespace RENLAVIK.Web.Common
             get
             {
                 // Relative to VirtualPath, with "WorkFlow/images" used when the setting is empty.
-                return TAP.Utility.EnvironmentVar.VirtualPath + (string.IsNullOrEmpty(GetAppSettingValue("FlowImagePath", "")) ? "WorkFlow/images" : GetAppSettingValue("FlowImagePath", ""));
+                return EnvironmentVar.VirtualPath + (string.IsNullOrEmpty(GetAppSettingValue("FlowImagePath", "")) ? "WorkFlow/images" : GetAppSettingValue("FlowImagePath", ""));
             }
         }
 
@@ -292,7 +292,7 @@ namespace RENLAVIK.Web.Common
             {
                 if (UseLocalAuthentication)
                 {
-                    mainWebRoot = TAP.Utility.EnvironmentVar.VirtualPath;
+                    mainWebRoot = EnvironmentVar.VirtualPath;
                 }
                 else
                 {
@@ -375,7 +375,7 @@ namespace RENLAVIK.Web.Common
             // no HTTP call.
             if (appInfo.WebRoot.Equals(EnvironmentVar.VirtualPath, StringComparison.OrdinalIgnoreCase))
             {
-                value = System.Configuration.ConfigurationManager.AppSettings[key];
+                value = ConfigurationManager.AppSettings[key];
             }
             else
             {
@@ -388,11 +388,11 @@ namespace RENLAVIK.Web.Common
                 var uri = appInfo.WebRoot + "webServices/GlobalResource.aspx?type=getwebconfig&value=" + key;
                 LoggerManager.Debug(string.Format("获取{0}子系统key={1}的web配置信息,uri={2}", appCode, key, uri));
 
-                var req2 = WebRequest.Create(uri);
-                req2.Method = "Get";
+                var webRequest = WebRequest.Create(uri);
+                webRequest.Method = "Get";
                 // The whole response body becomes the value. Request failures propagate, and
                 // nothing is cached for the key.
-                using (var sr = new StreamReader(req2.GetResponse().GetResponseStream()))
+                using (var sr = new StreamReader(webRequest.GetResponse().GetResponseStream()))
                     value = sr.ReadToEnd();
             }
             // An empty value stays empty, so callers can tell that the setting is missing.
@@ -437,9 +437,7 @@ namespace RENLAVIK.Web.Common
         private static ApplicationConfigDTO GetAppConfig(string appCode)
         {
             var call = new ConfigServiceWcf();
-            var app = call.GetApplicationConfig(appCode);
-
-            return app;
+            return call.GetApplicationConfig(appCode);
         }
 
     }

@@ -75,12 +75,12 @@ namespace RENLAVIK.Web.Common
         public Account GetAccount(string sessionId)
         {
             //1.通过sessionId获取账户信息
-            var ticketCache = _accountHelp.GetAccountTicket(sessionId);
+            var ticket = _accountHelp.GetAccountTicket(sessionId);
             // No ticket means the session is not signed in, and null is returned without touching
             // the cache.
-            if (ticketCache != null)
+            if (ticket != null)
             {
-                var account = GetAccountByTicket(ticketCache);
+                var account = GetAccountByTicket(ticket);
                 if (account == null)
                 {
                     // When a ticket's account cannot be loaded, its cache entry is dropped so the
@@ -126,13 +126,13 @@ namespace RENLAVIK.Web.Common
 
         public bool RemoveAccount(string sessionId)
         {
-            var b = _accountHelp.Logout(sessionId);
+            var loggedOut = _accountHelp.Logout(sessionId);
 
             // The cache entry is dropped even when logout reports failure. The logout result is
             // returned unchanged.
             ClearCurrentAccountCache(sessionId);
 
-            return b;
+            return loggedOut;
         }
         #endregion
 
@@ -174,10 +174,10 @@ namespace RENLAVIK.Web.Common
         /// <param name="userId"></param>
         public void SwitchUser(string sessionId, string userId)
         {
-            var l = GetUserIdentities(sessionId);
+            var identities = GetUserIdentities(sessionId);
             // Only identities linked to the account are accepted. GetUserIdentities already throws
             // when the session has no ticket.
-            if (l.All(x => x.UserId != userId))
+            if (identities.All(x => x.UserId != userId))
             {
                 throw ExceptionManager.Instance.CreateException(
                     new ArgumentOutOfRangeException("userId"),

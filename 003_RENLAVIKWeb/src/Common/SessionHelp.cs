@@ -141,7 +141,7 @@ namespace RENLAVIK.Web.Common
         /// </summary>
         public static IList<MenuItem> GetCurrentAccountMenus()
         {
-            var account = GetCurrentAccount();
+            GetCurrentAccount();
 
             return _sessionHelp.GetCurrentAccountMenus();
         }

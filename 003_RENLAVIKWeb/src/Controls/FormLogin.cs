@@ -43,7 +43,7 @@ namespace RENLAVIK.Web.Controls
             this.LoggedIn += FormLogin_LoggedIn;
         }
 
-        protected override void OnLoad(System.EventArgs e)
+        protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
             //如果是主力面的登录界面则自动跳转过去
@@ -232,7 +232,7 @@ namespace RENLAVIK.Web.Controls
             {
                 // If an earlier Redirect already set 302, re-issue that location and end the
                 // response.
-                if (Page.Response.StatusCode.ToString() == ((int)HttpStatusCode.Found).ToString("D"))
+                if (Page.Response.StatusCode == (int)HttpStatusCode.Found)
                 {
                     Page.Response.Redirect(Page.Response.RedirectLocation);
                 }

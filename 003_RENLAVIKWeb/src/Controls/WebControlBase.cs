@@ -72,8 +72,7 @@ namespace RENLAVIK.Web.Controls
             if (PropertyCacheEnable && accessPropertyList.ContainsKey(key)) return accessPropertyList[key];
             var dataName = IndexPropertyList.FirstOrDefault(p => p == propertyName);
             if (string.IsNullOrEmpty(dataName)) return null;
-            Type t = this.GetType();
-            var info = t.GetProperty(dataName);
+            var info = GetType().GetProperty(dataName);
             // A listed name with no matching public property throws, so the list must match real
             // properties.
             if (info == null) throw new ArgumentNullException(string.Format("未找到指定的属性器{0}", dataName));

@@ -53,8 +53,7 @@ namespace RENLAVIK.Web.Impl
         /// <returns></returns>
         public Account GetAccount( string accountId, string userId = null )
         {
-            var account = _authorityService.GetAccount( accountId, userId );
-            return account;
+            return _authorityService.GetAccount( accountId, userId );
         }
 
         /// <summary>

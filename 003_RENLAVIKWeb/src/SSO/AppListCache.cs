@@ -7,7 +7,7 @@ namespace RENLAVIK.Web.SSO
 {
     internal static class AppListCache
     {
-        private static IGetAppList app;
+        private static IGetAppList appListProvider;
 
         private static IList<AppInfo> appList;
 
@@ -15,9 +15,9 @@ namespace RENLAVIK.Web.SSO
         {
             string provider = AppSettingCache.Get("GetAppListProvider", "GetAppListByServices");
 
-            app = ComponentFactory.Get<IGetAppList>(provider);
-            appList = app.GetApps();
-            MainApp = app.GetMainApp();
+            appListProvider = ComponentFactory.Get<IGetAppList>(provider);
+            appList = appListProvider.GetApps();
+            MainApp = appListProvider.GetMainApp();
         }
 
         public static AppInfo MainApp
@@ -35,7 +35,7 @@ namespace RENLAVIK.Web.SSO
         {
             get
             {
-                AppInfo mainApp = app.GetMainApp();
+                AppInfo mainApp = appListProvider.GetMainApp();
                 return mainApp.RootUrl.Contains(EnvironmentVar.VirtualPath);
             }
         }

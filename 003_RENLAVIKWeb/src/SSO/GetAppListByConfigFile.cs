@@ -5,7 +5,7 @@ using System.IO;
 using TAP.Utility;
 using TAP.Utility.Plus4MEF;
 
-namespace RENLAVIK.Web.SSO.Parts
+namespace RENLAVIK.Web.SSO
 {
     /// <summary>
     /// 从config配置文件中读取app节点

@@ -6,7 +6,7 @@ using System.Web;
 using TAP.Utility.Plus4MEF;
 using RENLAVIK.Web.Impl;
 
-namespace RENLAVIK.Web.SSO.Parts
+namespace RENLAVIK.Web.SSO
 {
     /// <summary>
     /// 从配置服务WCF获取应用列表

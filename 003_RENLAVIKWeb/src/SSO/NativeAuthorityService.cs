@@ -10,22 +10,22 @@ namespace RENLAVIK.Web.SSO
     /// </summary>
     public class NativeAuthorityService : IAuthorityService
     {
-        public RENLAVIK.Web.DTO.Account GetAccountByLoginId(string loginId)
+        public Account GetAccountByLoginId(string loginId)
         {
             return SessionCenter.GetLoginedAccountByLoginId(loginId);
         }
 
-        public RENLAVIK.Web.DTO.Account GetAccount(string accountId, string userId = null)
+        public Account GetAccount(string accountId, string userId = null)
         {
             throw new NotSupportedException();
         }
 
-        public IList<RENLAVIK.Web.DTO.MenuItem> GetUserHasRightMenus(string userId)
+        public IList<MenuItem> GetUserHasRightMenus(string userId)
         {
             throw new NotSupportedException();
         }
 
-        public IList<RENLAVIK.Web.DTO.UserIdentity> GetUserIdentities(string accountId)
+        public IList<UserIdentity> GetUserIdentities(string accountId)
         {
             throw new NotSupportedException();
         }

@@ -50,9 +50,9 @@ namespace RENLAVIK.Web.SSO
             string returnUrl = UrlEncryptHelper.DecryptData(requestUrl);
             if ( user.Identity.IsAuthenticated )
             {
-                string query =  UrlEncryptHelper.EncryptData(user.Identity.Name);
+                string sign =  UrlEncryptHelper.EncryptData(user.Identity.Name);
 
-                redirect = returnUrl + (returnUrl.Contains("?") ? "&sign="  : "?sign=") + query;
+                redirect = returnUrl + (returnUrl.Contains("?") ? "&sign="  : "?sign=") + sign;
                 var sessionCookie = request.Cookies[SessionIdConfig.SessionName];
                 if ( sessionCookie != null )
                     redirect += "&sessionid=" + sessionCookie.Value;

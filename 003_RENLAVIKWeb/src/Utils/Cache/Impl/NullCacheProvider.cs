@@ -10,8 +10,6 @@ namespace RENLAVIK.Web.Utils.Cache.Impl
     {
         #region ICacheProvider 成员
 
-        #region ICacheProvider Members
-
         /// <summary>
         /// 提供程序名称
         /// </summary>
@@ -61,8 +59,6 @@ namespace RENLAVIK.Web.Utils.Cache.Impl
             value = default(T);
             return false;
         }
-
-        #endregion
 
         #endregion
     }

@@ -7,8 +7,6 @@ namespace RENLAVIK.Web.Utils.Serializer.Impl
     {
         #region IObjectSerializer 成员
 
-        #region IObjectSerializer Members
-
         /// <summary>
         /// 反序列化
         /// </summary>
@@ -30,8 +28,6 @@ namespace RENLAVIK.Web.Utils.Serializer.Impl
             string json = JsonConvert.SerializeObject(obj);
             return System.Text.Encoding.UTF8.GetBytes(json);
         }
-
-        #endregion
 
         #endregion
     }
