@@ -17,7 +17,7 @@ namespace RENLAVIK.InfrastructureData
             var container = new UnityDependencyContainer("");
             // The interface must be registered with a different class than CodeService. Resolving
             // back to this facade would recurse in the constructor.
-            _innerService = container.Resolve<ICodeService>(); ;
+            _innerService = container.Resolve<ICodeService>();
         }
 
 

@@ -17,7 +17,7 @@ namespace RENLAVIK.InfrastructureData
             var container = new UnityDependencyContainer("");
             // The container must resolve this interface to a class other than
             // ResourceRightService. Otherwise the constructor recurses.
-            this._innerService = container.Resolve<IResourceRightService>(); ;
+            this._innerService = container.Resolve<IResourceRightService>();
         }
         public IList<ResourceRightDTO> GetResourceOwners(string resourceId, string resourceType)
         {
