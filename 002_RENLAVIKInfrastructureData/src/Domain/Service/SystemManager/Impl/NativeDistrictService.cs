@@ -30,19 +30,19 @@ namespace RENLAVIK.InfrastructureData.Domain.Service.SystemManager.Impl
         private int GetOrderNo(string districtCode)
         {
             // Codes shorter than 4 characters throw here, before any length check.
-            var cityCode = districtCode.Substring(0, 2);
-            var countryCode = districtCode.Substring(0, 4);
+            var provincePrefix = districtCode.Substring(0, 2);
+            var cityPrefix = districtCode.Substring(0, 4);
             var orderNo = string.Empty;
             switch (districtCode.Length)
             {
                 case 6:
-                    if (districtCode == cityCode + "0000")
+                    if (districtCode == provincePrefix + "0000")
                     {
-                        orderNo = cityCode;
+                        orderNo = provincePrefix;
                     }
-                    else if (districtCode == countryCode + "00")
+                    else if (districtCode == cityPrefix + "00")
                     {
-                        orderNo = countryCode.Substring(2, 2);
+                        orderNo = cityPrefix.Substring(2, 2);
                     }
                     else
                     {
